@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty class with no members.
+/// </summary>
+public class XBOX_VersionController
+{
+}
