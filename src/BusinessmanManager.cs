@@ -151,7 +151,7 @@ public class BusinessmanManager : MonoBehaviour
     {
         // In the menu nothing ticks, so consultants do not expire either. Other non-gameplay
         // states still run everything below, except spawning and the time stat.
-        if (MainGameController.State == MainGameController.EState.Menu)
+        if (MainGameController.State == MainGameController.EState.FrontEnd)
             return;
 
         if (MainGameController.State == MainGameController.EState.GamePlay)
@@ -164,7 +164,7 @@ public class BusinessmanManager : MonoBehaviour
                 // Spawns happen only after the radar upgrade is owned and the system produces
                 // something. The timer resets either way, so a skipped spawn waits one full
                 // period.
-                if (RadarManager.RadarUpgrades[(int)RadarManager.UpgradeType.MITOCondition] > 0 && SolarSystemManager.GetUniversalProduction() > 0)
+                if (RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.IndicatorToBusinessman] > 0 && SolarSystemManager.GetUniversalProduction() > 0)
                 {
                     Spawn(true);
                 }

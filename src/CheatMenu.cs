@@ -158,9 +158,9 @@ public class CheatMenu : MonoBehaviour {
 
     public void UnlockExecutives()
     {
-        // Relies on the enum values from Brandini to Bobby being consecutive; every value in that
+        // Relies on the enum values from Andreas to Robot being consecutive; every value in that
         // range is collected.
-        for (int i = (int)BusinessmanManager.EBusinessmanType.Brandini; i <= (int)BusinessmanManager.EBusinessmanType.Bobby; ++i)
+        for (int i = (int)BusinessmanManager.EBusinessmanType.Andreas; i <= (int)BusinessmanManager.EBusinessmanType.Robot; ++i)
         {
             ExecutiveManager.CollectedExecutive((BusinessmanManager.EBusinessmanType)i);
         }

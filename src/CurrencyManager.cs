@@ -172,8 +172,8 @@ public class CurrencyManager : MonoBehaviour {
 	void Update()
 	{
 		
-		// No income, extraction or transport runs while the game is in pregame or the front end.
-		if (MainGameController.State ==  MainGameController.EState.Pregame || MainGameController.State == MainGameController.EState.FrontEnd)
+		// No income, extraction or transport runs while the game is loading or in the front end.
+		if (MainGameController.State ==  MainGameController.EState.Loading || MainGameController.State == MainGameController.EState.FrontEnd)
 			return;
 		
 		//track money over time

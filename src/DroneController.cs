@@ -57,17 +57,17 @@ public class DroneController : MonoBehaviour
 
 	public static void SpawnPlayerPerkDrone(Vector3 pos)
 	{
-		var obj = ObjectPoolManager.GetObjectInstance(m_instance.m_playerPerkDronePrefab.name,
+		var obj = ObjectPoolManager.GetObjectInstance(m_instance.m_playerPerkDronePrefab.name, null,
 			pos: pos,
-			rot: m_instance.m_playerPerkDronePrefab.transform.rotation,
+			rotation: m_instance.m_playerPerkDronePrefab.transform.rotation,
 			scale: m_instance.m_playerPerkDronePrefab.transform.localScale);
 
 		if(obj == null)
 		{
-			ObjectPoolManager.GenerateObjectInstanceAsync(m_instance.m_playerPerkDronePrefab.name,
+			ObjectPoolManager.GenerateObjectInstanceAsync(m_instance.m_playerPerkDronePrefab.name, null,
 				pos: pos,
-				rot: m_instance.m_playerPerkDronePrefab.transform.rotation,
-				scale: m_instance.m_playerPerkDronePrefab.transform.localScale);
+				rotation: m_instance.m_playerPerkDronePrefab.transform.rotation,
+				scale: m_instance.m_playerPerkDronePrefab.transform.localScale, null);
 		}
 
 		// Counts existing PlayerPerk drones. A drone fetched from the pool registers itself

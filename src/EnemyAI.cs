@@ -1781,7 +1781,7 @@ public class EnemyAI : MonoBehaviour {
                         {
                             StatisticManager.StatType baseType = (StatisticManager.StatType)((int)StatisticManager.StatType.STAT_EnemiesKilledByWeapon1 + (int)WeaponDataFile.getWeaponIndex(WeaponDataFile.getWeaponData(damageInfo.weaponID)));
                             StatisticManager.StatType baseType2 = (StatisticManager.StatType)((int)StatisticManager.StatType.STAT_EnvironmentDestroyedByWeapon1 + (int)WeaponDataFile.getWeaponIndex(WeaponDataFile.getWeaponData(damageInfo.weaponID)));
-                            StatisticManager.StatType baseType3 = (StatisticManager.StatType)((int)StatisticManager.StatType.STAT_BossDefeateByWeapon1 + (int)WeaponDataFile.getWeaponIndex(WeaponDataFile.getWeaponData(damageInfo.weaponID)));
+                            StatisticManager.StatType baseType3 = (StatisticManager.StatType)((int)StatisticManager.StatType.STAT_BossDefeatedByWeapon1 + (int)WeaponDataFile.getWeaponIndex(WeaponDataFile.getWeaponData(damageInfo.weaponID)));
                             switch (type)
                             {
                                 case EnemyType.Normal:
@@ -1854,7 +1854,7 @@ public class EnemyAI : MonoBehaviour {
     /// </summary>
     public void OnInstanceGet()
     {
-        if (!m_initializd || MainGameController.State == MainGameController.EState.NoState)
+        if (!m_initializd || MainGameController.State == MainGameController.EState.Max)
         {
             // not initialized, ignore
             return;

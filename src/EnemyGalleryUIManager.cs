@@ -164,7 +164,7 @@ public class EnemyGalleryUIManager : MonoBehaviour
 			Advisor.Instance.Hide(true);
 		}
 
-		if (MainGameController.State != MainGameController.GameState.None)
+		if (MainGameController.State != MainGameController.EState.Loading)
 		{
 			MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
 		}

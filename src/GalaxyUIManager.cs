@@ -247,7 +247,7 @@ public class GalaxyUIManager : MonoBehaviour
 		gameObject.SetActive(isShown);
 		if(isShown)
 		{
-			if (MainGameController.State != MainGameController.GameState.None)
+			if (MainGameController.State != MainGameController.EState.Loading)
 			{
 				MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
 			}

@@ -74,7 +74,7 @@ public class GravityLaser: MonoBehaviour
 
 				EnemyInfo currentEnemyInfo = new EnemyInfo();
 				currentEnemyInfo.ai = enemyAI;
-				currentEnemyInfo.ai.Stun(float.MaxValue);
+				currentEnemyInfo.ai.Stun(float.MaxValue, null);
 				currentEnemyInfo.ai.ResetScreenSpacePattern();
 				currentEnemyInfo.rigidbody = enemyAI.GetComponent<Rigidbody2D>();
 				currentEnemyInfo.collider = col;
@@ -98,7 +98,7 @@ public class GravityLaser: MonoBehaviour
 			// chargingRate.
 			m_enemyList[i].rigidbody.AddForce(transform.up * fireSpeed * m_enemyList[i].rigidbody.mass * chargingRate, ForceMode2D.Impulse);
 			// This short stun replaces the unbounded one set on grab.
-			m_enemyList[i].ai.Stun(0.01f);
+			m_enemyList[i].ai.Stun(0.01f, null);
 			m_enemyList[i].collider.enabled = true;
 
 			Health.DamageInfo di = new Health.DamageInfo();

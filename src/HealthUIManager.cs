@@ -94,7 +94,7 @@ public class HealthUIManager : MonoBehaviour
     {
         for (int i = 0; i < num; ++i)
         {
-            GameObject obj = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)GenericUIManager.EMenu.EMenu_Hud].root, m_instance.m_healthBarPrefab);
+            GameObject obj = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root, m_instance.m_healthBarPrefab);
             HealthBarInfo info = new HealthBarInfo();
             info.healthbar = obj.GetComponent<HealthBarUI>();
             info.attachedHealth = null;
@@ -109,7 +109,7 @@ public class HealthUIManager : MonoBehaviour
     {
         for(int i=0; i<num; ++i)
         {
-            GameObject obj = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)GenericUIManager.EMenu.EMenu_Hud].root, m_instance.m_hpFloaterPrefab);
+            GameObject obj = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root, m_instance.m_hpFloaterPrefab);
             HPFloater floater = obj.GetComponent<HPFloater>();
             hpFloaterList.Add(floater);
             obj.SetActive(false);

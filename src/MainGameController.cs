@@ -263,7 +263,7 @@ public class MainGameController : MonoBehaviour
         yield return StartCoroutine(NB_UbhBulletController.InitializeGamePlayBullets());
 
         //wait for savemanager to not busy
-        while (SaveDataManager.State != SaveDataManager.EState.Idle)
+        while (SaveDataManager.State != SaveDataManager.ESaveLoadState.None)
         {
             // Polling on fixed update waits for the save manager to be idle both before and after
             // Load, so Load never overlaps another save operation.
@@ -274,7 +274,7 @@ public class MainGameController : MonoBehaviour
         Debug.LogError("Maingamecontroller start loading...");
         SaveDataManager.Load();
 
-        while (SaveDataManager.State != SaveDataManager.EState.Idle)
+        while (SaveDataManager.State != SaveDataManager.ESaveLoadState.None)
         {
             yield return new WaitForFixedUpdate();
         }
@@ -294,8 +294,8 @@ public class MainGameController : MonoBehaviour
 
         // The roots are activated before the menus are shown so their children exist and can cache
         // data.
-        GenericUIManager.MenuRoots[(int)GenericUIManager.EMenuType.PauseMenu].root.SetActive(true);
-        GenericUIManager.MenuRoots[(int)GenericUIManager.EMenuType.TitleScreen].root.SetActive(true);
+        GenericUIManager.MenuRoots[(int)EState.Pause].root.SetActive(true);
+        GenericUIManager.MenuRoots[(int)EState.FrontEnd].root.SetActive(true);
 
         // Show pause menu first to cache data
         GenericUIManager.ShowPauseMenu(true);
@@ -310,7 +310,7 @@ public class MainGameController : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        GenericUIManager.pauseMenuMultiUI.cutTo((int)GenericUIManager.EPauseMenu.Main);
+        GenericUIManager.pauseMenuMultiUI.cutTo(0);
 
         // Show planet ui to cache data and objects
         GenericUIManager.ShowPlanetUI(true);
@@ -326,14 +326,14 @@ public class MainGameController : MonoBehaviour
                 (float)totalNumberOfUI);
             yield return new WaitForEndOfFrame();
         }
-        GenericUIManager.motherShipMultiUI.cutTo((int)GenericUIManager.EMotherShipMenu.Main);
+        GenericUIManager.motherShipMultiUI.cutTo(0);
 
         GenericUIManager.ShowGalaxyUI(true);
         GenericUIManager.GetLoadingScreen().ChangeProgressBar(GenericUIManager.GetLoadingScreen().GetProgressBarValue() + leftLoadingBar / (float)totalNumberOfUI);
         yield return new WaitForEndOfFrame();
 
         // To cache data for Cloud Sync
-        CloudSyncUIManager cloudUI = GenericUIManager.MenuRoots[(int)GenericUIManager.EMenuType.TitleScreen].root.GetComponentInChildren<CloudSyncUIManager>(true);
+        CloudSyncUIManager cloudUI = GenericUIManager.MenuRoots[(int)EState.FrontEnd].root.GetComponentInChildren<CloudSyncUIManager>(true);
         if (cloudUI != null)
         {
             cloudUI.gameObject.SetActive(true);
@@ -347,8 +347,8 @@ public class MainGameController : MonoBehaviour
         GenericUIManager.ShowMothershipUI(false);
         GenericUIManager.ShowGalaxyUI(false);
         GenericUIManager.ShowPauseMenu(false);
-        GenericUIManager.MenuRoots[(int)GenericUIManager.EMenuType.PauseMenu].root.SetActive(false);
-        GenericUIManager.MenuRoots[(int)GenericUIManager.EMenuType.TitleScreen].root.SetActive(false);
+        GenericUIManager.MenuRoots[(int)EState.Pause].root.SetActive(false);
+        GenericUIManager.MenuRoots[(int)EState.FrontEnd].root.SetActive(false);
 
         if (cloudUI != null)
         {
@@ -564,8 +564,8 @@ public class MainGameController : MonoBehaviour
                     m_instance.m_minTimeFromNearestPlanetToFurthestPlanet[SolarSystemManager.CurrentSolarSystemIndex] > 0) //the beginning planet must be visited
                 {
                     // Stat entries for each system are assumed to be consecutive in the enum, e.g.
-                    // system 2 maps to STAT_DimensionalShoesTime0 + 2.
-                    StatisticManager.StatType stat = StatisticManager.StatType.STAT_DimensionalShoesTime0 + SolarSystemManager.CurrentSolarSystemIndex;
+                    // system 2 maps to STAT_MinTimeFromNearestPlanetToFurthestPlanet_Sol1 + 2.
+                    StatisticManager.StatType stat = StatisticManager.StatType.STAT_MinTimeFromNearestPlanetToFurthestPlanet_Sol1 + SolarSystemManager.CurrentSolarSystemIndex;
 
                     // A stored 0 means no record yet; otherwise only an equal or faster time
                     // replaces it.

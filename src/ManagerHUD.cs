@@ -590,7 +590,7 @@ public class ManagerHUD : MonoBehaviour
     /// </summary>
     public static void UpdateExecutiveItem()
     {
-        if (ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.EItems.Steak)] > 0)
+        if (ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.NeedsItemType.Food)] > 0)
         {
             if (!ManagerHUD.m_instance.m_foodPanel.root.activeSelf)
             {
@@ -602,7 +602,7 @@ public class ManagerHUD : MonoBehaviour
                 ManagerHUD.m_instance.ReOrderPanel();
                 ManagerHUD.m_instance.m_grid.repositionNow = true;
             }
-            ManagerHUD.m_instance.m_foodPanel.numberLabel.text = ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.EItems.Steak)].ToString();
+            ManagerHUD.m_instance.m_foodPanel.numberLabel.text = ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.NeedsItemType.Food)].ToString();
         }
         else if (ManagerHUD.m_instance.m_foodPanel.root.activeSelf)
         {
@@ -612,7 +612,7 @@ public class ManagerHUD : MonoBehaviour
             ManagerHUD.m_instance.m_grid.repositionNow = true;
         }
 
-        if (ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.EItems.Bubble)] > 0)
+        if (ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.NeedsItemType.Drink)] > 0)
         {
             if (!ManagerHUD.m_instance.m_drinkPanel.root.activeSelf)
             {
@@ -622,7 +622,7 @@ public class ManagerHUD : MonoBehaviour
                 ManagerHUD.m_instance.ReOrderPanel();
                 ManagerHUD.m_instance.m_grid.repositionNow = true;
             }
-            ManagerHUD.m_instance.m_drinkPanel.numberLabel.text = ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.EItems.Bubble)].ToString();
+            ManagerHUD.m_instance.m_drinkPanel.numberLabel.text = ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.NeedsItemType.Drink)].ToString();
         }
         else if (ManagerHUD.m_instance.m_drinkPanel.root.activeSelf)
         {
@@ -632,7 +632,7 @@ public class ManagerHUD : MonoBehaviour
             ManagerHUD.m_instance.m_grid.repositionNow = true;
         }
 
-        if (ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.EItems.Golf)] > 0)
+        if (ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.NeedsItemType.Entertainment)] > 0)
         {
             if (!ManagerHUD.m_instance.m_entertainmentPanel.root.activeSelf)
             {
@@ -642,7 +642,7 @@ public class ManagerHUD : MonoBehaviour
                 ManagerHUD.m_instance.ReOrderPanel();
                 ManagerHUD.m_instance.m_grid.repositionNow = true;
             }
-            ManagerHUD.m_instance.m_entertainmentPanel.numberLabel.text = ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.EItems.Golf)].ToString();
+            ManagerHUD.m_instance.m_entertainmentPanel.numberLabel.text = ExecutiveManager.ItemQuantity[(int)(ExecutiveManager.NeedsItemType.Entertainment)].ToString();
         }
         else if (ManagerHUD.m_instance.m_entertainmentPanel.root.activeSelf)
         {

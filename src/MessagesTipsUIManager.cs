@@ -484,8 +484,8 @@ public class MessagesTipsUIManager : MonoBehaviour
 
 	public static void	ShowBuildingUnlock(string buildingName, string buildingIcon)
 	{
-		// Building unlocks are dropped, not deferred, while on the main menu.
-		if(MainGameController.State == MainGameController.EState.MainMenu)
+		// Building unlocks are dropped, not deferred, while loading.
+		if(MainGameController.State == MainGameController.EState.Loading)
 		{
 			return; // we cant get the building info right now, lets not show any thing
 		}

@@ -103,7 +103,7 @@ public class MothershipUpgradeButton : NB_UIButton
         {
 
             //Display message
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.AlreadyBought);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.AlreadyBought, 0, Vector3.zero);
             return;
         }
 
@@ -112,14 +112,14 @@ public class MothershipUpgradeButton : NB_UIButton
         {
             //Display error
             MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah,
-                ShipUpgrades.GetPriceOfUpgrade(m_function) - CurrencyManager.Currency);
+                ShipUpgrades.GetPriceOfUpgrade(m_function) - CurrencyManager.Currency, Vector3.zero);
             return;
         }
 
         //Shipupgrade is locked
         if (m_upgradeInfo.requestUpgrade != ShipUpgrades.EUpgradeFunction.None && ShipUpgrades.UpgradeLevels[(int)m_upgradeInfo.requestUpgrade] <= 0)
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.Locked);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.Locked, 0, Vector3.zero);
             return;
         }
 

@@ -44,7 +44,7 @@ public class MusicItem : MusicSyncBase
 
 			// The stat is set only when toggling on actually reached the ON state on track index
 			// 2.
-			if (currentState == State.ON && MusicUIManager.TrackNum == 2) {
+			if (currentState == TrackState.ON && MusicUIManager.TrackNum == 2) {
 				StatisticManager.SetStat(StatisticManager.StatType.STAT_Remix_The_Third_Song, 1);
 				
 			}
@@ -61,7 +61,7 @@ public class MusicItem : MusicSyncBase
 		if (m_toggle == null) 
 		{
 			ToggleOn (MusicUIManager.leadTrackStartTime);
-			if (currentState == State.ON && MusicUIManager.TrackNum == 2
+			if (currentState == TrackState.ON && MusicUIManager.TrackNum == 2
 			    && StatisticManager.GetStat (StatisticManager.StatType.STAT_Remix_The_Third_Song) == 0) {
 				StatisticManager.SetStat (StatisticManager.StatType.STAT_Remix_The_Third_Song, 1);
 			}

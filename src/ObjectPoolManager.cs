@@ -125,7 +125,7 @@ public class ObjectPoolManager : MonoBehaviour
 		}
 
         // For loading screen
-		if(MainGameController.State == MainGameController.GameState.SELECTION)
+		if(MainGameController.State == MainGameController.EState.Loading)
 		{
 			// Adds 0.2 * 0.2 of the bar for clearing; the pool loop below adds the other 0.8 * 0.2
 			// spread over the new pools.
@@ -164,7 +164,7 @@ public class ObjectPoolManager : MonoBehaviour
 
 
             // For loading screen
-			if(MainGameController.State == MainGameController.GameState.SELECTION)
+			if(MainGameController.State == MainGameController.EState.Loading)
 			{
 				GenericUIManager.GetLoadingScreen().ChangeProgressBar(GenericUIManager.GetLoadingScreen().GetProgressBarValue()+0.8f/m_poolManager.m_solarSystemEnemyPools[_solarSystemIndex].Count*0.2f);
 			}

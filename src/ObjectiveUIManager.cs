@@ -339,7 +339,7 @@ public class ObjectiveUIManager : MonoBehaviour
 			Utility.Singleton<Advisor>.Instance.Hide(true);
 		}
 
-		if (MainGameController.State != MainGameController.EState.Initializing)
+		if (MainGameController.State != MainGameController.EState.Loading)
 		{
 			MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
 		}

@@ -479,11 +479,11 @@ public class PlanetUIManager : MonoBehaviour
             {
                 switch (SolarSystemManager.CurrentSolarSystemIndex)
                 {
-                    case 0: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredSol); break;
-                    case 1: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredGalene); break;
-                    case 2: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredCasin); break;
-                    case 3: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredVent); break;
-                    case 4: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredVoltimus); break;
+                    case 0: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredSol, 1); break;
+                    case 1: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredGalene, 1); break;
+                    case 2: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredCasin, 1); break;
+                    case 3: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredVent, 1); break;
+                    case 4: StatisticManager.SetStat(StatisticManager.StatType.STAT_FullyExploredVoltimus, 1); break;
                     default: break;
                 }
             }
@@ -542,7 +542,7 @@ public class PlanetUIManager : MonoBehaviour
 
     private void OnEnable()
     {
-        if (MainGameController.State != MainGameController.EState.TrackYourProgress)
+        if (MainGameController.State != MainGameController.EState.Loading)
         {
             MusicManager.TriggerMusic(MusicManager.EventType.UI_Planet);
         }
@@ -1086,7 +1086,7 @@ public class PlanetUIManager : MonoBehaviour
 
         if (!PlanetResource.extractorsUnlocked[index])
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.Locked);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.Locked, 0, Vector3.zero);
             return false;
         }
 
@@ -1118,7 +1118,7 @@ public class PlanetUIManager : MonoBehaviour
             // asynchronously.
             if (ParticleManager.PlayParticleOnObject(m_buildParticlePrefab.name, m_extractorsOnPlanet[index].particleLocator, m_extractorsOnPlanet[index].particleLocator.transform.up, Vector3.zero) == null)
             {
-                ParticleManager.PlayParticleOnObjectAsync(m_buildParticlePrefab.name, m_extractorsOnPlanet[index].particleLocator, m_extractorsOnPlanet[index].particleLocator.transform.up, Vector3.zero);
+                ParticleManager.PlayParticleOnObjectAsync(m_buildParticlePrefab.name, m_extractorsOnPlanet[index].particleLocator, m_extractorsOnPlanet[index].particleLocator.transform.up, Vector3.zero, null);
             }
             GenericUIManager.PostProcessingManager.DoScreenShake(0.2f, 3.0f, 0.3f);
             ShowExtractorDescription(index);
@@ -1141,8 +1141,8 @@ public class PlanetUIManager : MonoBehaviour
             StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfExtractorBuilt, m_buyXAmount);
             // This relies on the per-extractor stat enum values being in the same order as the
             // extractor indices.
-            StatisticManager.IncrementStat(StatisticManager.StatType.STAT_NumberOfExtractorBuiltWindfarm + index, m_buyXAmount);
-            StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfPlanetsWithWindfarmBuilt + index, numPlanetsWithCurrentExtractorBuilt);
+            StatisticManager.IncrementStat(StatisticManager.StatType.STAT_NumberOfExtractor0Built + index, m_buyXAmount);
+            StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfPlanetWithExtractor0 + index, numPlanetsWithCurrentExtractorBuilt);
             StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfPlanetWithAnyExtractor, numPlanetsHaveAnyBuildingBuilt);
             StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfFullyPollutedPlanets, numFullyPollutePlanet);
 
@@ -1166,7 +1166,7 @@ public class PlanetUIManager : MonoBehaviour
             }
             if (m_turboBuildingTimeList.Count >= 40)
             {
-                StatisticManager.SetStat(StatisticManager.StatType.STAT_Turbo_Builder);
+                StatisticManager.SetStat(StatisticManager.StatType.STAT_Turbo_Builder, 1);
             }
             // Despite its name, this flag only looks at the current planet.
             bool havAnyPlanetWithAllBuildingsOn = true;
@@ -1182,12 +1182,12 @@ public class PlanetUIManager : MonoBehaviour
 
             if (havAnyPlanetWithAllBuildingsOn)
             {
-                StatisticManager.SetStat(StatisticManager.StatType.STAT_Have_All_Buildings_On_A_Planet);
+                StatisticManager.SetStat(StatisticManager.StatType.STAT_Have_All_Buildings_On_A_Planet, 1);
             }
         }
         else
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah, price - CurrencyManager.Currency);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah, price - CurrencyManager.Currency, Vector3.zero);
             return false;
         }
 
@@ -1199,19 +1199,19 @@ public class PlanetUIManager : MonoBehaviour
     {
         if (m_currentPlanetResource.GetExtractor(extractorIndex) <= 0)
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.BuildingNotBuilt);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.BuildingNotBuilt, 0, Vector3.zero);
             return false;
         }
 
         if (m_currentPlanetResource.GetUpgrade(extractorIndex, upgradeIndex))
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.AlreadyBought);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.AlreadyBought, 0, Vector3.zero);
             return false;
         }
 
         if (CurrencyManager.Currency < ResourceDataFile.Data.extractors[extractorIndex].upgrades[upgradeIndex].cost)
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah, ResourceDataFile.Data.extractors[extractorIndex].upgrades[upgradeIndex].cost - CurrencyManager.Currency);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah, ResourceDataFile.Data.extractors[extractorIndex].upgrades[upgradeIndex].cost - CurrencyManager.Currency, Vector3.zero);
             return false;
         }
         
@@ -1219,7 +1219,7 @@ public class PlanetUIManager : MonoBehaviour
         {
             if (!m_currentPlanetResource.GetUpgrade(extractorIndex, ResourceDataFile.Data.extractors[extractorIndex].upgrades[upgradeIndex].requestUpgradeIndex))
             {
-                MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.Locked);
+                MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.Locked, 0, Vector3.zero);
                 return false;
             }
         }
@@ -1231,12 +1231,12 @@ public class PlanetUIManager : MonoBehaviour
 
         if (ParticleManager.PlayParticleOnObject(m_levelUpParticlePrefab.name, m_extractorsOnPlanet[extractorIndex].particleLocator, m_extractorsOnPlanet[extractorIndex].particleLocator.transform.up, Vector3.zero) == null)
         {
-            ParticleManager.PlayParticleOnObjectAsync(m_levelUpParticlePrefab.name, m_extractorsOnPlanet[extractorIndex].particleLocator, m_extractorsOnPlanet[extractorIndex].particleLocator.transform.up, Vector3.zero);
+            ParticleManager.PlayParticleOnObjectAsync(m_levelUpParticlePrefab.name, m_extractorsOnPlanet[extractorIndex].particleLocator, m_extractorsOnPlanet[extractorIndex].particleLocator.transform.up, Vector3.zero, null);
         }
         
 
         // Check Statistics
-        StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfPlanetUpgradeBuilt);
+        StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfPlanetUpgradeBuilt, 1);
 
         productionBonusLabel.text = Mathf.RoundToInt(CurrencyManager.GetProductionBoostInTotal() * 100 - 100).ToString() + "%";
 
@@ -1269,7 +1269,7 @@ public class PlanetUIManager : MonoBehaviour
 
             if (isAllBoughtonCurrentBuilding)
             {
-                StatisticManager.SetStat(StatisticManager.StatType.STAT_Fully_Upgrade_A_Building);
+                StatisticManager.SetStat(StatisticManager.StatType.STAT_Fully_Upgrade_A_Building, 1);
             }
         }
 
@@ -1298,7 +1298,7 @@ public class PlanetUIManager : MonoBehaviour
     {
         if (m_currentPlanetResource.IsTransporterBought)
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.AlreadyBought);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.AlreadyBought, 0, Vector3.zero);
 
             return false;
         }
@@ -1320,7 +1320,7 @@ public class PlanetUIManager : MonoBehaviour
         }
         else
         {
-            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah, cost - CurrencyManager.Currency);
+            MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah, cost - CurrencyManager.Currency, Vector3.zero);
         }
         
         m_transporterButton.UpdateButtonState(m_currentPlanetResource.IsTransporterOn);

@@ -187,7 +187,7 @@ public class PlayerShip : MonoBehaviour
             }
             else if(!m_alive && !IsPod)
             {
-                Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.PlayerEscapePod);
+                AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.PlayerEscapePod);
                 Singleton<Advisor>.Instance.QueueDialog(s);
 
                 // This must be restored before IsPod changes, because the pod is still a live
@@ -207,7 +207,7 @@ public class PlayerShip : MonoBehaviour
                 // this class.
                 if(ParticleManager.PlayParticleOnObject(m_instance.m_playerEscapePodParticle.name,m_instance.gameObject,m_instance.m_playerEscapePodParticle.transform.up,Vector3.zero) == null)
                 {
-                    ParticleManager.PlayParticleOnObjectAsync(m_instance.m_playerEscapePodParticle.name,m_instance.gameObject,m_instance.m_playerEscapePodParticle.transform.up,Vector3.zero);
+                    ParticleManager.PlayParticleOnObjectAsync(m_instance.m_playerEscapePodParticle.name,m_instance.gameObject,m_instance.m_playerEscapePodParticle.transform.up,Vector3.zero,null);
                 }
 
                 Transform managerParticleObj = ParticleManager.PlayParticleOnObject(m_instance.m_managerEjectParticle.name,m_instance.gameObject,m_instance.m_managerEjectParticle.transform.up,Vector3.zero);
@@ -419,7 +419,7 @@ public class PlayerShip : MonoBehaviour
 
         if(ParticleManager.PlayParticleOnObject(m_instance.m_playerDeathParticle.name,this.gameObject,m_instance.m_playerDeathParticle.transform.up,Vector3.zero) == null)
         {
-            ParticleManager.PlayParticleOnObjectAsync(m_instance.m_playerDeathParticle.name,gameObject,m_instance.m_playerDeathParticle.transform.up,Vector3.zero);
+            ParticleManager.PlayParticleOnObjectAsync(m_instance.m_playerDeathParticle.name,gameObject,m_instance.m_playerDeathParticle.transform.up,Vector3.zero,null);
         }
 
         yield return new WaitForSeconds(m_deathDelay);
@@ -566,7 +566,7 @@ public class PlayerShip : MonoBehaviour
         if(ScoutSpawnerController.currentSpawner != null)
             ScoutSpawnerController.currentSpawner.enabled = false;
 
-        Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.PlayerRespawn);
+        AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.PlayerRespawn);
         Singleton<Advisor>.Instance.QueueDialog(s);
     }
 
@@ -708,7 +708,7 @@ public class PlayerShip : MonoBehaviour
 
                                 if(ParticleManager.PlayParticleOnObject(m_explosiveBoostParticle.name,this.gameObject,transform.up,Vector3.zero) == null)
                                 {
-                                    ParticleManager.PlayParticleOnObjectAsync(m_explosiveBoostParticle.name,this.gameObject,transform.up,Vector3.zero);
+                                    ParticleManager.PlayParticleOnObjectAsync(m_explosiveBoostParticle.name,this.gameObject,transform.up,Vector3.zero,null);
                                 }
 
                                 MainGameController.DamageSurroundingEnemies(ShipUpgrades.ShipCurrentSettings.explosiveBoostRadius,boostExplosiveDamage,new EnemyAI.EnemyType[]{EnemyAI.EnemyType.Boss,EnemyAI.EnemyType.Normal,EnemyAI.EnemyType.Environment,EnemyAI.EnemyType.PlanetShield});
@@ -834,7 +834,7 @@ public class PlayerShip : MonoBehaviour
             // time is kept. At 0.2 with 100 health and 50 shield, each tick deals 30.
             if(m_outsideEdgeTimer > 1)
             {
-                MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.SolarSystemEdgeAlert);
+                MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.SolarSystemEdgeAlert, 0, Vector3.zero);
 
                 Health.DamageInfo damageInfo = new Health.DamageInfo();
                 damageInfo.damageSource = Health.EDamageSource.OuterSpace;
@@ -917,7 +917,7 @@ public class PlayerShip : MonoBehaviour
 
                     if(Singleton<Advisor>.Instance.CanDisplayTutorial)
                     {
-                        Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterPlanet);
+                        AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterPlanet);
                         Singleton<Advisor>.Instance.QueueDialog(s);
                     }
 
@@ -941,7 +941,7 @@ public class PlayerShip : MonoBehaviour
 
                     if(Singleton<Advisor>.Instance.CanDisplayTutorial)
                     {
-                        Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterMotherBase);
+                        AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterMotherBase);
                         Singleton<Advisor>.Instance.QueueDialog(s);
                     }
 
@@ -964,7 +964,7 @@ public class PlayerShip : MonoBehaviour
 
                     if(Singleton<Advisor>.Instance.CanDisplayTutorial)
                     {
-                        Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterWormhole);
+                        AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterWormhole);
                         Singleton<Advisor>.Instance.QueueDialog(s);
                     }
 
@@ -1019,7 +1019,7 @@ public class PlayerShip : MonoBehaviour
 
                 if(Singleton<Advisor>.Instance.CanDisplayTutorial)
                 {
-                    Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterPlanet);
+                    AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterPlanet);
                     Singleton<Advisor>.Instance.QueueDialog(s);
                 }
 
@@ -1042,7 +1042,7 @@ public class PlayerShip : MonoBehaviour
 
                 if(Singleton<Advisor>.Instance.CanDisplayTutorial)
                 {
-                    Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterMotherBase);
+                    AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterMotherBase);
                     Singleton<Advisor>.Instance.QueueDialog(s);
                 }
 
@@ -1064,7 +1064,7 @@ public class PlayerShip : MonoBehaviour
 
                 if(Singleton<Advisor>.Instance.CanDisplayTutorial)
                 {
-                    Advisor.AdvisorMessage s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterWormhole);
+                    AdvisorTutorialDialog s = AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.EnterWormhole);
                     Singleton<Advisor>.Instance.QueueDialog(s);
                 }
 

@@ -229,7 +229,7 @@ public class PlayerShipMovement : MonoBehaviour
 			{
 				m_prevMousePos = Input.mousePosition;
 			}
-			if(ShipUpgrades.UpgradeLevels[(int)ShipUpgrades.UpgradeType.TargettingAssist] > 0 && m_input.GetButtonDown(NBInputManager.EButton.FaceButtonLeft))
+			if(ShipUpgrades.UpgradeLevels[(int)ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist] > 0 && m_input.GetButtonDown(NBInputManager.EButton.FaceButtonLeft))
 			{
 				PlayerShip.movement.isTargetAssistOn =!PlayerShip.movement.isTargetAssistOn;
 				GenericUIManager.ToggleTargetAssistUI(PlayerShip.movement.isTargetAssistOn);
@@ -248,7 +248,7 @@ public class PlayerShipMovement : MonoBehaviour
 				float minAngle = 360.0f;
 				int minAngleEnemyIdx = -1;
 
-				if (ShipUpgrades.UpgradeLevels[(int)ShipUpgrades.UpgradeType.TargettingAssist] > 0 && m_isTargetAssistOn)
+				if (ShipUpgrades.UpgradeLevels[(int)ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist] > 0 && m_isTargetAssistOn)
 				{
                     // A direct hit on an enemy inside the radius skips assist, so aim is only
                     // redirected when it would miss.

@@ -124,7 +124,7 @@ public class RacingController : MonoBehaviour
 			{
 				// Courses spawn only when the VelocitySensor radar upgrade is owned; the countdown
 				// restarts either way.
-				if (RadarManager.RadarUpgrades[(int)UpgradeDataFile.EUpgradeType.VelocitySensor] > 0)
+				if (RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.IndicatorToRacingGates] > 0)
 				{
 					Spawn();
 				}
@@ -141,7 +141,7 @@ public class RacingController : MonoBehaviour
 		// Fail to finish
 		if (raceLeftTime <= 0)
 		{
-			RewardScreenUIManager.Show(Localization.Get(m_instance.m_gameOverLoc), new RewardScreenUIManager.RewardStruct[]{});
+			RewardScreenUIManager.Show(Localization.Get(m_instance.m_gameOverLoc), new RewardScreenUIManager.RewardStruct[]{}, 0, 0);
 		}
 		// Reach the end
 		else
@@ -159,7 +159,7 @@ public class RacingController : MonoBehaviour
 							LevelDataFile.GetTargetLevelData(ExperienceManager.CurrentLevel).enemyAwardAddedMultiplier;
 			RewardScreenUIManager.Show(Localization.Get(m_instance.m_gameCompleteLoc), rewardStats, reward, m_rewardMoolahMultiplier * raceLeftTime);
 
-			StatisticManager.IncrementStat(StatisticManager.StatType.STAT_RaceCompleted);
+			StatisticManager.IncrementStat(StatisticManager.StatType.STAT_RaceCompleted, 1);
 		}
 		Reset();
 	}
@@ -197,10 +197,10 @@ public class RacingController : MonoBehaviour
 	{
 		m_instance.m_durationTimer = m_instance.m_availableDuration;
 
-		// The controller is moved under the menu canvas root, where its time label needs to sit.
-		if (m_instance.transform.parent != GenericUIManager.MenuRoots[(int)GenericUIManager.MenuRootObject.MenuCanvas].root.transform)
+		// The controller is moved under the gameplay menu root, where its time label needs to sit.
+		if (m_instance.transform.parent != GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root.transform)
 		{
-			m_instance.transform.SetParent(GenericUIManager.MenuRoots[(int)GenericUIManager.MenuRootObject.MenuCanvas].root.transform);
+			m_instance.transform.SetParent(GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root.transform);
 		}
 
 		// Random.Range is called with ints here, so the max is exclusive: with min 5 and max 8 a

@@ -146,7 +146,7 @@ public class SettingsMenuUIManager : MonoBehaviour
 		}
 		// The cloud sync UI is created once under the settings menu root and kept hidden until
 		// CloudSave or CloudLoad shows it.
-		GameObject m_cloudSyncUIInstance = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)GenericUIManager.EMenu.SETTINGS].root, m_cloudSyncUIPrefab);
+		GameObject m_cloudSyncUIInstance = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.Pause].root, m_cloudSyncUIPrefab);
 		m_cloudSyncUIManager = m_cloudSyncUIInstance.GetComponent<CloudSyncUIManager>();
 		m_cloudSyncUIInstance.SetActive(false);
 
@@ -168,7 +168,7 @@ public class SettingsMenuUIManager : MonoBehaviour
 
 	void OnEnable()
 	{
-		if (MainGameController.State != MainGameController.EState.Menu)
+		if (MainGameController.State != MainGameController.EState.Loading)
 		{
 			MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
 		}

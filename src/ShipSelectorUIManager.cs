@@ -55,7 +55,7 @@ public class ShipSelectorUIManager : MonoBehaviour
             m_shipVisualButtons[i].UpdateButton(i == m_currentSelectedIndex, i == PlayerShipVisual.VisualIndex);
         }
         
-        if (MainGameController.State != MainGameController.EGameState.Booting)
+        if (MainGameController.State != MainGameController.EState.Loading)
             MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
 
     }

@@ -164,7 +164,7 @@ public class ShipTransitionManager : MonoBehaviour
 
 	System.Collections.IEnumerator playTransition(ShipTransitionScreen transitionScreen,OnFinishDelegate callback)
 	{
-		if (MainGameController.State == MainGameController.EState.FrontEnd || MainGameController.State == MainGameController.EState.Setup)
+		if (MainGameController.State == MainGameController.EState.FrontEnd || MainGameController.State == MainGameController.EState.Loading)
 		{
 			if (callback != null)
 			{

@@ -46,7 +46,7 @@ public class ShipUpgradeUIManager : MonoBehaviour
         // Focus is cleared so Update picks the first upgrade button.
         UICamera.selectedObject = null;
 
-        if (MainGameController.State != MainGameController.EGameState.Booting)
+        if (MainGameController.State != MainGameController.EState.Loading)
             MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
     }
 

@@ -437,8 +437,8 @@ public class SolarSystemGenerator : MonoBehaviour
             // The label is drawn on this planet's orbit, at the point along the player's direction
             // from the center.
             Vector3 diff = playerDir * m_elements[i].distanceToSun;
-            Vector3 screenpos = PlayerCamera.GetCamera().WorldToScreenPoint(diff);
-            Vector3 worldPos = GenericUIManager.UICamera.ScreenToWorldPoint(screenpos);
+            screenpos = PlayerCamera.GetCamera().WorldToScreenPoint(diff);
+            worldPos = GenericUIManager.UICamera.ScreenToWorldPoint(screenpos);
             worldPos.z = 0.0f;
             m_elements[i].label.transform.position = worldPos;
 

@@ -244,10 +244,10 @@ public class SolarSystemMapUIManager : MonoBehaviour {
             m_untrackLabel.SetActive(false);
         }
 
-        // Tracking is only allowed with the FUNCTION3 radar upgrade, on a planet rather than the
+        // Tracking is only allowed with the IndicatorToPlanet radar upgrade, on a planet rather than the
         // summary, and only in the system the ship is in. The radar indexes planets of the current
         // system only.
-        if (RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.FUNCTION3] > 0f && m_currentPlanetIndex != -1 && m_currentSolarsystemIndex == SolarSystemManager.CurrentSolarSystemIndex && input.GetButtonDown(NBInputManager.EButton.FaceButtonDown))
+        if (RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.IndicatorToPlanet] > 0f && m_currentPlanetIndex != -1 && m_currentSolarsystemIndex == SolarSystemManager.CurrentSolarSystemIndex && input.GetButtonDown(NBInputManager.EButton.FaceButtonDown))
         {
             if (RadarManager.TrackedPlanetIndex == m_currentPlanetIndex)
             {
@@ -454,7 +454,7 @@ public class SolarSystemMapUIManager : MonoBehaviour {
 
         // The track hint appears only when tracking is possible here (same conditions as in
         // Update).
-        m_planetTrackRoot.SetActive(RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.FUNCTION3] > 0f && m_currentSolarsystemIndex == SolarSystemManager.CurrentSolarSystemIndex);
+        m_planetTrackRoot.SetActive(RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.IndicatorToPlanet] > 0f && m_currentSolarsystemIndex == SolarSystemManager.CurrentSolarSystemIndex);
     }
 
 	void OnEnable()
@@ -477,7 +477,7 @@ public class SolarSystemMapUIManager : MonoBehaviour {
         // Syncs with the radar so that the next track or untrack clears the right item's icon.
         m_prevTrackedPlanetIndex = RadarManager.TrackedPlanetIndex;
 
-        if (MainGameController.State != MainGameController.EState.COUNTINGDOWN)
+        if (MainGameController.State != MainGameController.EState.Loading)
         {
             MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
         }

@@ -156,9 +156,9 @@ public class SolarSystemMap_PlanetItem : NB_UIButton {
             Vector3 trackedPlanetPos = SolarSystemManager.CurrentSolarSystem.GetAllPlanetResources()[Index].transform.position;
             float distance = (trackedPlanetPos - PlayerShip.GetTransform().position).magnitude;
 
-            // With the FUNCTION4 upgrade the label shows the distance to one decimal, for example
+            // With the DistanceToPlanet upgrade the label shows the distance to one decimal, for example
             // "12.3". Otherwise it shows a generic tracked label.
-            m_trackedDistLabel.text = RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.FUNCTION4] > 0f ? distance.ToString("0.0") : Localization.Get("_SSUI_TRACKED");
+            m_trackedDistLabel.text = RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.DistanceToPlanet] > 0f ? distance.ToString("0.0") : Localization.Get("_SSUI_TRACKED");
         }
         
     }

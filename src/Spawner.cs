@@ -67,8 +67,8 @@ public abstract class Spawner : MonoBehaviour
             // For enemies which has attack behaviour
             if (enemy.attackBehaviours.Length > 0)
             {
-                // For enemy which not EMovementBehaviour.ESelfFaceMode.IgnoreFacing
-                if (enemy.Attack.movementBehaviour.faceMode != EMovementBehaviour.ESelfFaceMode.IgnoreFacing)
+                // For enemy which not EnemyCommon.FaceMode.DontTurn
+                if (enemy.Attack.movementBehaviour.faceMode != EnemyCommon.FaceMode.DontTurn)
                 {
                     enemy.transform.rotation = Quaternion.LookRotation(Vector3.forward,
                                                                 (PlayerShip.GetTransform().position - spawnPos).normalized);
@@ -127,8 +127,8 @@ public abstract class Spawner : MonoBehaviour
                                                     // For enemies which has attack behaviour
                                                     if (enemy.attackBehaviours.Length > 0)
                                                     {
-                                                        // For enemy which not EMovementBehaviour.ESelfFaceMode.IgnoreFacing
-                                                        if (enemy.Attack.movementBehaviour.faceMode != EMovementBehaviour.ESelfFaceMode.IgnoreFacing)
+                                                        // For enemy which not EnemyCommon.FaceMode.DontTurn
+                                                        if (enemy.Attack.movementBehaviour.faceMode != EnemyCommon.FaceMode.DontTurn)
                                                         {
                                                             enemy.transform.rotation = Quaternion.LookRotation(Vector3.forward,
                                                                                                         (PlayerShip.GetTransform().position - pos).normalized);

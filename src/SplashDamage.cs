@@ -96,7 +96,7 @@ public class SplashDamage : MonoBehaviour
 	void OnEnable()
 	{
 		// Instances enabled before initialization skip the reset and target snapshot.
-		if(MainGameController.State == MainGameController.GameState.NotInitialized)
+		if(MainGameController.State == MainGameController.EState.Loading)
 		{
 			return;
 		}
@@ -140,7 +140,7 @@ public class SplashDamage : MonoBehaviour
 
                 float dam = damage;
 		        // Each weapon level above 1 adds 1 damage: base 5 at level 3 gives 7.
-		        dam += (((PlayerShip)(PlayerShip.weaponFirer)).GetWeaponById(m_linkedWeaponID).getWeaponLevel() - 1) * weaponUpgradeAddedDamage;
+		        dam += (PlayerShip.weaponFirer.GetWeaponById(m_linkedWeaponID).getWeaponLevel() - 1) * weaponUpgradeAddedDamage;
                 dam = WeaponManager.GetDamageBasedOnWeaponSensitivity(dam,m_linkedWeaponID,targets[i].EnemyID);
                 // Continuous damage is per second, scaled by frame time.
                 dam *= continuous ? Time.deltaTime : 1;
@@ -159,7 +159,7 @@ public class SplashDamage : MonoBehaviour
 			{
 				if (targets[i].type != EnemyAI.EnemyType.Boss && targets[i].type != EnemyAI.EnemyType.PlanetShield)
 				{
-					targets[i].Stun();
+					targets[i].Stun(float.MaxValue, null);
 					targets[i].ResetScreenSpacePattern();
 				}
 

@@ -357,11 +357,11 @@ public class StatisticManager : MonoBehaviour {
 			// 25 reports -5.
 			double change = _newValue - m_instance.m_statCount[(int)_stat];
 			m_instance.m_statCount[(int)_stat] = _newValue;
-			// The unlock check runs even during INIT, while objective updates are held back until
+			// The unlock check runs even during Loading, while objective updates are held back until
 			// a later state.
 			PlanetResource.CheckUnlockOfExtract(_stat);
 			// disable during the early setup period
-			if(MainGameController.State != MainGameController.GameStates.INIT)
+			if(MainGameController.State != MainGameController.EState.Loading)
 			{
 				ObjectiveManager.UpdateStatistic(_stat, change);
 			}

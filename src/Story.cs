@@ -326,7 +326,7 @@ public class Story : Singleton<Story>
         {
             return;
         }
-        if (MainGameController.State == MainGameController.EState.None)
+        if (MainGameController.State == MainGameController.EState.Max)
         {
             return;
         }

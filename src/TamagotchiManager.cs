@@ -484,7 +484,7 @@ public class TamagotchiManager : MonoBehaviour
             {
                 // Leaving the minigame needs both this screen's latch and the minigame's own, and
                 // only while it waits for the return press.
-                if(m_minigameRoot.State == TamagotchiMinigameBase.EState.WaitingForFaceButtonPressToReturn
+                if(m_minigameRoot.State == TamagotchiMinigameBase.EState.FrontEnd
                     && m_minigameRoot.IsPressAvailable && IsPressAvailable
                     && NBInputManager.GetButtonDown(NBInputManager.EButton.FaceButtonRight, NBInputManager.EInputPriority.P99_Highest))
                 {

@@ -188,7 +188,7 @@ public class Weapon{
                     {
 						bulletPosition += angle * WeaponManager.GetDefaultValueOfProjectile(data.projectilePrefab).bullet.shotTranslateX * xDirection;
 					}
-                    if (WeaponManager.GetDefaultValueOfProjectile(data.projectilePrefab).bullet.bulletsPerShot > 1 && WeaponManager.GetDefaultValueOfProjectile(data.projectilePrefab).bullet.bulletTranslateType == WeaponData.BulletTranslateType.Progressive)
+                    if (WeaponManager.GetDefaultValueOfProjectile(data.projectilePrefab).bullet.bulletsPerShot > 1 && WeaponManager.GetDefaultValueOfProjectile(data.projectilePrefab).bullet.bulletTranslateType == Projectile.Bullet.EBulletTranslateType.Evenly)
                     {
 						bulletPosition += angle * WeaponManager.GetDefaultValueOfProjectile(data.projectilePrefab).bullet.bulletTranslateX * xDirection;
 					} else {

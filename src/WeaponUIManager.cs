@@ -167,7 +167,7 @@ public class WeaponUIManager : MonoBehaviour {
         m_previewTimer += Time.deltaTime;
         // Fires for m_previewDuration seconds after each reset, and never while the game state is
         // the default value.
-        if (m_previewTimer < m_previewDuration && MainGameController.State != default(MainGameController.EMainGameState))
+        if (m_previewTimer < m_previewDuration && MainGameController.State != default(MainGameController.EState))
         {
             m_previewWeaponFirer.shoot(4);
             m_isPreviewFiring = true;
@@ -352,7 +352,7 @@ public class WeaponUIManager : MonoBehaviour {
 
         if (CurrencyManager.Currency < amount)
         {
-			MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah,amount - CurrencyManager.Currency);
+			MessagesTipsUIManager.ShowMessage(MessagesTipsUIManager.EMessageType.InsufficientMoolah,amount - CurrencyManager.Currency, Vector3.zero);
             return false;
         }
 
@@ -368,7 +368,7 @@ public class WeaponUIManager : MonoBehaviour {
 
         UpdateCombinedWeaponUI();
 
-        StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfWeaponUpgrade);
+        StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfWeaponUpgrade, 1);
 
         //check if all weapon have at least 1 upgrade
         bool leveledUpAll = true;
@@ -447,7 +447,7 @@ public class WeaponUIManager : MonoBehaviour {
 
         m_previewTimer = 0f;
 
-        if (MainGameController.State != default(MainGameController.EMainGameState))
+        if (MainGameController.State != default(MainGameController.EState))
         {
             MusicManager.TriggerMusic(MusicManager.EventType.UI_Generic);
         }
