@@ -86,7 +86,7 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		internal Component AddComponent(Type type)
+		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent l_require in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{

@@ -1,0 +1,121 @@
+// The start: does Unity's part for the game's scripts. Builds the first scene in code, runs the
+// player loop and plays the game on commands read from standard input (see README.md).
+using System;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            // Setting: where the save file goes (--data DIR, or GAME_DATA_PATH, or ./PersistentData).
+            string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--data")
+                {
+                    dataPath = args[i + 1];
+                }
+            }
+            if (!string.IsNullOrEmpty(dataPath))
+            {
+                Application.persistentDataPath = Path.GetFullPath(dataPath);
+            }
+
+            Scene.Build();
+            EngineLoop.Step();
+
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                Run(line.Trim());
+            }
+            return 0;
+        }
+
+        /// <summary>Runs one command: wait, press, hold, release, click, select, show.</summary>
+        public static void Run(string line)
+        {
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                return;
+            }
+            string[] parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            Console.WriteLine("> " + line);
+            switch (parts[0])
+            {
+                case "wait":
+                    EngineLoop.RunFrames(int.Parse(arg));
+                    break;
+                case "press":
+                    SetKey(arg, true);
+                    EngineLoop.Step();
+                    SetKey(arg, false);
+                    EngineLoop.Step();
+                    break;
+                case "hold":
+                    SetKey(arg, true);
+                    break;
+                case "release":
+                    SetKey(arg, false);
+                    break;
+                case "click":
+                    UICamera.HostClick(FindOrSay(arg));
+                    EngineLoop.Step();
+                    break;
+                case "select":
+                    UICamera.HostSelect(FindOrSay(arg));
+                    EngineLoop.Step();
+                    break;
+                case "show":
+                    Show(arg);
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + parts[0]);
+                    break;
+            }
+        }
+
+        static void SetKey(string name, bool down)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(name, out key))
+            {
+                Console.WriteLine("unknown key: " + name);
+                return;
+            }
+            Input.SetKey(key, down);
+        }
+
+        static GameObject FindOrSay(string path)
+        {
+            GameObject go = EngineLoop.Find(path, true);
+            if (go == null)
+            {
+                Console.WriteLine("not found: " + path);
+            }
+            return go;
+        }
+
+        /// <summary>Prints whether the object is active and the text of every label under it.</summary>
+        static void Show(string path)
+        {
+            GameObject go = FindOrSay(path);
+            if (go == null)
+            {
+                return;
+            }
+            StringBuilder sb = new StringBuilder();
+            sb.Append(path).Append(": ").Append(go.activeInHierarchy ? "active" : "inactive");
+            foreach (UILabel label in go.GetComponentsInChildren<UILabel>(true))
+            {
+                sb.Append("\n  ").Append(label.name).Append(" = \"").Append(label.text).Append('"');
+            }
+            Console.WriteLine(sb.ToString());
+        }
+    }
+}
