@@ -26,6 +26,8 @@ namespace Host
             BuildVideo(game);
             AddScripts(game, BootManagers);
             BuildMusic(game.GetComponentInChildren<MusicManager>(true));
+            BuildNames(game.GetComponentInChildren<RandomNameGeneratorManager>(true));
+            BuildPlayer(game);
 
             GameObject ui = BuildUI();
 
@@ -69,6 +71,37 @@ namespace Host
                 }
             }
             Set(music, "musicTracks", tracks);
+        }
+
+        /// <summary>The name lists, text assets in Assets/Resources/NameLists named as the fields.</summary>
+        static void BuildNames(RandomNameGeneratorManager names)
+        {
+            foreach (string list in new[] { "planet_firstNames", "planet_middleNames", "planet_lastNames",
+                "solarsystem_firstNames", "solarsystem_middleNames", "solarsystem_lastNames" })
+            {
+                Set(names, list + "Text", Resources.Load<TextAsset>("NameLists/" + list));
+            }
+        }
+
+        /// <summary>The player's ship and the camera that follows it.</summary>
+        static void BuildPlayer(GameObject parent)
+        {
+            GameObject ship = Child(parent, "PlayerShip");
+            ship.tag = "Player";
+            ship.layer = LayerMask.NameToLayer("Player");
+            Add<Rigidbody2D>(ship);
+            Add<CircleCollider2D>(ship).radius = 0.5f;
+            Add<NBInput>(ship);
+            Add<Health>(ship);
+            Add<PlayerShipMovement>(ship);
+            Add<WeaponFirer>(ship).weapons = new Weapon[5];
+            Add<WeaponInfo>(ship);
+            Add<PlayerShip>(ship);
+
+            GameObject camera = Child(parent, "PlayerCamera");
+            camera.tag = "MainCamera";
+            Add<Camera>(camera).orthographicSize = 10f;
+            Set(Add<PlayerCamera>(camera), "m_tweenOrthoSize", Add<TweenOrthoSize>(camera));
         }
 
         /// <summary>Solar systems in the galaxy.</summary>
@@ -130,6 +163,13 @@ namespace Host
         {
             GameObject root = Root("Gameplay");
             AddScripts(root, GameplayManagers);
+            SolarSystemGenerator[] systems = new SolarSystemGenerator[SolarSystems];
+            for (int i = 0; i < systems.Length; i++)
+            {
+                systems[i] = Add<SolarSystemGenerator>(Child(root, "SolarSystem" + (i + 1)));
+                Set(systems[i], "m_solarSystemColors", new[] { new Color(0.05f, 0.05f, 0.15f) });
+            }
+            Set(root.GetComponentInChildren<SolarSystemManager>(true), "m_fixedSolarSystems", systems);
             Activate(root);
         }
         #endregion
