@@ -16,6 +16,7 @@ namespace Host
         public static void Build()
         {
             SceneManager.RegisterScene("Gameplay", BuildGameplay);
+            BuildProjectiles();
 
             GameObject game = Root("GameController");
             Set(Get(Add<GameController>(game), "m_initList"), "particleManagerPrefab", Prefab<ParticleManager>("ParticleManager"));
@@ -102,6 +103,20 @@ namespace Host
             camera.tag = "MainCamera";
             Add<Camera>(camera).orthographicSize = 10f;
             Set(Add<PlayerCamera>(camera), "m_tweenOrthoSize", Add<TweenOrthoSize>(camera));
+        }
+
+        /// <summary>The projectile prefabs Weapon loads from Resources/Bullets by the data's names.</summary>
+        static void BuildProjectiles()
+        {
+            foreach (string name in new[] { "Bullet", "Laser", "Missile" })
+            {
+                Projectile projectile = Prefab<Projectile>(name);
+                if (name == "Laser")
+                {
+                    projectile.projectileType = Projectile.ProjectileType.Laser;
+                }
+                Resources.Register("Bullets/" + name, projectile.gameObject);
+            }
         }
 
         /// <summary>Solar systems in the galaxy.</summary>
