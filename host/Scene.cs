@@ -19,7 +19,9 @@ namespace Host
             BuildProjectiles();
 
             GameObject game = Root("GameController");
-            Set(Get(Add<GameController>(game), "m_initList"), "particleManagerPrefab", Prefab<ParticleManager>("ParticleManager"));
+            ParticleManager particles = Prefab<ParticleManager>("ParticleManager");
+            particles.solarSystemParticleRoot = SolarSystemRoots(particles.gameObject, "Particles");
+            Set(Get(Add<GameController>(game), "m_initList"), "particleManagerPrefab", particles);
             Add<MainGameController>(game);
             Set(Add<GameLoaderManager>(game), "m_scenesToLoad", new List<string>(AdditiveScenes));
             Add<SaveDataManager>(Child(game, "SaveDataManager"));
@@ -126,6 +128,7 @@ namespace Host
         {
             GameObject root = Root("UI Root");
             GenericUIManager ui = Add<GenericUIManager>(root);
+            Add<CheatMenu>(root);
             Camera camera = Add<Camera>(Child(root, "UICamera"));
             Add<UICamera>(camera.gameObject);
             Set(ui, "m_UICamera", camera);
@@ -139,6 +142,8 @@ namespace Host
             Set(ui, "menuRoots", roots);
 
             Set(ui, "m_titleScreen", Add<TitleScreen>(Child(roots[(int)MainGameController.EState.FrontEnd].root, "TitleScreen")));
+            AddScripts(roots[(int)MainGameController.EState.GamePlay].root, HudScripts);
+            AddScripts(root, MessageScripts);
 
             Set(ui, "planetUIPrefab", Prefab<PlanetUIManager>("PlanetUI").gameObject);
             Set(ui, "mothershipUIPrefab", Prefab<MultiUI>("MothershipUI").gameObject);
@@ -151,13 +156,19 @@ namespace Host
             Set(ui, "m_storyPrefab", Prefab<Story>("Story").gameObject);
             return root;
         }
+
+        /// <summary>The HUD's parts, under the GamePlay menu root.</summary>
+        static readonly string[] HudScripts = { "HealthUIManager", "RacingController" };
+
+        /// <summary>The pop-ups shown over any menu, under the UI root itself.</summary>
+        static readonly string[] MessageScripts = { "MessagesTipsUIManager", "RewardScreenUIManager" };
         #endregion
 
         #region Additive scenes
         /// <summary>The game's managers, each on its own object under the game controller.</summary>
         static readonly string[] BootManagers =
         {
-            "StatisticManager", "CurrencyManager", "ExperienceManager", "ExecutiveManager", "BusinessmanManager",
+            "StatisticManager", "CurrencyManager", "ExperienceManager", "ExecutiveManager", "BusinessmanManager", "LayerMasks",
             "ComboManager", "MusicManager", "RandomNameGeneratorManager", "RangedCullingManager", "SalvageManager",
             "WeaponManager", "RadarManager", "ShipUpgrades", "StoreInfoManager", "DroneController",
             "ShipTransitionManager", "LocalizationLanguage",
@@ -178,14 +189,78 @@ namespace Host
         {
             GameObject root = Root("Gameplay");
             AddScripts(root, GameplayManagers);
+            ObjectPoolManager pools = root.GetComponentInChildren<ObjectPoolManager>(true);
+            pools.solarSystemEnemiesRoot = SolarSystemRoots(pools.gameObject, "Enemies");
             SolarSystemGenerator[] systems = new SolarSystemGenerator[SolarSystems];
             for (int i = 0; i < systems.Length; i++)
             {
-                systems[i] = Add<SolarSystemGenerator>(Child(root, "SolarSystem" + (i + 1)));
-                Set(systems[i], "m_solarSystemColors", new[] { new Color(0.05f, 0.05f, 0.15f) });
+                systems[i] = BuildSolarSystem(Child(root, "SolarSystem" + (i + 1)));
             }
             Set(root.GetComponentInChildren<SolarSystemManager>(true), "m_fixedSolarSystems", systems);
+            ScoutSpawnerController.solarSystemScoutEvent[] scouts = new ScoutSpawnerController.solarSystemScoutEvent[SolarSystems];
+            for (int i = 0; i < scouts.Length; i++)
+            {
+                scouts[i] = new ScoutSpawnerController.solarSystemScoutEvent();
+                scouts[i].eventSpawners = new[] { Prefab<EventSpawner>("ScoutEvent" + (i + 1)) };
+            }
+            Set(Add<ScoutSpawnerController>(Child(root, "ScoutSpawnerController")), "m_solarSystemEventSpawnerPrefabs", scouts);
             Activate(root);
+        }
+
+        /// <summary>A solar system: sun, mothership, wormhole, boss spawner and its prefabs (planets, labels).</summary>
+        static SolarSystemGenerator BuildSolarSystem(GameObject go)
+        {
+            SolarSystemGenerator system = Add<SolarSystemGenerator>(go);
+            Set(system, "m_solarSystemColors", new[] { new Color(0.05f, 0.05f, 0.15f) });
+            Set(system, "labelPrefab", LabelPrefab("OrbitLabel"));
+            Set(system, "m_motherbaseLabelPrefab", LabelPrefab("MotherbaseLabel"));
+            Set(system, "m_planetPrefab", PlanetPrefab());
+            Set(Add<BossSpawner>(Child(go, "BossSpawner")), "m_triggeredStoryIndex", 1);
+            Set(system, "bossSpawner", go.GetComponentInChildren<BossSpawner>(true));
+            return system;
+        }
+
+        /// <summary>A planet: its look, name, resource and extractors.</summary>
+        static GameObject PlanetPrefab()
+        {
+            GameObject planet = new GameObject("Planet");
+            EngineLoop.MakePrefab(planet);
+            Add<MeshRenderer>(planet).sharedMaterial = new Material((Shader)null);
+            Renderer atmosphere = Add<MeshRenderer>(Child(planet, "Atmosphere"));
+            atmosphere.sharedMaterial = new Material((Shader)null);
+            Add<CircleCollider2D>(planet).radius = 1f;
+            RandomizePlanet look = Add<RandomizePlanet>(planet);
+            RandomNameGenerator name = Add<RandomNameGenerator>(planet);
+            name.IsRandomise = true;
+            Set(look, "nameGenerator", name);
+            Set(look, "atmosphereRender", atmosphere);
+            Set(look, "nameLabelPrefab", LabelPrefab("PlanetLabel"));
+            foreach (string colors in new[] { "surfaceColorArray", "continentColorArray", "cloudColorArray" })
+            {
+                Set(look, colors, new[] { Color.white });
+            }
+            Set(look, "minSize", 1f);
+            Set(look, "maxSize", 3f);
+            Add<PlanetResource>(planet);
+            SceneFiller.Fill(planet);
+            return planet;
+        }
+
+        /// <summary>One folder object per solar system under parent, for its own pools.</summary>
+        static GameObject[] SolarSystemRoots(GameObject parent, string name)
+        {
+            GameObject[] roots = new GameObject[SolarSystems];
+            for (int i = 0; i < roots.Length; i++)
+            {
+                roots[i] = Child(parent, name + (i + 1));
+            }
+            return roots;
+        }
+
+        /// <summary>A prefab holding one UILabel.</summary>
+        static GameObject LabelPrefab(string name)
+        {
+            return Prefab<UILabel>(name).gameObject;
         }
         #endregion
 

@@ -78,12 +78,9 @@ public class MusicManager : MonoBehaviour {
         set { MusicManager.maxVol = value; }
     }
 
-    /// <summary>
-    /// One more than the track count.
-    /// </summary>
     public static int TrackTotalNum
     {
-        get { return (m_instance.musicTracks.Length + 1); }
+        get { return m_instance.musicTracks.Length; }
     }
 
     /// <summary>
