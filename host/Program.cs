@@ -26,7 +26,7 @@ namespace Host
             }
 
             Scene.Build();
-            EngineLoop.Step();
+            Step(1);
 
             string line;
             while ((line = Console.In.ReadLine()) != null)
@@ -49,13 +49,13 @@ namespace Host
             switch (parts[0])
             {
                 case "wait":
-                    EngineLoop.RunFrames(int.Parse(arg));
+                    Step(int.Parse(arg));
                     break;
                 case "press":
                     SetKey(arg, true);
-                    EngineLoop.Step();
+                    Step(1);
                     SetKey(arg, false);
-                    EngineLoop.Step();
+                    Step(1);
                     break;
                 case "hold":
                     SetKey(arg, true);
@@ -65,11 +65,11 @@ namespace Host
                     break;
                 case "click":
                     UICamera.HostClick(FindOrSay(arg));
-                    EngineLoop.Step();
+                    Step(1);
                     break;
                 case "select":
                     UICamera.HostSelect(FindOrSay(arg));
-                    EngineLoop.Step();
+                    Step(1);
                     break;
                 case "show":
                     Show(arg);
@@ -77,6 +77,22 @@ namespace Host
                 default:
                     Console.WriteLine("unknown command: " + parts[0]);
                     break;
+            }
+        }
+
+        static MainGameController.EState s_state = MainGameController.EState.Max;
+
+        /// <summary>Runs frames, printing the game's state when it changes.</summary>
+        static void Step(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                EngineLoop.Step();
+                if (MainGameController.Exists && MainGameController.State != s_state)
+                {
+                    s_state = MainGameController.State;
+                    Console.WriteLine("state: " + s_state);
+                }
             }
         }
 
@@ -114,6 +130,10 @@ namespace Host
             foreach (UILabel label in go.GetComponentsInChildren<UILabel>(true))
             {
                 sb.Append("\n  ").Append(label.name).Append(" = \"").Append(label.text).Append('"');
+            }
+            foreach (UIProgressBar bar in go.GetComponentsInChildren<UIProgressBar>(true))
+            {
+                sb.Append("\n  ").Append(bar.name).Append(" = ").Append(bar.value);
             }
             Console.WriteLine(sb.ToString());
         }

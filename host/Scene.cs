@@ -25,7 +25,7 @@ namespace Host
             Add<MainGameController>(game);
             Set(Add<GameLoaderManager>(game), "m_scenesToLoad", new List<string>(AdditiveScenes));
             Add<SaveDataManager>(Child(game, "SaveDataManager"));
-            Add<SoundManager>(Child(game, "SoundManager"));
+            BuildSounds(Add<SoundManager>(Child(game, "SoundManager")));
             BuildVideo(game);
             AddScripts(game, BootManagers);
             BuildMusic(game.GetComponentInChildren<MusicManager>(true));
@@ -44,9 +44,22 @@ namespace Host
             VideoController video = Add<VideoController>(Child(parent, "VideoController"));
             Renderer movie = Add<MeshRenderer>(Child(video.gameObject, "MovieTexture"));
             movie.sharedMaterial = new Material((Shader)null);
-            movie.sharedMaterial.mainTexture = new MovieTexture();
+            // The intro: a blank 20-second movie.
+            movie.sharedMaterial.mainTexture = new MovieTexture { duration = 20f };
             Set(video, "m_rendererMovieTexture", movie);
             Set(video, "m_camera", Add<Camera>(Child(video.gameObject, "VideoCamera")));
+        }
+
+        /// <summary>The named sounds the code plays (blank clips).</summary>
+        static void BuildSounds(SoundManager sounds)
+        {
+            foreach (string name in new[] { "Planet_Landing", "SolarSystem_Warp", "Tamagotchi_Beep1", "Tamagotchi_Beep2", "Tamagotchi_Beep3" })
+            {
+                AudioClip clip = new AudioClip();
+                clip.name = name;
+                clip.length = 1f;
+                Add<AudioData>(Child(sounds.gameObject, name)).audioClip = clip;
+            }
         }
 
         /// <summary>One music track (a layer per event, blank clips) for each solar system.</summary>
@@ -99,12 +112,38 @@ namespace Host
             Add<PlayerShipMovement>(ship);
             Add<WeaponFirer>(ship).weapons = new Weapon[5];
             Add<WeaponInfo>(ship);
-            Add<PlayerShip>(ship);
+            Set(Add<PlayerShip>(ship), "m_playerVisualPrefab", PlayerVisualPrefab());
 
             GameObject camera = Child(parent, "PlayerCamera");
             camera.tag = "MainCamera";
             Add<Camera>(camera).orthographicSize = 10f;
-            Set(Add<PlayerCamera>(camera), "m_tweenOrthoSize", Add<TweenOrthoSize>(camera));
+            PlayerCamera follow = Add<PlayerCamera>(camera);
+            Set(follow, "m_tweenOrthoSize", Add<TweenOrthoSize>(camera));
+            // The area a locked battle keeps bullets in, centred on the camera.
+            GameObject boundary = Child(camera, "ScreenLockBoundary");
+            boundary.tag = "ScreenLockBoundary";
+            Add<BoxCollider2D>(boundary).size = new Vector2(36f, 20f);
+            // The screen-space walls, each with the effector that picks what it blocks.
+            foreach (string wall in new[] { "m_leftCollider", "m_rightCollider", "m_upCollider", "m_downCollider" })
+            {
+                GameObject go = Child(camera, wall.Substring(2));
+                Add<PlatformEffector2D>(go);
+                Set(follow, wall, Add<BoxCollider2D>(go));
+            }
+        }
+
+        /// <summary>The ship's looks: one for each solar system's ship, each with its thrusters.</summary>
+        static GameObject PlayerVisualPrefab()
+        {
+            PlayerShipVisual visual = Prefab<PlayerShipVisual>("PlayerShipVisual");
+            PlayerShipVisual.VisualInfo[] looks = new PlayerShipVisual.VisualInfo[SolarSystems];
+            for (int i = 0; i < looks.Length; i++)
+            {
+                looks[i].root = Child(visual.gameObject, "Ship" + (i + 1));
+                looks[i].shipFX = Add<PlayerShipFX>(looks[i].root);
+            }
+            Set(visual, "m_shipVisuals", looks);
+            return visual.gameObject;
         }
 
         /// <summary>The projectile prefabs Weapon loads from Resources/Bullets by the data's names.</summary>
@@ -146,15 +185,46 @@ namespace Host
             AddScripts(root, MessageScripts);
 
             Set(ui, "planetUIPrefab", Prefab<PlanetUIManager>("PlanetUI").gameObject);
-            Set(ui, "mothershipUIPrefab", Prefab<MultiUI>("MothershipUI").gameObject);
+            Set(ui, "mothershipUIPrefab", Pages(Prefab<MultiUI>("MothershipUI"), MothershipPages));
             Set(ui, "galaxyUIPrefab", Prefab<GalaxyUIManager>("GalaxyUI").gameObject);
-            Set(ui, "pauseMenuPrefab", Prefab<MultiUI>("PauseMenu").gameObject);
+            Set(ui, "pauseMenuPrefab", Pages(Prefab<MultiUI>("PauseMenu"), PausePages));
             Set(ui, "m_cancelConfirmMenuPrefab", Prefab<CancelConfirmMenu>("CancelConfirmMenu").gameObject);
             Set(ui, "m_confirmMenuPrefab", Prefab<CancelConfirmMenu>("ConfirmMenu").gameObject);
             Set(ui, "m_loadingUIPrefab", Prefab<LoadingScreen>("LoadingUI").gameObject);
             Set(ui, "m_advisorPrefab", Prefab<Advisor>("Advisor").gameObject);
             Set(ui, "m_storyPrefab", Prefab<Story>("Story").gameObject);
             return root;
+        }
+
+        /// <summary>The pause menu's pages: tab name and the page's script.</summary>
+        static readonly string[,] PausePages =
+        {
+            { "_PAUSE_SOLARSYSTEM_MAP", "SolarSystemMapUIManager" }, { "_PAUSE_WEAPONS", "WeaponUIManager" },
+            { "_PAUSE_OBJECTIVES", "ObjectiveUIManager" }, { "_PAUSE_ENEMY_GALLERY", "EnemyGalleryUIManager" },
+            { "_PAUSE_MUSIC", "MusicUIManager" }, { "_PAUSE_SETTINGS", "SettingsMenuUIManager" },
+        };
+
+        /// <summary>The mothership's pages.</summary>
+        static readonly string[,] MothershipPages =
+        {
+            { "_MOTHERSHIP_UPGRADES", "ShipUpgradeUIManager" }, { "_PAUSE_SHIPS", "ShipSelectorUIManager" },
+        };
+
+        /// <summary>Gives a paged menu one page for each script, with its tab name.</summary>
+        static GameObject Pages(MultiUI multi, string[,] pages)
+        {
+            GameObject[] menus = new GameObject[pages.GetLength(0)];
+            string[] names = new string[menus.Length];
+            for (int i = 0; i < menus.Length; i++)
+            {
+                names[i] = pages[i, 0];
+                menus[i] = Child(multi.gameObject, pages[i, 1]);
+                menus[i].AddComponent(typeof(MultiUI).Assembly.GetType(pages[i, 1]));
+            }
+            Set(multi, "menus", menus);
+            Set(multi, "menuNames", names);
+            SceneFiller.Fill(multi.gameObject);
+            return multi.gameObject;
         }
 
         /// <summary>The HUD's parts, under the GamePlay menu root.</summary>
@@ -185,12 +255,38 @@ namespace Host
             }
         }
 
+        /// <summary>The enemies each solar system pools (names as in EnemyInfoDataFile).</summary>
+        static readonly string[] SolarSystemEnemies = { "Fighter", "Asteroid", "Scout" };
+
+        /// <summary>An enemy: body, collider, health and its AI.</summary>
+        static PooledObject EnemyPrefab(string name)
+        {
+            PooledObject enemy = Prefab<PooledObject>(name);
+            GameObject go = enemy.gameObject;
+            go.layer = LayerMask.NameToLayer("Enemy");
+            Add<Rigidbody2D>(go);
+            Add<CircleCollider2D>(go).radius = 0.5f;
+            Add<Health>(go);
+            Add<EnemyAI>(go);
+            SceneFiller.Fill(go);
+            return enemy;
+        }
+
         static void BuildGameplay()
         {
             GameObject root = Root("Gameplay");
             AddScripts(root, GameplayManagers);
             ObjectPoolManager pools = root.GetComponentInChildren<ObjectPoolManager>(true);
             pools.solarSystemEnemiesRoot = SolarSystemRoots(pools.gameObject, "Enemies");
+            foreach (GameObject enemies in pools.solarSystemEnemiesRoot)
+            {
+                foreach (string enemy in SolarSystemEnemies)
+                {
+                    ObjectPool pool = Add<ObjectPool>(Child(enemies, enemy + "_pool"));
+                    Set(pool, "m_prefab", EnemyPrefab(enemy));
+                    Set(pool, "m_initialSize", 5);
+                }
+            }
             SolarSystemGenerator[] systems = new SolarSystemGenerator[SolarSystems];
             for (int i = 0; i < systems.Length; i++)
             {
@@ -212,8 +308,6 @@ namespace Host
         {
             SolarSystemGenerator system = Add<SolarSystemGenerator>(go);
             Set(system, "m_solarSystemColors", new[] { new Color(0.05f, 0.05f, 0.15f) });
-            Set(system, "labelPrefab", LabelPrefab("OrbitLabel"));
-            Set(system, "m_motherbaseLabelPrefab", LabelPrefab("MotherbaseLabel"));
             Set(system, "m_planetPrefab", PlanetPrefab());
             Set(Add<BossSpawner>(Child(go, "BossSpawner")), "m_triggeredStoryIndex", 1);
             Set(system, "bossSpawner", go.GetComponentInChildren<BossSpawner>(true));
@@ -234,7 +328,6 @@ namespace Host
             name.IsRandomise = true;
             Set(look, "nameGenerator", name);
             Set(look, "atmosphereRender", atmosphere);
-            Set(look, "nameLabelPrefab", LabelPrefab("PlanetLabel"));
             foreach (string colors in new[] { "surfaceColorArray", "continentColorArray", "cloudColorArray" })
             {
                 Set(look, colors, new[] { Color.white });
@@ -255,12 +348,6 @@ namespace Host
                 roots[i] = Child(parent, name + (i + 1));
             }
             return roots;
-        }
-
-        /// <summary>A prefab holding one UILabel.</summary>
-        static GameObject LabelPrefab(string name)
-        {
-            return Prefab<UILabel>(name).gameObject;
         }
         #endregion
 

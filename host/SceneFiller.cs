@@ -70,12 +70,19 @@ namespace Host
                         }
                         else if (ft == typeof(GameObject))
                         {
-                            f.SetValue(target, Blank(owner, f.Name));
+                            GameObject go = Blank(owner, f.Name);
+                            Type held;
+                            if (Holds.TryGetValue(t.Name + "." + f.Name, out held))
+                            {
+                                todo.Enqueue(go.AddComponent(held));
+                            }
+                            f.SetValue(target, go);
                         }
-                        else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+                        else if (typeof(Component).IsAssignableFrom(ft) && (!ft.IsAbstract || ft == typeof(UITweener)))
                         {
                             GameObject child = Blank(owner, f.Name);
-                            Component c = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+                            // A tweener field gets the plainest tween.
+                            Component c = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(UITweener) ? typeof(TweenPosition) : ft);
                             f.SetValue(target, c);
                             todo.Enqueue(c);
                         }
@@ -124,11 +131,33 @@ namespace Host
             return t.IsSerializable && !t.IsPrimitive && !t.IsEnum && t.Namespace == null;
         }
 
+        /// <summary>A blank object; a field named as a prefab gets one out of the scene.</summary>
         static GameObject Blank(GameObject owner, string name)
         {
-            GameObject go = new GameObject(name.TrimStart('m', '_'));
-            go.transform.SetParent(owner.transform);
+            GameObject go = new GameObject(name.StartsWith("m_") ? name.Substring(2) : name);
+            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                EngineLoop.MakePrefab(go);
+            }
+            else
+            {
+                go.transform.SetParent(owner.transform);
+            }
             return go;
         }
+
+        /// <summary>The script a GameObject field's object holds ("Class.field"), where the code looks it up there.</summary>
+        static readonly Dictionary<string, Type> Holds = new Dictionary<string, Type>
+        {
+            { "HealthUIManager.m_healthBarPrefab", typeof(HealthBarUI) },
+            { "HealthUIManager.m_hpFloaterPrefab", typeof(HPFloater) },
+            { "GalaxyUIManager.m_solarListPrefab", typeof(GalaxySolarItem) },
+            { "GalaxyUIManager.m_solarListRoot", typeof(UIGrid) },
+            { "MultiUI.m_tabPrefab", typeof(MultiUITab) },
+            { "MultiUITab.m_grid", typeof(UIGrid) },
+            { "SolarSystemGenerator.labelPrefab", typeof(UILabel) },
+            { "SolarSystemGenerator.m_motherbaseLabelPrefab", typeof(UILabel) },
+            { "RandomizePlanet.nameLabelPrefab", typeof(UILabel) },
+        };
     }
 }
