@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    public static class Scene
+    public static partial class Scene
     {
         /// <summary>The additive scenes GameLoaderManager loads, in its list order.</summary>
         static readonly string[] AdditiveScenes = { "Gameplay" };
@@ -33,6 +33,14 @@ namespace Host
             BuildPlayer(game);
 
             GameObject ui = BuildUI();
+
+            WireMenus(game, ui);
+            WireFlight(game, ui);
+            WireEnemies(game, ui);
+            WirePlanets(game, ui);
+            WireGalaxy(game, ui);
+            WireBusiness(game, ui);
+            WireMusicAndStory(game, ui);
 
             Activate(game);
             Activate(ui);
@@ -300,6 +308,10 @@ namespace Host
                 scouts[i].eventSpawners = new[] { Prefab<EventSpawner>("ScoutEvent" + (i + 1)) };
             }
             Set(Add<ScoutSpawnerController>(Child(root, "ScoutSpawnerController")), "m_solarSystemEventSpawnerPrefabs", scouts);
+            foreach (Action<GameObject> part in GameplayParts)
+            {
+                part(root);
+            }
             Activate(root);
         }
 
@@ -349,6 +361,18 @@ namespace Host
             }
             return roots;
         }
+        #endregion
+
+        #region Parts of the scene for each group of jobs (host/Scene.*.cs)
+        static partial void WireMenus(GameObject game, GameObject ui);
+        static partial void WireFlight(GameObject game, GameObject ui);
+        static partial void WireEnemies(GameObject game, GameObject ui);
+        static partial void WirePlanets(GameObject game, GameObject ui);
+        static partial void WireGalaxy(GameObject game, GameObject ui);
+        static partial void WireBusiness(GameObject game, GameObject ui);
+        static partial void WireMusicAndStory(GameObject game, GameObject ui);
+        /// <summary>What the Wire parts add to the Gameplay scene when it loads, before it wakes.</summary>
+        static readonly List<Action<GameObject>> GameplayParts = new List<Action<GameObject>>();
         #endregion
 
         #region Helpers
