@@ -146,6 +146,12 @@ namespace Host
             return go;
         }
 
+        /// <summary>Says which script the object of a GameObject field ("Class.field") holds.</summary>
+        public static void Hold(string field, Type script)
+        {
+            Holds[field] = script;
+        }
+
         /// <summary>The script a GameObject field's object holds ("Class.field"), where the code looks it up there.</summary>
         static readonly Dictionary<string, Type> Holds = new Dictionary<string, Type>
         {
