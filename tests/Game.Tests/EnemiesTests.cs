@@ -45,5 +45,18 @@ namespace Game.Tests
             Assert.Equal(12.5f, WeaponManager.GetDamageBasedOnWeaponSensitivity(10f, (2 << 8) | 1, 6));
             Assert.Equal(10f, WeaponManager.GetDamageBasedOnWeaponSensitivity(10f, 0, 6));
         }
+
+        [Fact]
+        public void LevelsPastTheFileNeedTheAverageTimesTheLevelAndKeepTheLastMultipliers()
+        {
+            EngineLoop.Reset();
+            new GameObject("experience").AddComponent<ExperienceManager>();
+            Assert.Equal(200f, LevelDataFile.GetTargetLevelData(1).experienceNeededForNextLevel);
+            // 10 levels, the last needing 1000: an average of 100 a level.
+            LevelData past = LevelDataFile.GetTargetLevelData(14);
+            Assert.Equal(1500f, past.experienceNeededForNextLevel);
+            Assert.Equal(1.9f, past.enemyAwardAddedMultiplier);
+            Assert.Equal(0.45f, past.enemyDamageAddedMultiplier);
+        }
     }
 }
