@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal static List<Collider2D> s_colliders2D = new List<Collider2D>();
 		internal static List<Rigidbody2D> s_bodies2D = new List<Rigidbody2D>();
 		internal static List<Rigidbody> s_bodies = new List<Rigidbody>();
+		internal static List<Collider> s_colliders = new List<Collider>();
 		internal static List<Camera> s_cameras = new List<Camera>();
 		internal static List<Coroutine> s_coroutines = new List<Coroutine>();
 		internal static List<AsyncOperation> s_operations = new List<AsyncOperation>();
@@ -88,6 +89,7 @@ namespace UnityEngine
 			s_colliders2D.Clear();
 			s_bodies2D.Clear();
 			s_bodies.Clear();
+			s_colliders.Clear();
 			s_cameras.Clear();
 			s_coroutines.Clear();
 			s_operations.Clear();
@@ -102,6 +104,7 @@ namespace UnityEngine
 			Resources.Reset();
 			UnityEngine.SceneManagement.SceneManager.Reset();
 			Physics2D.Reset();
+			Physics.Reset();
 			Screen.width = 1280;
 			Screen.height = 720;
 			Cursor.visible = true;
@@ -235,6 +238,10 @@ namespace UnityEngine
 			{
 				s_bodies.Add((Rigidbody)component);
 			}
+			else if (component is Collider)
+			{
+				s_colliders.Add((Collider)component);
+			}
 			else if (component is Camera)
 			{
 				s_cameras.Add((Camera)component);
@@ -332,6 +339,7 @@ namespace UnityEngine
 			s_colliders2D.RemoveAll(c => c.m_destroyed);
 			s_bodies2D.RemoveAll(c => c.m_destroyed);
 			s_bodies.RemoveAll(c => c.m_destroyed);
+			s_colliders.RemoveAll(c => c.m_destroyed);
 			s_cameras.RemoveAll(c => c.m_destroyed);
 		}
 

@@ -21,6 +21,8 @@ namespace UnityEngine
 		OnTriggerStay2D,
 		OnTriggerExit2D,
 		OnCollisionEnter2D,
+		OnTriggerEnter,
+		OnCollisionEnter,
 		Count
 	}
 

@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine: 3D physics as data holders; Rigidbody moves by velocity and forces.
+// Stand-in for the Unity engine: 3D physics; Rigidbody moves by velocity and forces; box colliders
+// that start to overlap send OnTriggerEnter (either is a trigger) or OnCollisionEnter.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -53,12 +55,21 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A 3D collider (data holder).</summary>
+	/// <summary>A 3D collider; only boxes have a shape.</summary>
 	public class Collider : Component
 	{
 		private bool m_enabled = true;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public bool isTrigger { get; set; }
+
+		internal bool IsLive { get { return m_enabled && !m_destroyed && gameObject.activeInHierarchy; } }
+	}
+
+	/// <summary>An axis-aligned box of the given size (world units) around the object's position.</summary>
+	public class BoxCollider : Collider
+	{
+		public Vector3 size { get; set; }
 	}
 
 	/// <summary>A contact of a 3D collision.</summary>
@@ -84,9 +95,11 @@ namespace UnityEngine
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
-	/// <summary>3D physics: moves the 3D bodies.</summary>
+	/// <summary>3D physics: moves the 3D bodies, then sends the messages of boxes that start to overlap.</summary>
 	internal static class Physics
 	{
+		private static HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
 		internal static void Simulate(float dt)
 		{
 			foreach (Rigidbody l_body in EngineLoop.s_bodies.ToArray())
@@ -96,6 +109,61 @@ namespace UnityEngine
 					l_body.Integrate(dt);
 				}
 			}
+			List<BoxCollider> l_boxes = new List<BoxCollider>();
+			foreach (Collider l_collider in EngineLoop.s_colliders)
+			{
+				if (l_collider is BoxCollider && l_collider.IsLive)
+				{
+					l_boxes.Add((BoxCollider)l_collider);
+				}
+			}
+			HashSet<KeyValuePair<Collider, Collider>> l_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < l_boxes.Count; ++i)
+			{
+				for (int j = i + 1; j < l_boxes.Count; ++j)
+				{
+					BoxCollider a = l_boxes[i];
+					BoxCollider b = l_boxes[j];
+					Vector3 l_gap = a.transform.position - b.transform.position;
+					Vector3 l_reach = (a.size + b.size) * 0.5f;
+					if (a.gameObject == b.gameObject || Mathf.Abs(l_gap.x) >= l_reach.x || Mathf.Abs(l_gap.y) >= l_reach.y || Mathf.Abs(l_gap.z) >= l_reach.z)
+					{
+						continue;
+					}
+					KeyValuePair<Collider, Collider> l_pair = new KeyValuePair<Collider, Collider>(a, b);
+					l_touching.Add(l_pair);
+					if (!s_touching.Contains(l_pair))
+					{
+						Enter(a, b);
+						Enter(b, a);
+					}
+				}
+			}
+			s_touching = l_touching;
+		}
+
+		private static void Enter(Collider receiver, Collider other)
+		{
+			if (!receiver.IsLive || !other.IsLive)
+			{
+				return;
+			}
+			if (receiver.isTrigger || other.isTrigger)
+			{
+				Physics2D.SendToObject(receiver.gameObject, Msg.OnTriggerEnter, other);
+			}
+			else
+			{
+				Collision l_collision = new Collision();
+				l_collision.collider = other;
+				l_collision.contacts = new[] { new ContactPoint { point = (receiver.transform.position + other.transform.position) * 0.5f } };
+				Physics2D.SendToObject(receiver.gameObject, Msg.OnCollisionEnter, l_collision);
+			}
+		}
+
+		internal static void Reset()
+		{
+			s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
 		}
 	}
 }
