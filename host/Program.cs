@@ -135,6 +135,8 @@ namespace Host
             {
                 sb.Append("\n  ").Append(bar.name).Append(" = ").Append(bar.value);
             }
+            foreach (AudioSource source in go.GetComponentsInChildren<AudioSource>(true))
+                sb.Append("\n  ").Append(source.name).Append(" = ").Append(source.isPlaying ? "playing " + source.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "stopped");
             Console.WriteLine(sb.ToString());
         }
     }

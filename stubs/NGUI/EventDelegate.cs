@@ -14,6 +14,9 @@ public class EventDelegate
 	public delegate void Callback();
 
 	private Callback m_callback;
+	/// <summary>What a scene wires (kept by Instantiate, re-pointed at the copy).</summary>
+	[SerializeField] private MonoBehaviour m_target;
+	[SerializeField] private string m_methodName;
 
 	public EventDelegate()
 	{
@@ -30,8 +33,8 @@ public class EventDelegate
 	/// </summary>
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-		m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), target, method);
+		m_target = target;
+		m_methodName = methodName;
 	}
 
 	/// <summary>
@@ -39,6 +42,11 @@ public class EventDelegate
 	/// </summary>
 	public bool Execute()
 	{
+		if (m_callback == null && m_target != null)
+		{
+			MethodInfo method = m_target.GetType().GetMethod(m_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), m_target, method);
+		}
 		if (m_callback == null)
 		{
 			return false;

@@ -1,0 +1,123 @@
+// Jobs 35-41: the music (mixer, pause-menu music player), the advisor and the story, tutorials, the
+// checkpoint race, Orbit Rivals and the presentation helpers their objects hold.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+
+namespace Host
+{
+    public static partial class Scene
+    {
+        static partial void WireMusicAndStory(GameObject game, GameObject ui)
+        {
+            GenericUIManager manager = ui.GetComponent<GenericUIManager>();
+            AudioMixerGroup pauseGroup = WireMixer(game.GetComponentInChildren<MusicManager>(true));
+            GameObject pause = (GameObject)Get(manager, "pauseMenuPrefab");
+            WireMusicPlayer(pause.GetComponentInChildren<MusicUIManager>(true), pauseGroup);
+
+            WireAdvisor(((GameObject)Get(manager, "m_advisorPrefab")).GetComponent<Advisor>());
+            WireStory(((GameObject)Get(manager, "m_storyPrefab")).GetComponent<Story>());
+            Add<FirstBootTutorials>(Child(game, "FirstBootTutorials"));
+            // The solar system's own hints, queued when the game scene is up.
+            GameplayParts.Add(root => Add<TriggerTutorial>(Child(root, "Tutorials")).tutorials = new[]
+            {
+                AdvisorDataFile.ETutorialType.PlayerSalvage, AdvisorDataFile.ETutorialType.PlayerSolarSystemEdge,
+            });
+            GameObject log = (GameObject)Get(pause.GetComponentInChildren<SettingsMenuUIManager>(true), "m_tutorialRoot");
+            Set(Add<TutorialDisplay>(log), "m_label", Add<UILabel>(Child(log, "Text")));
+        }
+
+        /// <summary>The music mixer: the game's group and the pause menu's.</summary>
+        static AudioMixerGroup WireMixer(MusicManager music)
+        {
+            AudioMixerGroup pauseGroup = new AudioMixerGroup { name = "PauseMenu" };
+            Set(music, "mixer", new AudioMixer { name = "Music" });
+            Set(music, "pauseMenuGroup", pauseGroup);
+            Set(music, "mainGameGroup", new AudioMixerGroup { name = "MainGame" });
+            return pauseGroup;
+        }
+
+        /// <summary>
+        /// The pause menu's music player: a track per solar system and three more, each with two
+        /// looping layers (toggles) and a one-shot (a click), buttons for the previous and next track.
+        /// </summary>
+        static void WireMusicPlayer(MusicUIManager player, AudioMixerGroup pauseGroup)
+        {
+            GameObject go = player.gameObject;
+            player.input.inputPriority = NBInputManager.EInputPriority.P05_MenuMed;
+            Add<TweenPosition>(((NB_UIButton)Get(player, "m_hideButton")).gameObject);
+            Set(player, "m_trackNameLabel", new[] { Add<UILabel>(Child(go, "TrackName")) });
+            int count = SolarSystems + 3;
+            UISprite[] indicators = new UISprite[count];
+            MusicUIManager.MusicTrack[] tracks = new MusicUIManager.MusicTrack[count];
+            for (int i = 0; i < count; i++)
+            {
+                indicators[i] = Add<UISprite>(Child(go, "Indicator" + (i + 1)));
+                tracks[i].trackName = "Track" + (i + 1);
+                tracks[i].m_loopTracks = new[] { Layer(tracks[i].trackName, "Drums"), Layer(tracks[i].trackName, "Bass") };
+                tracks[i].m_oneShotTracks = new[] { Layer(tracks[i].trackName, "Stinger") };
+            }
+            Set(player, "m_musicTracksIndicator", indicators);
+            Set(player, "m_tracks", tracks);
+            Set(player, "m_pauseMenuGroup", pauseGroup);
+            Set(player, "m_LoopTrackPrefab", MusicItemPrefab("LoopTrack", true));
+            Set(player, "m_OneShotTrackPrefab", MusicItemPrefab("OneShotTrack", false));
+            Button(go, "PrevTrack", player, "SwitchToPrevTrack");
+            Button(go, "NextTrack", player, "SwitchToNextTrack");
+        }
+
+        static MusicUIManager.track Layer(string track, string name)
+        {
+            AudioClip clip = new AudioClip { name = track + "_" + name, length = 8f };
+            return new MusicUIManager.track { clip = clip, iconName = name };
+        }
+
+        /// <summary>A row of the music player: a looping layer is a toggle, a one-shot a click.</summary>
+        static GameObject MusicItemPrefab(string name, bool toggle)
+        {
+            MusicItem item = Prefab<MusicItem>(name);
+            if (toggle)
+            {
+                Add<UIToggle>(item.gameObject).onChange.Add(new EventDelegate(item, "Toggled"));
+            }
+            return item.gameObject;
+        }
+
+        /// <summary>A button whose click calls method on target.</summary>
+        static NB_UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+        {
+            NB_UIButton button = Add<NB_UIButton>(Child(parent, name));
+            button.onClick.Add(new EventDelegate(target, method));
+            return button;
+        }
+
+        /// <summary>A dialog's input: off until a dialog shows, then above the game and the menus.</summary>
+        static void DialogInput(AdvisorWaitForInput wait, params AdvisorVisuals[] speakers)
+        {
+            foreach (AdvisorVisuals speaker in speakers)
+            {
+                Set(speaker.typewriter.mouth, "m_openMouth", Child(speaker.typewriter.mouth.gameObject, "OpenMouth"));
+            }
+            wait.nbInput.inputPriority = NBInputManager.EInputPriority.P08_DialogMed;
+            wait.nbInput.enabled = false;
+        }
+
+        /// <summary>The advisor: character, speech bubble with its typewriter, blackout, input.</summary>
+        static void WireAdvisor(Advisor advisor)
+        {
+            DialogInput((AdvisorWaitForInput)Get(advisor, "m_waitForInput"), (AdvisorVisuals)Get(advisor, "m_advisorVisuals"));
+        }
+
+        /// <summary>The story: the advisor and the enemy speaking, one enemy for each of the six systems.</summary>
+        static void WireStory(Story story)
+        {
+            Set(story, "m_solEnemies", new Story.SolEnemy[6]);
+            SceneFiller.Fill(story.gameObject);
+            DialogInput((AdvisorWaitForInput)Get(story, "m_waitForInput"), (AdvisorVisuals)Get(story, "m_advisorVisuals"), (AdvisorVisuals)Get(story, "m_enemyVisuals"));
+            foreach (Story.SolEnemy enemy in (Story.SolEnemy[])Get(story, "m_solEnemies"))
+            {
+                Set(enemy.mouth, "m_openMouth", Child(enemy.mouth.gameObject, "OpenMouth"));
+            }
+        }
+    }
+}
