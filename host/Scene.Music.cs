@@ -64,6 +64,7 @@ namespace Host
             Set(player, "m_OneShotTrackPrefab", MusicItemPrefab("OneShotTrack", false));
             Button(go, "PrevTrack", player, "SwitchToPrevTrack");
             Button(go, "NextTrack", player, "SwitchToNextTrack");
+            SceneFiller.Fill(go);
         }
 
         static MusicUIManager.track Layer(string track, string name)
