@@ -25,6 +25,56 @@ namespace Host
             });
             GameObject log = (GameObject)Get(pause.GetComponentInChildren<SettingsMenuUIManager>(true), "m_tutorialRoot");
             Set(Add<TutorialDisplay>(log), "m_label", Add<UILabel>(Child(log, "Text")));
+            WireRace(ui.GetComponentInChildren<RacingController>(true));
+        }
+
+        /// <summary>
+        /// The checkpoint race: 4 to 5 gates 30 units apart, 15 s from the start gate and 5 more a
+        /// gate; the gates' pools go in the game scene.
+        /// </summary>
+        static void WireRace(RacingController race)
+        {
+            GameObject[] gates = { Gate("StartGate"), Gate("MidGate"), Gate("EndGate") };
+            Set(race, "m_startGatePrefab", gates[0]);
+            Set(race, "m_midGatePrefab", gates[1]);
+            Set(race, "m_endGatePrefab", gates[2]);
+            Set(race, "m_distanceBetweenGates", 30f);
+            Set(race, "m_degreeBetweenGates", 30f);
+            Set(race, "m_minNodesNumber", 4);
+            Set(race, "m_maxNodesNumber", 6);
+            Set(race, "m_startTime", 15f);
+            Set(race, "m_timeForEachGate", 5f);
+            Set(race, "m_rewardMoolahMultiplier", 10f);
+            Set(race, "m_gameOverLoc", "_RACING_FAILED");
+            Set(race, "m_gameCompleteLoc", "_RACING_COMPLETE");
+            GameplayParts.Add(root =>
+            {
+                GameObject pools = root.GetComponentInChildren<ObjectPoolManager>(true).gameObject;
+                foreach (GameObject gate in gates)
+                {
+                    ObjectPool pool = Add<ObjectPool>(Child(pools, gate.name + "_pool"));
+                    Set(pool, "m_prefab", gate.GetComponent<PooledObject>());
+                    Set(pool, "m_initialSize", 5);
+                }
+            });
+        }
+
+        /// <summary>A gate: a ring the player flies through, its colour and its number.</summary>
+        static GameObject Gate(string name)
+        {
+            PooledObject gate = Prefab<PooledObject>(name);
+            Add<CircleCollider2D>(gate.gameObject).isTrigger = true;
+            gate.GetComponent<CircleCollider2D>().radius = 4f;
+            Renderer ring = Add<MeshRenderer>(Child(gate.gameObject, "Ring"));
+            ring.sharedMaterial = new Material((Shader)null);
+            RacingGate script = Add<RacingGate>(gate.gameObject);
+            Set(script, "m_colorChangingComponent", new[] { ring });
+            Set(script, "m_gateNumber", new[] { Add<TextMesh>(Child(gate.gameObject, "Number")) });
+            Set(script, "m_nextGateColor", new Color(0f, 1f, 0f));
+            Set(script, "m_passedGateColor", new Color(0.5f, 0.5f, 0.5f));
+            Set(script, "m_otherGateColor", Color.white);
+            SceneFiller.Fill(gate.gameObject);
+            return gate.gameObject;
         }
 
         /// <summary>The music mixer: the game's group and the pause menu's.</summary>
