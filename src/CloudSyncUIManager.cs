@@ -1,4 +1,5 @@
 using UnityEngine; 
+using System.Collections;
 using System.Collections.Generic; 
 
 public class CloudSyncUIManager : MonoBehaviour 
@@ -211,6 +212,22 @@ public class CloudSyncUIManager : MonoBehaviour
 		} 
 	} 
 	
+	/// <summary>
+	/// Lists this game's stats, then the cloud's while the syncing message shows. No platform user
+	/// is signed in on this build, so the cloud has no data.
+	/// </summary>
+	private IEnumerator showCoroutine()
+	{
+		m_isBusy = true;
+		UpdateCurrentStats(SaveDataManager.GetCurrentStats());
+		ShowHideSyncingMessage(true);
+		yield return null;
+		UpdateCloudDataStats(new SaveDataManager.CloudSaveStat[0]);
+		m_noDataRoot.SetActive(true);
+		ShowHideSyncingMessage(false);
+		m_isBusy = false;
+	}
+
 	/// <summary>
 	/// The save and load panels are mutually exclusive.
 	/// </summary>

@@ -5,14 +5,17 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// One callback of an NGUI event list. A scene wires it to a method of a MonoBehaviour by name;
-/// code can also give it a delegate. An empty delegate does nothing when executed.
+/// One callback of an NGUI event list. A scene wires it to a method of a MonoBehaviour by name
+/// (kept as target and name, so Instantiate points a copy at the copied target); code can also
+/// give it a delegate. An empty delegate does nothing when executed.
 /// </summary>
 [Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
+	private MonoBehaviour m_target;
+	private string m_methodName;
 	private Callback m_callback;
 
 	public EventDelegate()
@@ -30,8 +33,8 @@ public class EventDelegate
 	/// </summary>
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-		m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), target, method);
+		m_target = target;
+		m_methodName = methodName;
 	}
 
 	/// <summary>
@@ -39,6 +42,11 @@ public class EventDelegate
 	/// </summary>
 	public bool Execute()
 	{
+		if (m_callback == null && m_target != null)
+		{
+			MethodInfo method = m_target.GetType().GetMethod(m_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), m_target, method);
+		}
 		if (m_callback == null)
 		{
 			return false;

@@ -7,7 +7,8 @@ using UnityEngine;
 /// Holds the selected object and sends NGUI's messages (OnSelect, OnHover, OnPress, OnClick) with
 /// SendMessage. The first enabled UICamera is the event handler: while the keyboard is in use, a
 /// submit key pressed and released sends OnPress(true), OnPress(false) and OnClick to the selected
-/// object. The host delivers pointer clicks and selections through <see cref="HostClick"/> and
+/// object, and a navigation axis leaving zero sends OnKey(arrow key) to it (a slider steps its
+/// value, a key navigation moves the selection). The host delivers pointer clicks and selections through <see cref="HostClick"/> and
 /// <see cref="HostSelect"/>.
 /// </summary>
 public class UICamera : MonoBehaviour
@@ -44,6 +45,8 @@ public class UICamera : MonoBehaviour
 	#endregion
 
 	private GameObject m_pressed;
+	private float m_horizontal;
+	private float m_vertical;
 
 	/// <summary>
 	/// The first enabled UICamera, which processes input; null when none is enabled.
@@ -154,6 +157,26 @@ public class UICamera : MonoBehaviour
 				Notify(pressed, "OnClick", null);
 			}
 		}
+		m_horizontal = Navigate(horizontalAxisName, m_horizontal, KeyCode.RightArrow, KeyCode.LeftArrow);
+		m_vertical = Navigate(verticalAxisName, m_vertical, KeyCode.UpArrow, KeyCode.DownArrow);
+	}
+
+	/// <summary>
+	/// Sends OnKey(positive or negative) to the selected object when the axes' sum leaves zero;
+	/// returns the sum.
+	/// </summary>
+	private static float Navigate(NBInputManager.EAxis[] axes, float last, KeyCode positive, KeyCode negative)
+	{
+		float sum = 0f;
+		foreach (NBInputManager.EAxis axis in axes)
+		{
+			sum += NBInputManager.GetAxis(axis);
+		}
+		if (sum != 0f && last == 0f)
+		{
+			Notify(m_selected, "OnKey", sum > 0f ? positive : negative);
+		}
+		return sum;
 	}
 
 	private static void Notify(GameObject go, string message, object arg)

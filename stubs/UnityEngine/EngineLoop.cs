@@ -174,11 +174,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Sends the message to the scripts enabled when the phase begins (one enabled during the
+		/// phase gets it from the next phase on, as Unity adds it to its lists then).
+		/// </summary>
 		private static void SendToAll(Msg message)
 		{
-			foreach (MonoBehaviour l_behaviour in s_behaviours.ToArray())
+			foreach (MonoBehaviour l_behaviour in s_behaviours.FindAll(b => b.m_started && b.m_onEnabled))
 			{
-				if (l_behaviour.m_started && l_behaviour.m_onEnabled && !l_behaviour.m_destroyed)
+				if (l_behaviour.m_onEnabled && !l_behaviour.m_destroyed)
 				{
 					Messages.Send(l_behaviour, message);
 				}
