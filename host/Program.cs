@@ -29,7 +29,7 @@ namespace Host
             Step(1);
 
             string line;
-            while ((line = Console.In.ReadLine()) != null)
+            while (!Application.quitRequested && (line = Console.In.ReadLine()) != null)
             {
                 Run(line.Trim());
             }
