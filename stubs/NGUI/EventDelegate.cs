@@ -5,14 +5,17 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// One callback of an NGUI event list. A scene wires it to a method of a MonoBehaviour by name;
-/// code can also give it a delegate. An empty delegate does nothing when executed.
+/// One callback of an NGUI event list. A scene wires it to a method of a MonoBehaviour by name
+/// (kept as target and name, so Instantiate points a copy at the copied target); code can also
+/// give it a delegate. An empty delegate does nothing when executed.
 /// </summary>
 [Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
+	private MonoBehaviour m_target;
+	private string m_methodName;
 	private Callback m_callback;
 	/// <summary>What a scene wires (kept by Instantiate, re-pointed at the copy).</summary>
 	[SerializeField] private MonoBehaviour m_target;
