@@ -14,8 +14,6 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	private MonoBehaviour m_target;
-	private string m_methodName;
 	private Callback m_callback;
 	/// <summary>What a scene wires (kept by Instantiate, re-pointed at the copy).</summary>
 	[SerializeField] private MonoBehaviour m_target;
