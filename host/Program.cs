@@ -127,6 +127,7 @@ namespace Host
             }
             StringBuilder sb = new StringBuilder();
             sb.Append(path).Append(": ").Append(go.activeInHierarchy ? "active" : "inactive");
+            sb.Append(" at ").Append(go.transform.position);
             foreach (UILabel label in go.GetComponentsInChildren<UILabel>(true))
             {
                 sb.Append("\n  ").Append(label.name).Append(" = \"").Append(label.text).Append('"');

@@ -68,6 +68,10 @@ namespace Host
                         {
                             f.SetValue(target, Activator.CreateInstance(ft));
                         }
+                        else if (f.IsDefined(typeof(HideInInspector), false))
+                        {
+                            // A field the inspector hides is set by code, never wired in a scene.
+                        }
                         else if (ft == typeof(GameObject))
                         {
                             GameObject go = Blank(owner, f.Name);

@@ -30,15 +30,26 @@ public class EventDelegate
 	/// </summary>
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-		m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), target, method);
+		mTarget = target;
+		mMethodName = methodName;
 	}
+
+	/// <summary>The wired target and method, kept as fields so an instantiated copy calls its own copy.</summary>
+	[SerializeField]
+	private MonoBehaviour mTarget;
+	[SerializeField]
+	private string mMethodName;
 
 	/// <summary>
 	/// Runs the callback; false when there is none.
 	/// </summary>
 	public bool Execute()
 	{
+		if (m_callback == null && mTarget != null && mMethodName != null)
+		{
+			MethodInfo method = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
+		}
 		if (m_callback == null)
 		{
 			return false;

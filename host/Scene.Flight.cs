@@ -1,0 +1,307 @@
+// The flight and combat part of the scene (jobs 11-14 and 16): the ship's tuning, looks and
+// effects, the camera, the projectiles and the weapon mixer page, a target enemy, the sun and the
+// mothership the hazards and the docking need.
+using EnemyCommon;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scene
+    {
+        static partial void WireFlight(GameObject game, GameObject ui)
+        {
+            GameObject ship = game.GetComponentInChildren<PlayerShip>(true).gameObject;
+            PlayerShipMovement movement = ship.GetComponent<PlayerShipMovement>();
+            movement.ship = Movement(10f, 20f, 25f, 40f, 6f);
+            movement.escapePod = Movement(6f, 15f, 10f, 25f, 10f);
+            BuildShipSettings(game.GetComponentInChildren<ShipUpgrades>(true));
+
+            ParticleManager particles = (ParticleManager)Get(Get(game.GetComponent<GameController>(), "m_initList"), "particleManagerPrefab");
+            PlayerShip player = ship.GetComponent<PlayerShip>();
+            Set(player, "m_playerEscapePodParticle", Particle(particles, "EscapePod"));
+            Set(player, "m_managerEjectParticle", Particle(particles, "ManagerEject"));
+            Set(player, "m_explosiveBoostParticle", Particle(particles, "ExplosiveBoost"));
+            Set(player, "m_playerDeathParticle", Particle(particles, "PlayerDeath"));
+            Set(player, "m_shieldHitEffectDuration", 0.3f);
+            BuildThrusters((GameObject)Get(player, "m_playerVisualPrefab"));
+
+            PlayerCamera camera = game.GetComponentInChildren<PlayerCamera>(true);
+            Set(camera, "m_normalCamera", CameraSettings(2f, 4f));
+            Set(camera, "m_boostCamera", CameraSettings(3f, 6f));
+
+            // Prices of the first level of each slot type; every level doubles them.
+            WeaponInfo.WeaponSlotPrice price = new WeaponInfo.WeaponSlotPrice
+            {
+                basicPrice_bullet = 10f, multiplier_bullet = 2f, basicPrice_laser = 20f, multiplier_laser = 2f,
+                basicPrice_missile = 20f, multiplier_missile = 2f,
+            };
+            WeaponInfo info = ship.GetComponent<WeaponInfo>();
+            Set(info, "m_slot1", price);
+            Set(info, "m_slot2", price);
+            Set(info, "m_slot3", price);
+
+            // The cut-scenes of docking, leaving the mothership and the game over: one second each.
+            ShipTransitionManager.ShipTransitionScreen[] screens = new ShipTransitionManager.ShipTransitionScreen[3];
+            for (int i = 0; i < screens.Length; i++)
+            {
+                screens[i].type = new[] { ShipTransitionManager.ShipTransitionType.EnterMotherBase, ShipTransitionManager.ShipTransitionType.LeaveMotherBase, ShipTransitionManager.ShipTransitionType.GameOverScreen }[i];
+                screens[i].Duration = 1f;
+            }
+            Set(game.GetComponentInChildren<ShipTransitionManager>(true), "m_transitionScreens", screens);
+
+            GameObject splash = BuildProjectiles(particles);
+            // The favourites wheel the d-pad shows (unless the menus' part gave it already).
+            if (Get(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots") == null)
+            {
+                Set(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots", new GenericUIManager.FavouriteSlot[4]);
+            }
+            GameObject pause = (GameObject)Get(ui.GetComponent<GenericUIManager>(), "pauseMenuPrefab");
+            BuildWeaponMixer(pause.GetComponentInChildren<WeaponUIManager>(true), particles);
+
+            PooledObject target = TargetEnemy(particles);
+            GameplayParts.Add(root =>
+            {
+                ObjectPoolManager pools = root.GetComponentInChildren<ObjectPoolManager>(true);
+                Pool(pools.gameObject, splash.GetComponent<PooledObject>(), 5);
+                Pool(pools.solarSystemEnemiesRoot[0], target, 1);
+                WorldSpaceAroundPlayerSpawner spawner = Add<WorldSpaceAroundPlayerSpawner>(Child(root, "TargetSpawner"));
+                spawner.m_toSpawn = new[] { target };
+                spawner.m_numOfWaves = 1;
+                spawner.startDelay = 1f;
+                Set(spawner, "spawnRadius", 6f);
+                Set(spawner, "spawnMinRadius", 6f);
+
+                // The sun burns what touches it; the mothership docks the ship.
+                SolarSystemGenerator system = root.GetComponentInChildren<SolarSystemGenerator>(true);
+                Set(system, "sun", Trigger(system.gameObject, "Sun", "Sun", 3f));
+                Set(system, "motherbase", Trigger(system.gameObject, "Motherbase", "Motherbase", 2f));
+            });
+        }
+
+        static PlayerShipMovement.ShipMovementSettings Movement(float maxSpeed, float acceleration, float boostMaxSpeed, float boostAccel, float deceleration)
+        {
+            PlayerShipMovement.ShipMovementSettings settings = new PlayerShipMovement.ShipMovementSettings();
+            settings.maxSpeed = maxSpeed;
+            settings.acceleration = acceleration;
+            settings.turnResponsiveness = 0.9f;
+            settings.boostMaxSpeed = boostMaxSpeed;
+            settings.boostAccel = boostAccel;
+            settings.boostAngleDeg = 45f;
+            settings.overSpeedDeceleration = deceleration;
+            settings.speedLowerBounds = 0.1f;
+            return settings;
+        }
+
+        /// <summary>The ship's starting health, shield, costs and timings, and the upgrades the flight gates on.</summary>
+        static void BuildShipSettings(ShipUpgrades upgrades)
+        {
+            ShipUpgrades.shipSettings settings = new ShipUpgrades.shipSettings();
+            Set(settings, "m_shipHealth", 100f);
+            Set(settings, "m_shipEnergy", 50f);
+            Set(settings, "m_shieldRegeneratePercentage", 0.1f);
+            settings.podHealth = 20f;
+            settings.healthRegenerateSpeed = 1f;
+            settings.boostEnergyCost = 10f;
+            settings.slowdownEnergyCost = 10f;
+            settings.outCombatTime = 3f;
+            settings.explosiveBoostRadius = 5f;
+            settings.explosiveCooldown = 2f;
+            settings.escapeInvincibleDuration = 2f;
+            settings.deathSlowDownDuration = 1f;
+            settings.shipDeceleration = 10f;
+            settings.podDeceleration = 10f;
+            Set(upgrades, "m_initSettings", settings);
+            Set(upgrades, "m_upgradeInfos", new[]
+            {
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_slowDown, 0f),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, 0f),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist, 30f),
+            });
+        }
+
+        static ShipUpgrades.UpgradeInfo Upgrade(ShipUpgrades.EUpgradeFunction function, float effect)
+        {
+            ShipUpgrades.UpgradeInfo info = new ShipUpgrades.UpgradeInfo();
+            info.upgradeFunction = function;
+            info.basicEffect = effect;
+            info.basicCost = 100f;
+            info.limitedLevel = 1;
+            info.upgradeType = function == ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist ? ShipUpgrades.EUpgradeType.LimitedTimes : ShipUpgrades.EUpgradeType.Once;
+            return info;
+        }
+
+        static PlayerCamera.CameraSettings CameraSettings(float centerRadius, float lead)
+        {
+            PlayerCamera.CameraSettings settings = new PlayerCamera.CameraSettings();
+            settings.m_centerRadius = centerRadius;
+            settings.m_LerpingSpeed_centerlize = 5f;
+            settings.m_shootLeadDistance = lead;
+            settings.m_faceLeadDistance = lead;
+            return settings;
+        }
+
+        /// <summary>Each look's thrusters: boost flame, the four side jets and the trail.</summary>
+        static void BuildThrusters(GameObject visual)
+        {
+            foreach (PlayerShipVisual.VisualInfo look in (PlayerShipVisual.VisualInfo[])Get(visual.GetComponent<PlayerShipVisual>(), "m_shipVisuals"))
+            {
+                object thrusters = Get(look.shipFX, "m_thrusters");
+                foreach (string group in new[] { "boosting", "leftFront", "leftRear", "rightFront", "rightRear", "trailRenderer" })
+                {
+                    GameObject jet = Child(look.root, char.ToUpper(group[0]) + group.Substring(1));
+                    jet.SetActive(false);
+                    Set(thrusters, group, new[] { jet });
+                }
+            }
+        }
+
+        /// <summary>A particle the ParticleManager pools by name; returns its prefab.</summary>
+        static GameObject Particle(ParticleManager particles, string name)
+        {
+            ParticleSystem prefab = Prefab<ParticleSystem>(name);
+            Add<ParticlePool>(Child(particles.gameObject, name + "_pool")).prefab = prefab;
+            return prefab.gameObject;
+        }
+
+        static void Pool(GameObject parent, PooledObject prefab, int size)
+        {
+            ObjectPool pool = Add<ObjectPool>(Child(parent, prefab.name + "_pool"));
+            Set(pool, "m_prefab", prefab);
+            Set(pool, "m_initialSize", size);
+        }
+
+        /// <summary>A tagged trigger circle at the system's centre (moved where the generator puts it).</summary>
+        static GameObject Trigger(GameObject parent, string name, string tag, float radius)
+        {
+            GameObject go = Child(parent, name);
+            go.tag = tag;
+            CircleCollider2D circle = Add<CircleCollider2D>(go);
+            circle.radius = radius;
+            circle.isTrigger = true;
+            return go;
+        }
+
+        /// <summary>
+        /// The projectiles WeaponDataFile names: a plain bullet, a charged laser that reaches the
+        /// nearest enemy, a gravity laser that pulls enemies in, a homing missile that stuns and
+        /// explodes. Returns the explosion prefab (pooled).
+        /// </summary>
+        static GameObject BuildProjectiles(ParticleManager particles)
+        {
+            PooledObject explosion = Prefab<PooledObject>("MissileExplosion");
+            SplashDamage splash = Add<SplashDamage>(explosion.gameObject);
+            splash.endRadius = 3f;
+            splash.lifetime = 0.5f;
+            splash.damage = 2f;
+            splash.force = 5f;
+            splash.pooledObject = explosion;
+            SceneFiller.Fill(explosion.gameObject);
+            splash.spawnOnHit = null;
+
+            Projectile bullet = MakeProjectile("Bullet", Projectile.ProjectileType.Bullet, 1f);
+            bullet.bullet.speed = 30f;
+            bullet.bullet.shotsPerSec = 5f;
+
+            Projectile missile = MakeProjectile("Missile", Projectile.ProjectileType.Bullet, 3f);
+            missile.bullet.speed = 12f;
+            missile.bullet.lifetime = 3f;
+            missile.bullet.shotsPerSec = 2f;
+            missile.bullet.stunTime = 1f;
+            missile.bullet.radialDamage = splash;
+            missile.targetingType = Projectile.TargetingType.HeatSeeking;
+            missile.seekDetectAngle = 180f;
+            missile.knockbackForce = 2f;
+
+            foreach (string name in new[] { "Laser", "GravityLaser" })
+            {
+                Projectile laser = MakeProjectile(name, Projectile.ProjectileType.Laser, 4f);
+                laser.laser.chargingDuration = 0.5f;
+                laser.laser.lifeTime = 2f;
+                laser.laser.cooldownTime = 0.5f;
+                laser.laser.rayLength = 12f;
+                laser.laser.rayWidth = 0.5f;
+                laser.laser.rayLengthOverrideType = Projectile.Laser.ERayLengthOverrideType.target2target;
+                if (name == "GravityLaser")
+                {
+                    // The pull reaches along the laser's up axis.
+                    GameObject pull = Child(laser.gameObject, "Pull");
+                    pull.transform.localPosition = new Vector3(0f, 6f, 0f);
+                    Add<BoxCollider2D>(pull).size = new Vector2(2f, 12f);
+                    pull.GetComponent<BoxCollider2D>().isTrigger = true;
+                    Add<GravityLaser>(pull);
+                    laser.laser.rayLengthOverrideType = Projectile.Laser.ERayLengthOverrideType.scaleByCode;
+                }
+            }
+            return explosion.gameObject;
+        }
+
+        static Projectile MakeProjectile(string name, Projectile.ProjectileType type, float damage)
+        {
+            Projectile projectile = Prefab<Projectile>(name);
+            projectile.projectileType = type;
+            projectile.damage = damage;
+            projectile.bullet.radialDamage = null;
+            projectile.bullet.spawnOnTimeout = null;
+            projectile.spawnOnHit = null;
+            Resources.Register("Bullets/" + name, projectile.gameObject);
+            return projectile;
+        }
+
+        /// <summary>The weapon mixer page: three slots with their buy buttons, four favourites, the preview ship.</summary>
+        static void BuildWeaponMixer(WeaponUIManager mixer, ParticleManager particles)
+        {
+            WeaponEquipSlot[] slots = new WeaponEquipSlot[Weapon.SLOT_COUNT];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                slots[i] = Add<WeaponEquipSlot>(Child(mixer.gameObject, "Slot" + (i + 1)));
+                UIWidget[] icons = new UIWidget[(int)WeaponType.Count];
+                for (int t = 0; t < icons.Length; t++)
+                {
+                    icons[t] = Add<UISprite>(Child(slots[i].gameObject, ((WeaponType)t) + "Icon"));
+                }
+                Set(slots[i], "m_weaponIcons", icons);
+                Set(slots[i], "m_weaponColors", new[] { Color.gray, Color.yellow, Color.cyan, Color.red });
+                Set(slots[i], "m_tubeConnectSpeed", 0.1f);
+                // The buy/upgrade button.
+                GameObject button = Child(slots[i].gameObject, "Upgrade");
+                Add<NB_UIButton>(button).onClick.Add(new EventDelegate(slots[i], "UpgradeWeapon"));
+                Set(slots[i], "m_upgradePanel", button);
+            }
+            Set(mixer, "m_weaponEquipSlot", slots);
+            Set(mixer, "m_favouriteUIs", new WeaponUIManager.FavouriteUI[(int)WeaponType.Count]);
+            GameObject preview = Child(mixer.gameObject, "PreviewShip");
+            Add<Rigidbody2D>(preview);
+            Set(mixer, "m_previewWeaponFirer", Add<WeaponFirer>(preview));
+            mixer.upgradeParticle = Particle(particles, "WeaponUpgrade");
+            SceneFiller.Fill(mixer.gameObject);
+        }
+
+        /// <summary>
+        /// A target drone that stays where it appears (near the ship) and hurts what rams it.
+        /// </summary>
+        static PooledObject TargetEnemy(ParticleManager particles)
+        {
+            PooledObject enemy = Prefab<PooledObject>("Target");
+            GameObject go = enemy.gameObject;
+            go.tag = "Enemy";
+            go.layer = LayerMask.NameToLayer("Enemy");
+            Add<Rigidbody2D>(go);
+            Add<CircleCollider2D>(go).radius = 0.5f;
+            Add<Health>(go);
+            EnemyAI ai = Add<EnemyAI>(go);
+            EnemyAttackBehaviour attack = ScriptableObject.CreateInstance<EnemyAttackBehaviour>();
+            attack.attackRange = 0f;
+            attack.moveMode = AttackMoveMode.Stay;
+            EnemySeekBehaviour seek = ScriptableObject.CreateInstance<EnemySeekBehaviour>();
+            seek.seekMode = SeekMode.Stay;
+            ai.attackBehaviours = new[] { new EnemyAI.AttackBehaviours { attackBehaviour = attack, movementBehaviour = new EnemyMovementBehaviour() } };
+            ai.seekBehaviour = new EnemyAI.SeekBehaviours { seekBehaviour = seek, movementBehaviour = new EnemyMovementBehaviour() };
+            Set(ai, "maxHealth", 30f);
+            Set(ai, "m_mainBody", Child(go, "Body"));
+            Set(ai, "m_appearEffectPrefab", Particle(particles, "EnemyAppear"));
+            Set(ai, "m_disppearEffectPrefab", Particle(particles, "EnemyDisappear"));
+            SceneFiller.Fill(go);
+            return enemy;
+        }
+    }
+}
