@@ -23,6 +23,8 @@ namespace Host
             Set(player, "m_explosiveBoostParticle", Particle(particles, "ExplosiveBoost"));
             Set(player, "m_playerDeathParticle", Particle(particles, "PlayerDeath"));
             Set(player, "m_shieldHitEffectDuration", 0.3f);
+            // The player's bar is always shown.
+            Set(ship.GetComponent<Health>(), "m_type", Health.EHealthbarType.AlwaysOn);
             BuildThrusters((GameObject)Get(player, "m_playerVisualPrefab"));
 
             PlayerCamera camera = game.GetComponentInChildren<PlayerCamera>(true);
@@ -50,6 +52,20 @@ namespace Host
             Set(game.GetComponentInChildren<ShipTransitionManager>(true), "m_transitionScreens", screens);
 
             GameObject splash = BuildProjectiles(particles);
+            // The screen shake of hits and boosts, on the UI camera (unless another part added it).
+            Camera uiCamera = (Camera)Get(ui.GetComponent<GenericUIManager>(), "m_UICamera");
+            if (uiCamera.GetComponent<PostProcessing_Manager>() == null)
+            {
+                Add<PostProcessing_Manager>(uiCamera.gameObject);
+            }
+            // The advisor's mouth, which the pod and edge warnings need to speak (unless another part gave it).
+            foreach (AdvisorMouth mouth in ((GameObject)Get(ui.GetComponent<GenericUIManager>(), "m_advisorPrefab")).GetComponentsInChildren<AdvisorMouth>(true))
+            {
+                if (Get(mouth, "m_openMouth") == null)
+                {
+                    Set(mouth, "m_openMouth", Child(mouth.gameObject, "OpenMouth"));
+                }
+            }
             // The favourites wheel the d-pad shows (unless the menus' part gave it already).
             if (Get(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots") == null)
             {
