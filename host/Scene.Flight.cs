@@ -42,6 +42,12 @@ namespace Host
             Set(info, "m_slot2", price);
             Set(info, "m_slot3", price);
 
+            // The layers the explosive boost and the target assist look for (unless another part set them).
+            LayerMasks masks = game.GetComponentInChildren<LayerMasks>(true);
+            if ((int)(LayerMask)Get(masks, "m_enemyMask") == 0)
+            {
+                Set(masks, "m_enemyMask", (LayerMask)(1 << LayerMask.NameToLayer("Enemy")));
+            }
             // The cut-scenes of docking, leaving the mothership and the game over: one second each.
             ShipTransitionManager.ShipTransitionScreen[] screens = new ShipTransitionManager.ShipTransitionScreen[3];
             for (int i = 0; i < screens.Length; i++)
@@ -120,7 +126,7 @@ namespace Host
             settings.boostEnergyCost = 10f;
             settings.slowdownEnergyCost = 10f;
             settings.outCombatTime = 3f;
-            settings.explosiveBoostRadius = 5f;
+            settings.explosiveBoostRadius = 8f;
             settings.explosiveCooldown = 2f;
             settings.escapeInvincibleDuration = 2f;
             settings.deathSlowDownDuration = 1f;
