@@ -364,7 +364,7 @@ public class PlanetUIManager : MonoBehaviour
             // Extractors are spaced evenly around the ring. With 12 extractors each is 30 degrees
             // apart, and UpdatePlanetRotator turns the ring by the negative of this angle.
             m_extractorsOnPlanet[i].root.transform.localRotation = Quaternion.Euler(0, 0, (360.0f / m_extractorsOnPlanet.Length) * i);
-            m_extractorsOnPlanet[i].extractorSprite = m_extractorsOnPlanet[i].root.GetComponentInChildren<UISprite>();
+            m_extractorsOnPlanet[i].extractorSprite = m_extractorsOnPlanet[i].root.GetComponentInChildren<UISprite>(true);
             m_extractorsOnPlanet[i].extractorSprite.enabled = false;
             m_extractorsOnPlanet[i].animatedIcon = (AnimatedIcon)Instantiate(AnimatedIcon.LoadFromResources(ResourceDataFile.Data.extractors[i].animatedIconName));
             m_extractorsOnPlanet[i].animatedIcon.transform.parent = m_extractorsOnPlanet[i].extractorSprite.transform;
@@ -394,7 +394,7 @@ public class PlanetUIManager : MonoBehaviour
 
             m_extractorsOnPlanet[i].animatedIcon.Level = 1;
 
-            m_extractorsOnPlanet[i].numLabel = m_extractorsOnPlanet[i].root.GetComponentInChildren<UILabel>();
+            m_extractorsOnPlanet[i].numLabel = m_extractorsOnPlanet[i].root.GetComponentInChildren<UILabel>(true);
 
             m_bigIcons[i] = (AnimatedIcon)Instantiate(AnimatedIcon.LoadFromResources(ResourceDataFile.Data.extractors[i].animatedIconName));
             m_bigIcons[i].transform.parent = bigIcon.transform;
