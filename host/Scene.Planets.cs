@@ -41,6 +41,29 @@ namespace Host
                 screens[i].Duration = 1f;
             }
 
+            // The advisor speaks when the ship first meets a planet or the mothership.
+            foreach (AdvisorMouth mouth in ((GameObject)Get(manager, "m_advisorPrefab")).GetComponentsInChildren<AdvisorMouth>(true))
+            {
+                if (Get(mouth, "m_openMouth") == null)
+                {
+                    Set(mouth, "m_openMouth", Child(mouth.gameObject, "OpenMouth"));
+                }
+            }
+            // The ship flies to the planets and back to the mothership (values where the flight
+            // part has set none) and starts with the settings the upgrades build on.
+            PlayerShipMovement movement = game.GetComponentInChildren<PlayerShipMovement>(true);
+            if (movement.ship == null)
+            {
+                movement.ship = new PlayerShipMovement.ShipMovementSettings { maxSpeed = 20f, acceleration = 40f, turnResponsiveness = 0.9f, boostMaxSpeed = 40f, boostAccel = 80f, overSpeedDeceleration = 40f };
+            }
+            ShipUpgrades upgrades = game.GetComponentInChildren<ShipUpgrades>(true);
+            if (Get(upgrades, "m_initSettings") == null)
+            {
+                ShipUpgrades.shipSettings start = new ShipUpgrades.shipSettings { podHealth = 50f, shipDeceleration = 40f, podDeceleration = 40f };
+                Set(start, "m_shipHealth", 100f);
+                Set(start, "m_shipEnergy", 100f);
+                Set(upgrades, "m_initSettings", start);
+            }
             GameplayParts.Add(root =>
             {
                 foreach (SolarSystemGenerator system in root.GetComponentsInChildren<SolarSystemGenerator>(true))
@@ -81,7 +104,9 @@ namespace Host
         static GameObject Particle(ParticleManager particles, string name)
         {
             ParticleSystem effect = Prefab<ParticleSystem>(name);
-            Set(Add<ParticlePool>(Child(particles.gameObject, name)), "prefab", effect);
+            ParticlePool pool = Add<ParticlePool>(Child(particles.gameObject, name));
+            pool.prefab = effect;
+            pool.expandable = true;
             return effect.gameObject;
         }
 
@@ -109,9 +134,15 @@ namespace Host
             }
             GameObject go = new GameObject("PlanetUI");
             EngineLoop.MakePrefab(go);
-            Add<NBInput>(go).inputPriority = NBInputManager.EInputPriority.P05_MenuMed;
+            Add<NBInput>(go);
             PlanetUIManager planet = Add<PlanetUIManager>(go);
 
+            foreach (string look in new[] { "surfaceRenderer", "continentRenderer", "cloudRenderer", "atmosphereRenderer", "solarSystemBackgroundRenderer", "planetRotatorRenderer" })
+            {
+                Renderer renderer = Add<MeshRenderer>(Child(go, look));
+                renderer.sharedMaterial = new Material((Shader)null);
+                Set(planet, look, renderer);
+            }
             Transform rotator = Child(go, "ExtractorRotator").transform;
             GameObject extractor = Child(rotator.gameObject, "Extractor");
             Add<UISprite>(Child(extractor, "Sprite"));
@@ -158,11 +189,11 @@ namespace Host
         {
             Set(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos", new[]
             {
-                Upgrade(ShipUpgrades.EUpgradeFunction.Unlimited_HPCapacity, "_UPGRADE_HP", 20f, 100f, ShipUpgrades.EUpgradeType.UnlimitedTimes, 0),
-                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_IncreaseBoostPower, "_UPGRADE_BOOST_POWER", 5f, 200f, ShipUpgrades.EUpgradeType.LimitedTimes, 3),
-                Upgrade(ShipUpgrades.EUpgradeFunction.Once_DetectionRadius, "_UPGRADE_RADAR_RADIUS", 50f, 300f, ShipUpgrades.EUpgradeType.Once, 0),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Unlimited_HPCapacity, "_UPGRADE_HP", 20f, 10f, ShipUpgrades.EUpgradeType.UnlimitedTimes, 0),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_IncreaseBoostPower, "_UPGRADE_BOOST_POWER", 5f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 3),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_DetectionRadius, "_UPGRADE_RADAR_RADIUS", 50f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
             });
-            Add<NBInput>(page).inputPriority = NBInputManager.EInputPriority.P05_MenuMed;
+            Add<NBInput>(page);
             ShipUpgradeUIManager upgrades = page.GetComponent<ShipUpgradeUIManager>();
             upgrades.upgradeParticle = Particle(particles, "ShipUpgraded");
             MothershipUpgradeButton[] buttons = new MothershipUpgradeButton[3];

@@ -28,6 +28,11 @@ public class ResetNBTweenOnEnable : MonoBehaviour
 
     public void ResetTween()
     {
+        // A button may reset its tweens before it has woken.
+        if (m_tweens == null)
+        {
+            Awake();
+        }
         for (int i = 0; i < m_tweens.Length; ++i)
         {
             m_tweens[i].ResetToBeginning();
