@@ -111,7 +111,7 @@ public class CurrencyManager : MonoBehaviour {
 		}
 
 		//THIS SHOULD NEVER HAPPEN...
-		if (m_builder.Length == 0)
+		if (m_builder.Length == (showMoolahSymbol ? 1 : 0))
 		{
 			m_builder.Append (tooLarge);
 		}

@@ -1,0 +1,219 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 22-27 through the host, and the rules they rest on.</summary>
+    [Collection("Engine")]
+    public class PlanetsTests
+    {
+        /// <summary>
+        /// From the mothership to the nearest planet of the first system (the advisor's tutorial
+        /// on the way is answered), landing, and the planet screen's first tutorial answered.
+        /// </summary>
+        const string Land = HostRun.ToGame + "hold A\nhold S\nwait 170\nrelease A\nwait 30\nrelease S\nwait 60\n" +
+            "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 120\npress Space\nwait 60\npress Space\nwait 60\n";
+
+        [Fact]
+        public void IncomePaysOverTimeAndATransporterShipsThePlanetsOutput()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(Land + "wait 540\npress Space\nwait 10\nshow GamePlay/NegativeCurrencyBubble\nwait 1500\n" +
+                    "click PlanetUI(Clone)/Transporter\nwait 60\npress Escape\nwait 200\nshow GamePlay/Currency\nwait 600\nshow GamePlay/Currency\n");
+                Assert.Contains("NegativeCurrencyBubble = \"-#15.0\"", output);
+                string[] shown = output.Split("Currency = \"#");
+                double before = double.Parse(shown[shown.Length - 2].Split('"')[0]);
+                double after = double.Parse(shown[shown.Length - 1].Split('"')[0]);
+                // One a second from the bank, half a second more from the sampler's output.
+                Assert.InRange(after - before, 14.5, 15.5);
+            }
+        }
+
+        [Fact]
+        public void LandingOpensThePlanetScreenToBuyExtractorsAndUpgrades()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(Land + "show MessagesTipsUIManager\nclick PlanetUI(Clone)/Upgrade1\nwait 60\npress Space\nwait 60\npress Space\nwait 60\n" +
+                    "show MessagesTipsUIManager/messageLabel\nselect PlanetUI(Clone)\nwait 600\npress Space\nwait 10\nshow PlanetUI(Clone)\n" +
+                    "press E\nwait 5\nshow PlanetUI(Clone)/costLabel\npress Space\nwait 10\nshow MessagesTipsUIManager/messageLabel\n" +
+                    "press E\nwait 5\npress E\nwait 5\nshow PlanetUI(Clone)/buyXLabel\npress Escape\nwait 200\n");
+                Assert.Contains("state: UI", output);
+                Assert.Contains("buildingName = \"Surface Sampler\"", output);
+                Assert.Contains("messageLabel = \"Build this extractor first.\"", output);
+                Assert.Contains("messageLabel = \"You need #", output);
+                Assert.Contains("planetName = \"Kaloia\"", output);
+                Assert.Contains("extractorsNumLabel = \"1\"", output);
+                Assert.Contains("baseProductionLabel = \"#0.5\"", output);
+                Assert.Contains("costLabel = \"#17.2\"", output);
+                Assert.Contains("costLabel = \"#350\"", output);
+                Assert.Contains("buyXLabel = \"Buy max(1)\"", output);
+                Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: UI")));
+            }
+        }
+
+        [Fact]
+        public void DockingOpensTheMothershipUpgradesThatSellOut()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Page = "MothershipUI(Clone)/ShipUpgradeUIManager";
+                string output = host.Run(HostRun.ToGame + "wait 2400\nhold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\n" +
+                    "click " + Page + "/Upgrade3\nwait 10\nshow " + Page + "\nclick " + Page + "/Upgrade3\nwait 10\nshow MessagesTipsUIManager/messageLabel\n" +
+                    "click " + Page + "/Upgrade1\nwait 10\nshow " + Page + "\npress Escape\nwait 120\n");
+                Assert.Contains("costLabel = \"Sold out\"", output);
+                Assert.Contains("messageLabel = \"Sold out\"", output);
+                Assert.Contains("nameLabel = \"Hull Plating\"", output);
+                Assert.Contains("costLabel = \"#15.0\"", output);
+                Assert.Contains("state: UI", output);
+                Assert.EndsWith("state: GamePlay", output.TrimEnd());
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: UI")));
+            }
+        }
+
+        [Fact]
+        public void TheObjectivesPageShowsTheObjectiveLandingCompleted()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(Land + "press Escape\nwait 200\npress Return\nwait 60\npress RightControl\nwait 60\npress RightControl\nwait 60\n" +
+                    "show ObjectiveUIManager/progressLabel\nselect ObjectiveUIManager/ScrollView/Rows/Row(Clone)/1\nwait 2\nshow ObjectiveUIManager\n");
+                Assert.Contains("progressLabel = \"1/6\"", output);
+                Assert.Contains("nameLabel = \"001 Explorer\"", output);
+                Assert.Contains("descriptionLabel = \"Land on a planet.\"", output);
+                Assert.Contains("statLabel = \"1/1\"", output);
+            }
+        }
+
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        static void SetStatic(System.Type type, string name, object value)
+        {
+            type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+        }
+
+        static CurrencyManager.NumberNames Number(string name, int zeros)
+        {
+            CurrencyManager.NumberNames number = new CurrencyManager.NumberNames();
+            number.name = name;
+            number.numOfZeros = zeros;
+            return number;
+        }
+
+        [Fact]
+        public void Currency2StringScalesByTheFirstRowAboveTheValue()
+        {
+            EngineLoop.Reset();
+            GameObject go = new GameObject("currency");
+            go.SetActive(false);
+            CurrencyManager currency = go.AddComponent<CurrencyManager>();
+            SetField(currency, "m_numberList", new[] { Number("", 0), Number("K", 3), Number("M", 6), Number("", 9) });
+            go.SetActive(true);
+            try
+            {
+                Assert.Equal("#15.0", CurrencyManager.Currency2String(15.04));
+                Assert.Equal("42", CurrencyManager.Currency2String(42.7, false, false));
+                Assert.Equal("#150", CurrencyManager.Currency2String(150));
+                Assert.Equal("#-5", CurrencyManager.Currency2String(-5));
+                Assert.Equal("#1.500 K", CurrencyManager.Currency2String(1500));
+                Assert.Equal("#1.235 M", CurrencyManager.Currency2String(1234567));
+                Assert.Equal("#" + Localization.Get("_NUM_TOOLARGE"), CurrencyManager.Currency2String(1e9));
+                Assert.Equal(Localization.Get("_NUM_TOOLARGE"), CurrencyManager.Currency2String(double.NaN, false));
+                Assert.Equal(1.5, CurrencyManager.GetRelativeCurrencyValue(1500, 2000));
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        [Fact]
+        public void ExtractorPricesFollowTheSeriesForTenHundredAndMax()
+        {
+            EngineLoop.Reset();
+            string root = Directory.CreateTempSubdirectory("planets").FullName;
+            File.WriteAllText(Path.Combine(root, "ResourceDataFile.json"), "{\"extractors\":[{\"cost\":10,\"basicProduction\":1," +
+                "\"statType1\":-1,\"statType2\":-1,\"statType3\":-1}]}");
+            string previousRoot = Resources.RootPath;
+            Resources.RootPath = root;
+            SetStatic(typeof(ResourceDataFile), "m_instance", null);
+            PlanetResource.extractorsUnlocked = null;
+            GameObject go = new GameObject("planet");
+            go.AddComponent<StatisticManager>();
+            PlanetResource planet = go.AddComponent<PlanetResource>();
+            try
+            {
+                Assert.Equal(10.0, planet.GetPriceOfExtractor(0, 1), 6);
+                Assert.Equal(21.5, planet.GetPriceOfExtractor(0, 2), 6);
+                Assert.Equal(10.0 * (System.Math.Pow(1.15, 10) - 1) / 0.15, planet.GetPriceOfExtractor(0, 10), 6);
+                Assert.Equal(10.0 * (System.Math.Pow(1.15, 100) - 1) / 0.15, planet.GetPriceOfExtractor(0, 100), 3);
+                Assert.Equal(2, planet.GetMaxAmountAffordable(0, 22));
+                Assert.Equal(0, planet.GetMaxAmountAffordable(0, 9));
+
+                planet.UpdateExtractorAmount(0, 2);
+                Assert.Equal(13.225, planet.GetPriceOfExtractor(0, 1), 6);
+                Assert.Equal(1, planet.GetMaxAmountAffordable(0, 14));
+                Assert.Equal(2f, planet.GetProduction());
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Resources.RootPath = previousRoot;
+                SetStatic(typeof(ResourceDataFile), "m_instance", null);
+                PlanetResource.extractorsUnlocked = null;
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AStorePerkRestoredFromTheSaveTakesEffectAndItsToggleUndoesIt()
+        {
+            EngineLoop.Reset();
+            GameObject go = new GameObject("store");
+            StoreInfoManager store = go.AddComponent<StoreInfoManager>();
+            StoreInfoManager.ItemInfo[] items = new StoreInfoManager.ItemInfo[3];
+            for (int i = 0; i < items.Length; i++)
+            {
+                items[i] = new StoreInfoManager.ItemInfo();
+                items[i].itemFunction = (StoreInfoManager.EStoreFunctionType)i;
+            }
+            StoreInfoManager.itemInfos = items;
+            try
+            {
+                // The test's own balance: three production boosts owned and on, pollution removal
+                // owned and on, the ship visual owned but off.
+                MemoryStream save = new MemoryStream();
+                BinaryWriter writer = new BinaryWriter(save);
+                writer.Write(3); writer.Write(true);
+                writer.Write(1); writer.Write(false);
+                writer.Write(1); writer.Write(true);
+                save.Position = 0;
+                BinaryReader reader = new BinaryReader(save);
+                StoreInfoManager.ReadFromBuffer(ref reader);
+                Assert.Equal(3, CurrencyManager.microtransactionPower);
+                Assert.False(PlayerShipVisual.VisualUpgraded);
+                Assert.True(PlanetResource.IsRemovePollutedPurchased);
+
+                StoreInfoManager.itemInfos[0].switchedOn = false;
+                StoreInfoManager.UpdateFunction(0);
+                StoreInfoManager.itemInfos[2].switchedOn = false;
+                StoreInfoManager.UpdateFunction(2);
+                Assert.Equal(0, CurrencyManager.microtransactionPower);
+                Assert.False(PlanetResource.IsRemovePollutedPurchased);
+            }
+            finally
+            {
+                CurrencyManager.microtransactionPower = 0;
+                PlanetResource.IsRemovePollutedPurchased = false;
+                EngineLoop.Reset();
+            }
+        }
+    }
+}
