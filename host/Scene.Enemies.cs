@@ -96,13 +96,6 @@ namespace Host
             return null;
         }
 
-        static void Pool(GameObject parent, PooledObject prefab, int size)
-        {
-            ObjectPool pool = Add<ObjectPool>(Child(parent, prefab.name + "_pool"));
-            Set(pool, "m_prefab", prefab);
-            Set(pool, "m_initialSize", size);
-        }
-
         /// <summary>The enemies of a solar system: what they are, how they fight, and the snake boss.</summary>
         static void WireEnemyPools(GameObject enemies)
         {

@@ -177,21 +177,6 @@ namespace Host
             }
         }
 
-        /// <summary>A particle the ParticleManager pools by name; returns its prefab.</summary>
-        static GameObject Particle(ParticleManager particles, string name)
-        {
-            ParticleSystem prefab = Prefab<ParticleSystem>(name);
-            Add<ParticlePool>(Child(particles.gameObject, name + "_pool")).prefab = prefab;
-            return prefab.gameObject;
-        }
-
-        static void Pool(GameObject parent, PooledObject prefab, int size)
-        {
-            ObjectPool pool = Add<ObjectPool>(Child(parent, prefab.name + "_pool"));
-            Set(pool, "m_prefab", prefab);
-            Set(pool, "m_initialSize", size);
-        }
-
         /// <summary>A tagged trigger circle at the system's centre (moved where the generator puts it).</summary>
         static GameObject Trigger(GameObject parent, string name, string tag, float radius)
         {

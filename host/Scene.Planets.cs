@@ -100,16 +100,6 @@ namespace Host
             return bubble;
         }
 
-        /// <summary>A pooled effect of the particle manager, played by its name.</summary>
-        static GameObject Particle(ParticleManager particles, string name)
-        {
-            ParticleSystem effect = Prefab<ParticleSystem>(name);
-            ParticlePool pool = Add<ParticlePool>(Child(particles.gameObject, name));
-            pool.prefab = effect;
-            pool.expandable = true;
-            return effect.gameObject;
-        }
-
         /// <summary>An extractor's animated icon: one sprite per upgrade level.</summary>
         static void AnimatedIconPrefab(string name)
         {

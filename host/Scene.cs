@@ -376,6 +376,24 @@ namespace Host
         #endregion
 
         #region Helpers
+        /// <summary>A pool of the ObjectPoolManager (or of a system's enemies) for prefab.</summary>
+        static void Pool(GameObject parent, PooledObject prefab, int size)
+        {
+            ObjectPool pool = Add<ObjectPool>(Child(parent, prefab.name + "_pool"));
+            Set(pool, "m_prefab", prefab);
+            Set(pool, "m_initialSize", size);
+        }
+
+        /// <summary>A pooled effect of the particle manager, played by its name; returns its prefab.</summary>
+        static GameObject Particle(ParticleManager particles, string name)
+        {
+            ParticleSystem effect = Prefab<ParticleSystem>(name);
+            ParticlePool pool = Add<ParticlePool>(Child(particles.gameObject, name + "_pool"));
+            pool.prefab = effect;
+            pool.expandable = true;
+            return effect.gameObject;
+        }
+
         /// <summary>A scene root, built inactive so nothing wakes before it is wired.</summary>
         static GameObject Root(string name)
         {
