@@ -169,7 +169,7 @@ namespace Host
         }
 
         /// <summary>Solar systems in the galaxy.</summary>
-        const int SolarSystems = 1;
+        const int SolarSystems = 2;
 
         static GameObject BuildUI()
         {

@@ -21,7 +21,7 @@ namespace Host
             HashSet<Component> seen = new HashSet<Component>();
             // Blanks get blanks of their own only so deep: a script that refers to its own kind
             // would otherwise never end.
-            for (int generation = 0; generation < 3 && todo.Count > 0; generation++)
+            for (int generation = 0; generation < 4 && todo.Count > 0; generation++)
             {
                 Queue<Component> next = new Queue<Component>();
                 while (todo.Count > 0)
@@ -52,7 +52,7 @@ namespace Host
             {
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (!IsSerialized(f))
+                    if (!IsSerialized(f) || Holds.TryGetValue(t.Name + "." + f.Name, out Type kept) && kept == null)
                     {
                         continue;
                     }
@@ -146,7 +146,7 @@ namespace Host
             return go;
         }
 
-        /// <summary>Says which script the object of a GameObject field ("Class.field") holds.</summary>
+        /// <summary>Says which script the object of a GameObject field ("Class.field") holds; null leaves the field unset.</summary>
         public static void Hold(string field, Type script)
         {
             Holds[field] = script;
