@@ -117,7 +117,7 @@ namespace Host
             return go;
         }
 
-        /// <summary>Prints whether the object is active and the text of every label under it.</summary>
+        /// <summary>Prints whether the object is active, where (local position), and the text of every label under it.</summary>
         static void Show(string path)
         {
             GameObject go = FindOrSay(path);
@@ -126,7 +126,7 @@ namespace Host
                 return;
             }
             StringBuilder sb = new StringBuilder();
-            sb.Append(path).Append(": ").Append(go.activeInHierarchy ? "active" : "inactive");
+            sb.Append(path).Append(": ").Append(go.activeInHierarchy ? "active" : "inactive").Append(" at ").Append(go.transform.localPosition);
             foreach (UILabel label in go.GetComponentsInChildren<UILabel>(true))
             {
                 sb.Append("\n  ").Append(label.name).Append(" = \"").Append(label.text).Append('"');

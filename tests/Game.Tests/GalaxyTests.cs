@@ -1,0 +1,313 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 28–31 through the host: the solar system, its map, the galaxy map, the radar.</summary>
+    public class GalaxyTests
+    {
+        /// <summary>Into the game; the ship waits beside the mothership, in the wormhole, whose tutorial Space closes.</summary>
+        const string ToPlay = HostRun.ToGame + "press Space\nwait 30\n";
+
+        const string Map = "UI Root/Pause/PauseMenu(Clone)/SolarSystemMapUIManager";
+        const string Galaxy = "UI Root/UI/GalaxyUI(Clone)/";
+        const string Radar = "UI Root/GamePlay/RadarManager/";
+
+        /// <summary>The local position a show printed for the path.</summary>
+        static Vector3 At(string output, string path)
+        {
+            Match m = Regex.Match(output, Regex.Escape(path) + ": \\w+ at \\(([-0-9.]+), ([-0-9.]+), ([-0-9.]+)\\)");
+            Assert.True(m.Success, path);
+            return new Vector3(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value));
+        }
+
+        /// <summary>Degrees turned anticlockwise round the sun, from a to b.</summary>
+        public static float Turn(Vector3 a, Vector3 b)
+        {
+            return (float)((Math.Atan2(b.y, b.x) - Math.Atan2(a.y, a.x)) * 180.0 / Math.PI);
+        }
+
+        static string Words(string list)
+        {
+            return "(" + string.Join("|", File.ReadAllLines(Path.Combine(Resources.RootPath, "NameLists", list + ".txt")).Where(w => w.Length > 0).Select(Regex.Escape)) + ")?";
+        }
+
+        [Fact]
+        public void FixedSystemPlacesNamedPlanetsBeltAndLandmarksAndThePlanetsOrbit()
+        {
+            string[] names;
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(ToPlay + "show UI Root/GamePlay\nshow Gameplay/SolarSystem1/Motherbase\nshow Gameplay/SolarSystem1/Wormhole\n" +
+                    "show Gameplay/SolarSystem1/BossSpawner\nshow Gameplay/SolarSystem1/BeltAsteroid(Clone)\n");
+                names = Regex.Matches(output, "nameLabelPrefab\\(Clone\\) = \"(.+)\"").Select(m => m.Groups[1].Value).ToArray();
+                Assert.Equal(4, names.Length);
+                Regex word = new Regex("^" + Words("planet_firstNames") + Words("planet_middleNames") + Words("planet_lastNames") + "$");
+                Assert.All(names, name => Assert.Matches(word, name));
+                // Orbit labels carry the same names (pointing the way round to the planet).
+                Assert.Matches("labelPrefab\\(Clone\\) = \"(<<<)?" + Regex.Escape(names[0]) + "(>>>)?\"", output);
+
+                // Orbits at 20, 35 (the belt) and 50: the edge is 80 from the sun, the mothership half
+                // way on the right, the wormhole 15 degrees round from it, the boss across the sun.
+                Assert.Equal(new Vector3(40f, 0f, 0f), At(output, "SolarSystem1/Motherbase"));
+                Assert.Equal(new Vector3(38.6f, -10.4f, 0f), At(output, "SolarSystem1/Wormhole"));
+                Assert.Equal(new Vector3(-40f, 0f, 0f), At(output, "SolarSystem1/BossSpawner"));
+                Vector3 asteroid = At(output, "BeltAsteroid(Clone)");
+                Assert.InRange(((Vector2)asteroid).magnitude, 32.9f, 37.1f);
+            }
+            using (HostRun host = new HostRun())
+            {
+                string planets = "show Gameplay/SolarSystem1/" + names[0] + "\nshow Gameplay/SolarSystem1/" + names[1] + "\n";
+                string[] output = host.Run(ToPlay + planets + "wait 600\n" + planets).Split("> wait 600");
+                // 0.3 and 0.1 degrees a second, for ten seconds, on their orbits.
+                float[] radius = { 20f, 50f };
+                float[] turn = { 3f, 1f };
+                for (int i = 0; i < 2; i++)
+                {
+                    Vector3 before = At(output[0], names[i]);
+                    Vector3 after = At(output[1], names[i]);
+                    Assert.Equal(radius[i], ((Vector2)before).magnitude, 0.1f);
+                    Assert.Equal(radius[i], ((Vector2)after).magnitude, 0.1f);
+                    Assert.Equal(turn[i], Turn(before, after), 0.3f);
+                }
+            }
+        }
+
+        [Fact]
+        public void SolarSystemMapShowsTheSystemAndItsUnexploredPlanetsWithoutTrackingBeforeTheUpgrade()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(ToPlay + "press Return\nwait 60\nshow " + Map + "/movingRoot/planetListRoot\n" +
+                    "select " + Map + "/movingRoot/sun\nwait 60\nshow " + Map + "\n" +
+                    "select " + Map + "/movingRoot/planetListRoot/PlanetItem(Clone)\nwait 30\nshow " + Map + "/movingRoot\n" +
+                    "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\nshow " + Map + "/untrackLabel\n");
+                string[] shows = output.Split("> show ");
+                Assert.Contains("state: Pause", shows[0]);
+                // One item for each planet.
+                Assert.Equal(2, Regex.Matches(shows[1], "trackedDistLabel").Count);
+                // The sun: the system's summary.
+                Assert.Contains("NameLabel = \"SolarSystem1\"", shows[2]);
+                Assert.Contains("solarSystemExtractorsAmountLabel = \"0\"", shows[2]);
+                Assert.Contains("systemBonusLabel = \"0%\"", shows[2]);
+                // A planet not landed on yet is unknown; the strip slides to it.
+                Assert.Contains("NameLabel = \"Unknown\"", shows[4]);
+                Assert.InRange(At(shows[5], "movingRoot").x, 0f, At(shows[3], "movingRoot").x - 1f);
+                // No planet indicator upgrade: nothing to track.
+                Assert.Contains("planetTrackRoot: inactive", shows[6]);
+                Assert.Contains("untrackLabel: inactive", shows[7]);
+            }
+        }
+
+        [Fact]
+        public void GalaxyMapRefusesALockedSystemAndTeleportsToAnUnlockedOneWithTheCutScene()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Cut = "GameController/ShipTransitionManager/";
+                string output = host.Run(ToPlay + "press Space\nwait 30\nshow " + Cut + "EnterWormhole\nwait 170\nshow " + Galaxy + "teleportPad\nshow " + Galaxy + "\n" +
+                    "select " + Galaxy + "solarListRoot/SolarSystem2\nwait 30\nshow " + Galaxy + "solarSytemLockedPad\nshow " + Galaxy + "\n" +
+                    "press Space\nwait 10\nshow GameController/MessagesTipsUIManager\n" +
+                    "select " + Galaxy + "solarListRoot/SolarSystem1\nwait 30\npress Space\nwait 30\nshow " + Cut + "TeleportSolarSystem\n" +
+                    "wait 200\nshow " + Cut + "TeleportSolarSystem\nshow GameController/PlayerShip\n");
+                string[] shows = output.Split("> show ");
+                Assert.Contains("state: CutScene", shows[0]);
+                Assert.Contains("EnterWormhole: active", shows[1]);
+                Assert.Contains("state: UI", shows[1]);
+                Assert.Contains("teleportPad: active", shows[2]);
+                Assert.Contains("solarSystemNameLabel = \"SolarSystem2\"", shows[3]);
+                Assert.Contains("defeatBossDescription = \"Defeat the boss of the first solar system.\"", shows[3]);
+                // The second system waits for the first one's boss.
+                Assert.Contains("solarSytemLockedPad: active", shows[4]);
+                Assert.Contains("defeatBossDescription = \"Defeat the boss of the second solar system.\"", shows[5]);
+                Assert.DoesNotContain("state:", shows[5]);
+                Assert.Contains("messageLabel = \"Meet the unlock criteria first.\"", shows[6]);
+                // The first is open: the teleport plays and the ship comes out below the mothership.
+                Assert.Contains("state: CutScene", shows[6]);
+                Assert.Contains("TeleportSolarSystem: active", shows[7]);
+                Assert.Contains("state: GamePlay", shows[7]);
+                Assert.Contains("TeleportSolarSystem: inactive", shows[8]);
+                Assert.Contains("PlayerShip: active at (40.0, -10.0, 0.0)", shows[9]);
+            }
+        }
+
+        [Fact]
+        public void RadarShowsOnlyTheMothershipBlipANewGameHas()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(ToPlay + "wait 30\nshow " + Radar + "indicatorMotherBase\nshow " + Radar + "indicatorSun\nshow " + Radar + "indicatorwormhole\n" +
+                    "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorBoss\n");
+                // 10 below the mothership, in a range of 50 on a radar 200 wide: 40 up, no distance.
+                Assert.Contains("indicatorMotherBase: active at (0.0, 40.0, 0.0)\n  distance = \"\"", output.Replace("\r", ""));
+                foreach (string hidden in new[] { "indicatorSun", "indicatorwormhole", "indicatorPlanet", "indicatorBoss" })
+                {
+                    Assert.Contains(hidden + ": inactive", output);
+                }
+                Assert.DoesNotContain("at RadarManager", output);
+            }
+        }
+    }
+
+    /// <summary>The rules the galaxy's jobs rest on: orbits and landmarks, names from the lists, the wormhole's cost.</summary>
+    [Collection("Engine")]
+    public class GalaxyRuleTests
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, Any).SetValue(target, value);
+        }
+
+        static void Call(object target, string method)
+        {
+            target.GetType().GetMethod(method, Any).Invoke(target, null);
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform);
+            return go;
+        }
+
+        static RandomizePlanet Planet(GameObject system)
+        {
+            GameObject go = Child(system, "planet");
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            go.AddComponent<Rigidbody2D>();
+            RandomizePlanet planet = go.AddComponent<RandomizePlanet>();
+            foreach (string colors in new[] { "surfaceColorArray", "continentColorArray", "cloudColorArray" })
+            {
+                Set(planet, colors, new[] { Color.white });
+            }
+            Set(planet, "surfaceTextureArray", new Texture[0]);
+            Set(planet, "continentTextureArray", new Texture[0]);
+            Set(planet, "cloudTextureArray", new Texture[0]);
+            return planet;
+        }
+
+        static GameObject Prefab(string name)
+        {
+            GameObject go = new GameObject(name);
+            EngineLoop.MakePrefab(go);
+            return go;
+        }
+
+        [Fact]
+        public void PlanetsSitOnTheirOrbitsAndTurnAtTheirSpeedWhileLandmarksFollowTheEdge()
+        {
+            EngineLoop.Reset();
+            GameObject go = new GameObject("system");
+            go.SetActive(false);
+            SolarSystemGenerator system = go.AddComponent<SolarSystemGenerator>();
+            Set(system, "IsRandom", false);
+            Set(system, "sun", Child(go, "sun"));
+            Set(system, "motherbase", Child(go, "motherbase"));
+            Set(system, "motherBasePositionAngle", 90f);
+            Set(system, "wormhole", Child(go, "wormhole").AddComponent<Wormhole>());
+            Set(system, "bossSpawner", Child(go, "boss").AddComponent<BossSpawner>());
+            Set(system, "bossSpawnerPositionPercentage", 1f);
+            Set(system, "edgeCloudPrefab", Prefab("cloud"));
+            Set(system, "m_motherbaseLabelPrefab", Prefab("label"));
+            Set(system, "m_asteroidPrefab", new[] { Prefab("asteroid") });
+            Set(system, "m_asteroidPrefabPercentage", new[] { 1f });
+            Set(system, "m_asteroidBeltAmountMin", 3);
+            Set(system, "m_asteroidBeltAmountMax", 4);
+            Set(system, "m_executiveSets", new BusinessmanManager.EBusinessmanType[0]);
+            SolarSystemGenerator.OrbitalElements[] elements = new SolarSystemGenerator.OrbitalElements[3];
+            elements[0] = new SolarSystemGenerator.OrbitalElements { distanceToSun = 10f, rotateSpeed = 90f, planet = Planet(go) };
+            elements[1] = new SolarSystemGenerator.OrbitalElements { distanceToSun = 25f, type = SolarSystemGenerator.OrbitalType.AsteroidBelt };
+            elements[2] = new SolarSystemGenerator.OrbitalElements { distanceToSun = 40f, rotateSpeed = 45f, planet = Planet(go) };
+            Set(system, "m_elements", elements);
+
+            Call(system, "Start");
+
+            // The edge lies 30 beyond the farthest orbit: 70.
+            Assert.Equal(70f, system.GetEdgeRadius());
+            Assert.Equal(new Vector3(0f, 35f, 0f).ToString(), system.GetMotherBase().transform.position.ToString());
+            Assert.Equal(new Vector3(0f, -35f, 0f).ToString(), system.GetWormhole().transform.position.ToString());
+            Assert.Equal(new Vector3(70f, 0f, 0f).ToString(), system.GetBossSpawner().transform.position.ToString());
+            Assert.Equal(2, system.GetAllRandomizePlanets().Count);
+            Transform[] asteroids = go.GetComponentsInChildren<Transform>(true).Where(t => t.name == "asteroid(Clone)").ToArray();
+            Assert.Equal(3, asteroids.Length);
+            Assert.All(asteroids, a => Assert.Equal(25f, ((Vector2)a.position).magnitude, 3));
+
+            Vector3[] before = { elements[0].planet.transform.position, elements[2].planet.transform.position };
+            EngineLoop.Step();
+            for (int i = 0; i < 30; i++)
+            {
+                Call(system, "FixedUpdate");
+            }
+            float[] turned = { 45f, 22.5f };
+            for (int i = 0; i < 2; i++)
+            {
+                Vector3 after = elements[i * 2].planet.transform.position;
+                Assert.Equal(elements[i * 2].distanceToSun, ((Vector2)before[i]).magnitude, 3);
+                Assert.Equal(elements[i * 2].distanceToSun, ((Vector2)after).magnitude, 3);
+                Assert.Equal(1f, after.z);
+                Assert.Equal(turned[i], GalaxyTests.Turn(before[i], after), 2);
+            }
+            EngineLoop.Reset();
+        }
+
+        [Fact]
+        public void NamesJoinAnOptionalWordFromEachListAndAreNeverEmpty()
+        {
+            EngineLoop.Reset();
+            GameObject go = new GameObject("names");
+            go.SetActive(false);
+            RandomNameGeneratorManager names = go.AddComponent<RandomNameGeneratorManager>();
+            string[][] lists = { new[] { "Ka", "Zo" }, new[] { "ri" }, new[] { "on" }, new[] { "Sol" }, new[] { "an" }, new[] { " Major" } };
+            string[] fields = { "planet_firstNames", "planet_middleNames", "planet_lastNames", "solarsystem_firstNames", "solarsystem_middleNames", "solarsystem_lastNames" };
+            for (int i = 0; i < fields.Length; i++)
+            {
+                Set(names, fields[i] + "Text", new TextAsset(string.Join("\n", lists[i]) + "\n"));
+            }
+            go.SetActive(true);
+
+            HashSet<string> planets = new HashSet<string>();
+            HashSet<string> systems = new HashSet<string>();
+            for (int i = 0; i < 500; i++)
+            {
+                planets.Add(RandomNameGeneratorManager.GenerateRandomPlanetName());
+                systems.Add(RandomNameGeneratorManager.GenerateRandomSolarSystemName());
+            }
+            HashSet<string> expected = new HashSet<string>();
+            foreach (string first in new[] { "", "Ka", "Zo" })
+            {
+                foreach (string middle in new[] { "", "ri" })
+                {
+                    foreach (string last in new[] { "", "on" })
+                    {
+                        expected.Add(first + middle + last);
+                    }
+                }
+            }
+            expected.Remove("");
+            Assert.Equal(expected.OrderBy(n => n), planets.OrderBy(n => n));
+            Assert.Equal(new[] { " Major", "Sol", "Sol Major", "Solan", "Solan Major", "an", "an Major" }, systems.OrderBy(n => n, StringComparer.Ordinal));
+            EngineLoop.Reset();
+        }
+
+        [Fact]
+        public void WormholeCostsItsSetPriceOrFiveTimesMoreForEachSystem()
+        {
+            EngineLoop.Reset();
+            Wormhole wormhole = new GameObject("wormhole").AddComponent<Wormhole>();
+            Assert.Equal(1E5, wormhole.GetCost(0));
+            Assert.Equal(1E5, wormhole.GetCost(3));
+            Set(wormhole, "m_useFormula", true);
+            Assert.Equal(1E5, wormhole.GetCost(0));
+            Assert.Equal(2.5E6, wormhole.GetCost(2));
+            EngineLoop.Reset();
+        }
+    }
+}
