@@ -1,6 +1,5 @@
 // The galaxy's part of the scene (jobs 28–31): the solar systems' layout, the cut-scenes, the
 // galaxy map, the pause menu's solar-system map and the radar HUD.
-using System;
 using UnityEngine;
 
 namespace Host
