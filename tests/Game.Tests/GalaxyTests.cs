@@ -35,7 +35,12 @@ namespace Game.Tests
 
         static string Words(string list)
         {
-            return "(" + string.Join("|", File.ReadAllLines(Path.Combine(Resources.RootPath, "NameLists", list + ".txt")).Where(w => w.Length > 0).Select(Regex.Escape)) + ")?";
+            string dir = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "Assets", "Resources", "NameLists")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return "(" + string.Join("|", File.ReadAllLines(Path.Combine(dir, "Assets", "Resources", "NameLists", list + ".txt")).Where(w => w.Length > 0).Select(Regex.Escape)) + ")?";
         }
 
         [Fact]
