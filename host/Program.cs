@@ -117,7 +117,7 @@ namespace Host
             return go;
         }
 
-        /// <summary>Prints whether the object is active and the text of every label under it.</summary>
+        /// <summary>Prints whether the object is active, where (local position), and the text of every label under it.</summary>
         static void Show(string path)
         {
             GameObject go = FindOrSay(path);
@@ -127,7 +127,7 @@ namespace Host
             }
             StringBuilder sb = new StringBuilder();
             sb.Append(path).Append(": ").Append(go.activeInHierarchy ? "active" : "inactive");
-            sb.Append(" at ").Append(go.transform.position);
+            sb.Append(" at ").Append(go.transform.position).Append(" local ").Append(go.transform.localPosition);
             foreach (UILabel label in go.GetComponentsInChildren<UILabel>(true))
             {
                 sb.Append("\n  ").Append(label.name).Append(" = \"").Append(label.text).Append('"');
