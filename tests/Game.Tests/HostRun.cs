@@ -18,6 +18,12 @@ namespace Game.Tests
         /// <summary>From the title screen into the game.</summary>
         public const string ToGame = ToTitle + "press Return\nwait 200\n";
 
+        /// <summary>
+        /// Into the game and through the first-play dialogs (the advisor's tutorials and the story's
+        /// first lines, answered with Space) until GamePlay holds.
+        /// </summary>
+        public static readonly string ToPlay = ToGame + string.Concat(System.Linq.Enumerable.Repeat("press Space\nwait 250\n", 13));
+
         public string Run(string input)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --data \"" + DataPath + "\"");
