@@ -13,16 +13,8 @@ namespace Host
         static partial void WireEnemies(GameObject game, GameObject ui)
         {
             Set(Get(game.GetComponentInChildren<LayerMasks>(true), "m_enemyMask"), "m_mask", 1 << LayerMask.NameToLayer("Enemy"));
-            // A kill shakes the screen through the UI camera's post-processing.
-            Camera uiCamera = (Camera)Get(ui.GetComponent<GenericUIManager>(), "m_UICamera");
-            if (uiCamera.GetComponent<PostProcessing_Manager>() == null)
-            {
-                Add<PostProcessing_Manager>(uiCamera.gameObject);
-            }
             HealthUIManager health = ui.GetComponentInChildren<HealthUIManager>(true);
             Set(health, "m_hpFloaterPrefab", FloaterPrefab());
-            // The advisor tells of the first loot: its typewriter's mouth lies past the filler's depth.
-            SceneFiller.Fill((GameObject)Get(ui.GetComponent<GenericUIManager>(), "m_advisorPrefab"));
             BuildRewardScreen(ui.GetComponentInChildren<RewardScreenUIManager>(true));
             BuildGallery((GameObject)Get(ui.GetComponent<GenericUIManager>(), "pauseMenuPrefab"));
 

@@ -43,35 +43,8 @@ namespace Host
             Set(info, "m_slot3", price);
 
             // The layers the explosive boost and the target assist look for (unless another part set them).
-            LayerMasks masks = game.GetComponentInChildren<LayerMasks>(true);
-            if ((int)(LayerMask)Get(masks, "m_enemyMask") == 0)
-            {
-                Set(masks, "m_enemyMask", (LayerMask)(1 << LayerMask.NameToLayer("Enemy")));
-            }
-            // The cut-scenes of docking, leaving the mothership and the game over: one second each.
-            ShipTransitionManager.ShipTransitionScreen[] screens = new ShipTransitionManager.ShipTransitionScreen[3];
-            for (int i = 0; i < screens.Length; i++)
-            {
-                screens[i].type = new[] { ShipTransitionManager.ShipTransitionType.EnterMotherBase, ShipTransitionManager.ShipTransitionType.LeaveMotherBase, ShipTransitionManager.ShipTransitionType.GameOverScreen }[i];
-                screens[i].Duration = 1f;
-            }
-            Set(game.GetComponentInChildren<ShipTransitionManager>(true), "m_transitionScreens", screens);
 
             GameObject splash = BuildProjectiles(particles);
-            // The screen shake of hits and boosts, on the UI camera (unless another part added it).
-            Camera uiCamera = (Camera)Get(ui.GetComponent<GenericUIManager>(), "m_UICamera");
-            if (uiCamera.GetComponent<PostProcessing_Manager>() == null)
-            {
-                Add<PostProcessing_Manager>(uiCamera.gameObject);
-            }
-            // The advisor's mouth, which the pod and edge warnings need to speak (unless another part gave it).
-            foreach (AdvisorMouth mouth in ((GameObject)Get(ui.GetComponent<GenericUIManager>(), "m_advisorPrefab")).GetComponentsInChildren<AdvisorMouth>(true))
-            {
-                if (Get(mouth, "m_openMouth") == null)
-                {
-                    Set(mouth, "m_openMouth", Child(mouth.gameObject, "OpenMouth"));
-                }
-            }
             // The favourites wheel the d-pad shows (unless the menus' part gave it already).
             if (Get(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots") == null)
             {
@@ -92,11 +65,6 @@ namespace Host
                 spawner.startDelay = 1f;
                 Set(spawner, "spawnRadius", 6f);
                 Set(spawner, "spawnMinRadius", 6f);
-
-                // The sun burns what touches it; the mothership docks the ship.
-                SolarSystemGenerator system = root.GetComponentInChildren<SolarSystemGenerator>(true);
-                Set(system, "sun", Trigger(system.gameObject, "Sun", "Sun", 3f));
-                Set(system, "motherbase", Trigger(system.gameObject, "Motherbase", "Motherbase", 2f));
             });
         }
 
@@ -175,17 +143,6 @@ namespace Host
                     Set(thrusters, group, new[] { jet });
                 }
             }
-        }
-
-        /// <summary>A tagged trigger circle at the system's centre (moved where the generator puts it).</summary>
-        static GameObject Trigger(GameObject parent, string name, string tag, float radius)
-        {
-            GameObject go = Child(parent, name);
-            go.tag = tag;
-            CircleCollider2D circle = Add<CircleCollider2D>(go);
-            circle.radius = radius;
-            circle.isTrigger = true;
-            return go;
         }
 
         /// <summary>

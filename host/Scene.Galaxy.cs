@@ -116,6 +116,17 @@ namespace Host
             SceneFiller.Fill(go);
         }
 
+        /// <summary>A tagged trigger circle at the system's centre (moved where the generator puts it).</summary>
+        static GameObject Trigger(GameObject parent, string name, string tag, float radius)
+        {
+            GameObject go = Child(parent, name);
+            go.tag = tag;
+            CircleCollider2D circle = Add<CircleCollider2D>(go);
+            circle.radius = radius;
+            circle.isTrigger = true;
+            return go;
+        }
+
         /// <summary>
         /// A fixed solar system's layout: two planets and an asteroid belt between them; the
         /// mothership to the right of the sun, the wormhole beside it, the boss across the sun.
@@ -126,11 +137,12 @@ namespace Host
             Set(system, "IsRandom", false);
             Set(system, "m_musicTrackID", index);
             Set(system, "m_solarSystemColor", ((Color[])Get(system, "m_solarSystemColors"))[0]);
-            Set(system, "sun", Child(go, "Sun"));
-            GameObject motherbase = Child(go, "Motherbase");
+            // The sun burns what touches it; the mothership docks the ship.
+            Set(system, "sun", Trigger(go, "Sun", "Sun", 3f));
+            GameObject motherbase = Trigger(go, "Motherbase", "Motherbase", 3f);
             Set(system, "motherbase", motherbase);
             Set(system, "motherBaseNameTagTransform", Child(motherbase, "NameTag").transform);
-            Set(system, "wormholePositionDegree", -15f);
+            Set(system, "wormholePositionDegree", -60f);
             Set(system, "bossSpawnerPositionAngle", 180f);
             GameObject wormhole = Child(go, "Wormhole");
             wormhole.tag = "Wormhole";

@@ -19,8 +19,6 @@ namespace Host
             WireMessages(manager, ui.GetComponentInChildren<MessagesTipsUIManager>(true));
             WireFavourites(manager, ui);
             WireCheatMenu(ui.GetComponent<CheatMenu>());
-            // Where the vibration test rumbles.
-            Add<PostProcessing_Manager>(((Camera)Get(manager, "m_UICamera")).gameObject);
         }
 
         #region Settings page

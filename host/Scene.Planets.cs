@@ -21,7 +21,6 @@ namespace Host
             Set(manager, "currencyLabel", new[] { Add<UILabel>(Child(hud, "Currency")) });
             Set(manager, "bonusCurrencyBubble", Bubble(hud, "CurrencyBubble", manager));
             Set(manager, "negativeCurrencyBubble", Bubble(hud, "NegativeCurrencyBubble", manager));
-            Add<PostProcessing_Manager>(((Camera)Get(manager, "m_UICamera")).gameObject);
 
             ParticleManager particles = (ParticleManager)Get(Get(game.GetComponent<GameController>(), "m_initList"), "particleManagerPrefab");
             Set(manager, "planetUIPrefab", PlanetUI(particles));
@@ -32,38 +31,6 @@ namespace Host
             ObjectivesPage(pause.GetComponentInChildren<ObjectiveUIManager>(true).gameObject);
             SettingsParts(game, pause.GetComponentInChildren<SettingsMenuUIManager>(true));
 
-            // Each transition screen plays for its own type.
-            ShipTransitionManager transitions = game.GetComponentInChildren<ShipTransitionManager>(true);
-            ShipTransitionManager.ShipTransitionScreen[] screens = (ShipTransitionManager.ShipTransitionScreen[])Get(transitions, "m_transitionScreens");
-            for (int i = 0; i < screens.Length; i++)
-            {
-                screens[i].type = (ShipTransitionManager.ShipTransitionType)i;
-                screens[i].Duration = 1f;
-            }
-
-            // The advisor speaks when the ship first meets a planet or the mothership.
-            foreach (AdvisorMouth mouth in ((GameObject)Get(manager, "m_advisorPrefab")).GetComponentsInChildren<AdvisorMouth>(true))
-            {
-                if (Get(mouth, "m_openMouth") == null)
-                {
-                    Set(mouth, "m_openMouth", Child(mouth.gameObject, "OpenMouth"));
-                }
-            }
-            // The ship flies to the planets and back to the mothership (values where the flight
-            // part has set none) and starts with the settings the upgrades build on.
-            PlayerShipMovement movement = game.GetComponentInChildren<PlayerShipMovement>(true);
-            if (movement.ship == null)
-            {
-                movement.ship = new PlayerShipMovement.ShipMovementSettings { maxSpeed = 20f, acceleration = 40f, turnResponsiveness = 0.9f, boostMaxSpeed = 40f, boostAccel = 80f, overSpeedDeceleration = 40f };
-            }
-            ShipUpgrades upgrades = game.GetComponentInChildren<ShipUpgrades>(true);
-            if (Get(upgrades, "m_initSettings") == null)
-            {
-                ShipUpgrades.shipSettings start = new ShipUpgrades.shipSettings { podHealth = 50f, shipDeceleration = 40f, podDeceleration = 40f };
-                Set(start, "m_shipHealth", 100f);
-                Set(start, "m_shipEnergy", 100f);
-                Set(upgrades, "m_initSettings", start);
-            }
             GameplayParts.Add(root =>
             {
                 foreach (SolarSystemGenerator system in root.GetComponentsInChildren<SolarSystemGenerator>(true))
@@ -72,12 +39,6 @@ namespace Host
                     GameObject planet = (GameObject)Get(system, "m_planetPrefab");
                     planet.tag = "Planet";
                     planet.GetComponent<CircleCollider2D>().isTrigger = true;
-                    GameObject motherbase = Child(system.gameObject, "Motherbase");
-                    motherbase.tag = "Motherbase";
-                    CircleCollider2D dock = Add<CircleCollider2D>(motherbase);
-                    dock.radius = 3f;
-                    dock.isTrigger = true;
-                    Set(system, "motherbase", motherbase);
                 }
             });
         }

@@ -178,6 +178,8 @@ namespace Host
             Add<CheatMenu>(root);
             Camera camera = Add<Camera>(Child(root, "UICamera"));
             Add<UICamera>(camera.gameObject);
+            // The screen shake and the rumble go through the UI camera's post-processing.
+            Add<PostProcessing_Manager>(camera.gameObject);
             Set(ui, "m_UICamera", camera);
 
             string[] rootNames = { "Loading", "FrontEnd", "GamePlay", "Pause", "UI", "CutScene", "Tutorial" };
