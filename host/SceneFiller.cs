@@ -127,7 +127,7 @@ namespace Host
         {
             return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(t)
                 && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null
-                && t.Namespace == null;
+                && t.Namespace == null && t != typeof(EventDelegate);
         }
 
         static bool IsSerializableStruct(Type t)
