@@ -1,5 +1,6 @@
 // The galaxy's part of the scene (jobs 28–31): the solar systems' layout, the cut-scenes, the
 // galaxy map, the pause menu's solar-system map and the radar HUD.
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -14,6 +15,7 @@ namespace Host
             BuildTransitions(game.GetComponentInChildren<ShipTransitionManager>(true));
             BuildRadar(game.GetComponentInChildren<RadarManager>(true));
             GenericUIManager menus = ui.GetComponent<GenericUIManager>();
+            OfferPlanetRadar(game.GetComponentInChildren<ShipUpgrades>(true), ((GameObject)Get(menus, "mothershipUIPrefab")).GetComponentInChildren<ShipUpgradeUIManager>(true));
             BuildGalaxyMap(((GameObject)Get(menus, "galaxyUIPrefab")).GetComponent<GalaxyUIManager>());
             BuildSolarSystemMap(((GameObject)Get(menus, "pauseMenuPrefab")).GetComponentInChildren<SolarSystemMapUIManager>(true));
             GameplayParts.Add(root =>
@@ -65,6 +67,20 @@ namespace Host
             Add<UILabel>(Child(((GameObject)Get(radar, "m_start_racingGate")), "distance"));
         }
 
+        /// <summary>
+        /// The mothership also sells the planet radar: its first level tracks a planet chosen on the
+        /// solar-system map, its second shows the distance to it.
+        /// </summary>
+        static void OfferPlanetRadar(ShipUpgrades ship, ShipUpgradeUIManager page)
+        {
+            ShipUpgrades.UpgradeInfo[] infos = (ShipUpgrades.UpgradeInfo[])Get(ship, "m_upgradeInfos");
+            Set(ship, "m_upgradeInfos", infos.Append(Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Planet, "_UPGRADE_RADAR_PLANET", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2)).ToArray());
+            MothershipUpgradeButton button = Add<MothershipUpgradeButton>(Child(page.gameObject, "Upgrade" + (infos.Length + 1)));
+            Set(button, "m_function", ShipUpgrades.EUpgradeFunction.Limited_Planet);
+            SceneFiller.Fill(button.gameObject);
+            Set(page, "m_upgradeButtons", ((MothershipUpgradeButton[])Get(page, "m_upgradeButtons")).Append(button).ToArray());
+        }
+
         /// <summary>The galaxy map: a list item, a camera position and a boss hint for each solar system.</summary>
         static void BuildGalaxyMap(GalaxyUIManager galaxy)
         {
@@ -87,6 +103,9 @@ namespace Host
         {
             // Pages wake when the menu first shows them, after the pause menu is known.
             map.gameObject.SetActive(false);
+            // It hears the keys at the pause menu's level.
+            map.input = Add<NBInput>(map.gameObject);
+            map.input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             GameObject strip = (GameObject)Get(map, "m_movingRoot");
             GameObject list = (GameObject)Get(map, "m_planetListRoot");
             list.transform.SetParent(strip.transform);

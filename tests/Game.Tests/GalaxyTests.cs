@@ -12,9 +12,13 @@ namespace Game.Tests
     /// <summary>Jobs 28–31 through the host: the solar system, its map, the galaxy map, the radar.</summary>
     public class GalaxyTests
     {
-        /// <summary>Into the game; the ship waits beside the mothership, in the wormhole, whose tutorial Space closes.</summary>
-        const string ToPlay = HostRun.ToGame + "press Space\nwait 30\n";
+        /// <summary>Into free play, then up into the mothership (its first visit's tutorial closed), docked.</summary>
+        const string Dock = "hold W\nwait 40\nrelease W\nwait 120\npress Space\nwait 60\npress Space\nwait 120\n";
 
+        /// <summary>From the mothership down-left to the wormhole, its first visit's tutorial closed.</summary>
+        const string ToWormhole = "hold A\nhold S\nwait 190\nrelease A\nrelease S\nwait 250\npress Space\nwait 60\n";
+
+        const string Upgrades = "MothershipUI(Clone)/ShipUpgradeUIManager/";
         const string Map = "UI Root/Pause/PauseMenu(Clone)/SolarSystemMapUIManager";
         const string Galaxy = "UI Root/UI/GalaxyUI(Clone)/";
         const string Radar = "UI Root/GamePlay/RadarManager/";
@@ -33,6 +37,12 @@ namespace Game.Tests
             return (float)((Math.Atan2(b.y, b.x) - Math.Atan2(a.y, a.x)) * 180.0 / Math.PI);
         }
 
+        /// <summary>No exception is logged once the input starts (the boot's belong to other parts).</summary>
+        static void NoThrow(string output)
+        {
+            Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("> press Space")));
+        }
+
         static string Words(string list)
         {
             string dir = AppContext.BaseDirectory;
@@ -49,7 +59,7 @@ namespace Game.Tests
             string[] names;
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(ToPlay + "show UI Root/GamePlay\nshow Gameplay/SolarSystem1/Motherbase\nshow Gameplay/SolarSystem1/Wormhole\n" +
+                string output = host.Run(HostRun.ToPlay + "show UI Root/GamePlay\nshow Gameplay/SolarSystem1/Motherbase\nshow Gameplay/SolarSystem1/Wormhole\n" +
                     "show Gameplay/SolarSystem1/BossSpawner\nshow Gameplay/SolarSystem1/BeltAsteroid(Clone)\n");
                 names = Regex.Matches(output, "nameLabelPrefab\\(Clone\\) = \"(.+)\"").Select(m => m.Groups[1].Value).ToArray();
                 Assert.Equal(4, names.Length);
@@ -59,17 +69,18 @@ namespace Game.Tests
                 Assert.Matches("labelPrefab\\(Clone\\) = \"(<<<)?" + Regex.Escape(names[0]) + "(>>>)?\"", output);
 
                 // Orbits at 20, 35 (the belt) and 50: the edge is 80 from the sun, the mothership half
-                // way on the right, the wormhole 15 degrees round from it, the boss across the sun.
+                // way on the right, the wormhole 60 degrees round from it, the boss across the sun.
                 Assert.Equal(new Vector3(40f, 0f, 0f), At(output, "SolarSystem1/Motherbase"));
-                Assert.Equal(new Vector3(38.6f, -10.4f, 0f), At(output, "SolarSystem1/Wormhole"));
+                Assert.Equal(new Vector3(20f, -34.6f, 0f), At(output, "SolarSystem1/Wormhole"));
                 Assert.Equal(new Vector3(-40f, 0f, 0f), At(output, "SolarSystem1/BossSpawner"));
                 Vector3 asteroid = At(output, "BeltAsteroid(Clone)");
                 Assert.InRange(((Vector2)asteroid).magnitude, 32.9f, 37.1f);
+                NoThrow(output);
             }
             using (HostRun host = new HostRun())
             {
                 string planets = "show Gameplay/SolarSystem1/" + names[0] + "\nshow Gameplay/SolarSystem1/" + names[1] + "\n";
-                string[] output = host.Run(ToPlay + planets + "wait 600\n" + planets).Split("> wait 600");
+                string[] output = host.Run(HostRun.ToPlay + planets + "wait 600\n" + planets).Split("> wait 600");
                 // 0.3 and 0.1 degrees a second, for ten seconds, on their orbits.
                 float[] radius = { 20f, 50f };
                 float[] turn = { 3f, 1f };
@@ -85,14 +96,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SolarSystemMapShowsTheSystemAndItsUnexploredPlanetsWithoutTrackingBeforeTheUpgrade()
+        public void SolarSystemMapShowsTheSystemAndItsPlanetsAndTracksOneOnceTheRadarUpgradeIsBought()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(ToPlay + "press Return\nwait 60\nshow " + Map + "/movingRoot/planetListRoot\n" +
+                const string Item = Map + "/movingRoot/planetListRoot/PlanetItem(Clone)";
+                string output = host.Run(HostRun.ToPlay + "press Return\nwait 60\nshow " + Map + "/movingRoot/planetListRoot\n" +
                     "select " + Map + "/movingRoot/sun\nwait 60\nshow " + Map + "\n" +
-                    "select " + Map + "/movingRoot/planetListRoot/PlanetItem(Clone)\nwait 30\nshow " + Map + "/movingRoot\n" +
-                    "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\nshow " + Map + "/untrackLabel\n");
+                    "select " + Item + "\nwait 30\nshow " + Map + "/movingRoot\n" +
+                    "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\npress Return\nwait 60\n" +
+                    Dock + "click " + Upgrades + "Upgrade4\nwait 10\nshow " + Upgrades + "Upgrade4\npress Escape\nwait 120\npress Return\nwait 60\nselect " + Item + "\nwait 30\n" +
+                    "show " + Map + "/planetTrackRoot\npress Space\nwait 10\nshow " + Map + "/untrackLabel\nshow " + Item + "\npress Space\nwait 10\nshow " + Map + "/untrackLabel\n");
                 string[] shows = output.Split("> show ");
                 Assert.Contains("state: Pause", shows[0]);
                 // One item for each planet.
@@ -104,23 +118,31 @@ namespace Game.Tests
                 // A planet not landed on yet is unknown; the strip slides to it.
                 Assert.Contains("NameLabel = \"Unknown\"", shows[4]);
                 Assert.InRange(At(shows[5], "movingRoot").x, 0f, At(shows[3], "movingRoot").x - 1f);
-                // No planet indicator upgrade: nothing to track.
+                // No planet radar yet: nothing to track. Return closes the map.
                 Assert.Contains("planetTrackRoot: inactive", shows[6]);
-                Assert.Contains("untrackLabel: inactive", shows[7]);
+                Assert.Contains("state: GamePlay", shows[6]);
+                // With the planet radar bought at the mothership, Space tracks the planet and again untracks it.
+                Assert.Contains("upgradeLevelLabel = \"1\"", shows[7]);
+                Assert.Contains("planetTrackRoot: active", shows[8]);
+                Assert.Contains("untrackLabel: active", shows[9]);
+                Assert.Contains("trackedDistLabel = \"Tracked\"", shows[10]);
+                Assert.Contains("untrackLabel: inactive", shows[11]);
+                NoThrow(output);
             }
         }
 
         [Fact]
-        public void GalaxyMapRefusesALockedSystemAndTeleportsToAnUnlockedOneWithTheCutScene()
+        public void GalaxyMapRefusesALockedSystemThenBuildsItsWormholeAndTeleportsThereWithTheCutScene()
         {
             using (HostRun host = new HostRun())
             {
                 const string Cut = "GameController/ShipTransitionManager/";
-                string output = host.Run(ToPlay + "press Space\nwait 30\nshow " + Cut + "EnterWormhole\nwait 170\nshow " + Galaxy + "teleportPad\nshow " + Galaxy + "\n" +
-                    "select " + Galaxy + "solarListRoot/SolarSystem2\nwait 30\nshow " + Galaxy + "solarSytemLockedPad\nshow " + Galaxy + "\n" +
-                    "press Space\nwait 10\nshow GameController/MessagesTipsUIManager\n" +
-                    "select " + Galaxy + "solarListRoot/SolarSystem1\nwait 30\npress Space\nwait 30\nshow " + Cut + "TeleportSolarSystem\n" +
-                    "wait 200\nshow " + Cut + "TeleportSolarSystem\nshow GameController/PlayerShip\n");
+                const string Second = "select " + Galaxy + "solarListRoot/SolarSystem2\nwait 30\n";
+                string output = host.Run(HostRun.ToPlay + ToWormhole + "press Space\nwait 30\nshow " + Cut + "EnterWormhole\nwait 170\nshow " + Galaxy + "teleportPad\nshow " + Galaxy + "\n" +
+                    Second + "show " + Galaxy + "solarSytemLockedPad\npress Space\nwait 10\nshow GameController/MessagesTipsUIManager\n" +
+                    "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/UnlockSolarSystem\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\nwait 30\n" +
+                    Second + "show " + Galaxy + "\nshow " + Galaxy + "buildWormholePad\npress Space\nwait 10\nshow " + Galaxy + "teleportPad\nshow UI Root/GamePlay/Currency\n" +
+                    "press Space\nwait 30\nshow " + Cut + "TeleportSolarSystem\nwait 220\nshow GameController/PlayerShip\nshow Gameplay/SolarSystem1\nshow Gameplay/SolarSystem2/Motherbase\n");
                 string[] shows = output.Split("> show ");
                 Assert.Contains("state: CutScene", shows[0]);
                 Assert.Contains("EnterWormhole: active", shows[1]);
@@ -130,32 +152,52 @@ namespace Game.Tests
                 Assert.Contains("defeatBossDescription = \"Defeat the boss of the first solar system.\"", shows[3]);
                 // The second system waits for the first one's boss.
                 Assert.Contains("solarSytemLockedPad: active", shows[4]);
-                Assert.Contains("defeatBossDescription = \"Defeat the boss of the second solar system.\"", shows[5]);
-                Assert.DoesNotContain("state:", shows[5]);
-                Assert.Contains("messageLabel = \"Meet the unlock criteria first.\"", shows[6]);
-                // The first is open: the teleport plays and the ship comes out below the mothership.
-                Assert.Contains("state: CutScene", shows[6]);
-                Assert.Contains("TeleportSolarSystem: active", shows[7]);
-                Assert.Contains("state: GamePlay", shows[7]);
-                Assert.Contains("TeleportSolarSystem: inactive", shows[8]);
-                Assert.Contains("PlayerShip: active at (40.0, -10.0, 0.0)", shows[9]);
+                Assert.DoesNotContain("state:", shows[4]);
+                Assert.Contains("Text = \"Meet the unlock criteria first.\"", shows[5]);
+                // The cheat beats the bosses and gives 100,000: the wormhole is for sale, Space builds it.
+                Assert.Contains("state: Max", shows[5]);
+                Assert.Contains("buildWormholeDescription = \"#100.000 thousand\"", shows[6]);
+                Assert.Contains("buildWormholePad: active", shows[7]);
+                Assert.Contains("teleportPad: active", shows[8]);
+                Assert.Matches("Currency = \"#[0-9.]+\"", shows[9]);
+                // Space teleports there: the cut-scene plays, the first system goes, the ship comes out below the second's mothership.
+                Assert.Contains("state: CutScene", shows[9]);
+                Assert.Contains("TeleportSolarSystem: active", shows[10]);
+                Assert.Contains("state: GamePlay", shows[10]);
+                Assert.Contains("PlayerShip: active at (40.0, -10.0, 0.0)", shows[11]);
+                Assert.Contains("SolarSystem1: inactive", shows[12]);
+                Assert.Contains("SolarSystem2/Motherbase: active at (40.0, 0.0, 0.0)", shows[13]);
+                NoThrow(output);
             }
         }
 
         [Fact]
-        public void RadarShowsOnlyTheMothershipBlipANewGameHas()
+        public void RadarShowsTheMothershipBlipANewGameHasAndATrackedPlanetWithItsDistanceOnceBought()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(ToPlay + "wait 30\nshow " + Radar + "indicatorMotherBase\nshow " + Radar + "indicatorSun\nshow " + Radar + "indicatorwormhole\n" +
-                    "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorBoss\n");
+                const string Item = "select " + Map + "/movingRoot/planetListRoot/PlanetItem(Clone)\nwait 30\n";
+                string output = host.Run(HostRun.ToPlay + "show " + Radar + "indicatorMotherBase\nshow " + Radar + "indicatorSun\nshow " + Radar + "indicatorwormhole\n" +
+                    "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorBoss\n" + Dock + "click " + Upgrades + "Upgrade4\nwait 10\nclick " + Upgrades + "Upgrade4\nwait 10\nshow " + Upgrades + "Upgrade4\n" +
+                    "press Escape\nwait 120\npress Return\nwait 60\n" + Item + "press Space\nwait 10\nshow " + Map + "/movingRoot/planetListRoot\npress Return\nwait 60\n" +
+                    "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorMotherBase\n").Replace("\r", "");
+                string[] shows = output.Split("> show ");
                 // 10 below the mothership, in a range of 50 on a radar 200 wide: 40 up, no distance.
-                Assert.Contains("indicatorMotherBase: active at (0.0, 40.0, 0.0)\n  distance = \"\"", output.Replace("\r", ""));
-                foreach (string hidden in new[] { "indicatorSun", "indicatorwormhole", "indicatorPlanet", "indicatorBoss" })
+                Assert.Contains("indicatorMotherBase: active at (0.0, 40.0, 0.0) local (0.0, 40.0, 0.0)\n  distance = \"\"", shows[1]);
+                for (int i = 2; i < 6; i++)
                 {
-                    Assert.Contains(hidden + ": inactive", output);
+                    Assert.Contains(": inactive", shows[i]);
                 }
-                Assert.DoesNotContain("at RadarManager", output);
+                // The planet radar's second level: the planet tracked on the map shows on the radar, with its distance.
+                Assert.Contains("upgradeLevelLabel = \"2\"", shows[6]);
+                float distance = float.Parse(Regex.Match(shows[7], "trackedDistLabel = \"([0-9.]+)\"").Groups[1].Value);
+                Assert.InRange(distance, 20f, 50f);
+                Vector3 blip = At(shows[8], "indicatorPlanet");
+                Assert.Equal(200f * distance / 50f, ((Vector2)blip).magnitude, 1f);
+                Assert.Matches("indicatorPlanet: active .*\n  distance = \"[0-9]+\\.[0-9]\"", shows[8]);
+                // Out of the mothership, 3.5 below it.
+                Assert.Contains("indicatorMotherBase: active at (0.0, 13.8, 0.0)", shows[9]);
+                NoThrow(output);
             }
         }
     }
