@@ -93,7 +93,11 @@ namespace Host
         {
             EnemySeekBehaviour chase = ScriptableObject.CreateInstance<EnemySeekBehaviour>();
             EnemyAI fighter = PoolPrefab(enemies, "Fighter").GetComponent<EnemyAI>();
-            Enemy(fighter, 0, EnemyAI.EnemyType.Normal, 10f, 20f);
+            Enemy(fighter, 0, EnemyAI.EnemyType.Normal, 10f, 100f);
+            // Each kill drops one executive item (food, drink or entertainment) once executives work aboard.
+            Set(fighter, "foodDropPossibility", 0.4f);
+            Set(fighter, "drinkDropPossibility", 0.3f);
+            Set(fighter, "entertainmentDropPossibility", 0.3f);
             fighter.seekBehaviour = new EnemyAI.SeekBehaviours { seekBehaviour = chase, movementBehaviour = new EnemyMovementBehaviour { speed = 6f } };
             // Holds off firing, then rams the player.
             fighter.attackBehaviours = new[] { Attack(AttackMoveMode.KeepDistance, AttackMode.FireBulletsBasedOnGunRotation, 12f, 5f), Attack(AttackMoveMode.Kamikaze, AttackMode.None, 12f, 0f) };
@@ -109,6 +113,28 @@ namespace Host
             scout.seekBehaviour = new EnemyAI.SeekBehaviours { seekBehaviour = chase, movementBehaviour = new EnemyMovementBehaviour { speed = 3f } };
             scout.attackBehaviours = new[] { Attack(AttackMoveMode.KeepDistance, AttackMode.None, 20f, 5f) };
             Add<EnemyScoutBase>(scout.gameObject);
+
+            // The snake boss: a head that chases and fires, growing three body pieces and a tail.
+            PooledObject head = EnemyPrefab("BossSnake");
+            EnemyAI boss = head.GetComponent<EnemyAI>();
+            Enemy(boss, 8, EnemyAI.EnemyType.Boss, 40f, 200f);
+            boss.seekBehaviour = fighter.seekBehaviour;
+            boss.attackBehaviours = new[] { Attack(AttackMoveMode.KeepDistance, AttackMode.FireBulletsBasedOnGunRotation, 20f, 6f) };
+            Gun(boss.gameObject, 1.5f);
+            BossSnake snake = Add<BossSnake>(head.gameObject);
+            Set(snake, "headObject", head.gameObject);
+            Set(snake, "bodyTransformRoot", Child(head.gameObject, "Body").transform);
+            Set(snake, "bodySpawnFrequency", 0.3f);
+            Set(snake, "NumOfTails", 3);
+            Set(snake, "splitInto", new[] { PoolPrefab(enemies, "Fighter") });
+            foreach (string piece in new[] { "bodyObject", "tailObject" })
+            {
+                PooledObject part = EnemyPrefab(piece == "bodyObject" ? "SnakeBody" : "SnakeTail");
+                Enemy(part.GetComponent<EnemyAI>(), 8, EnemyAI.EnemyType.Boss, 10f, 0f);
+                Set(snake, piece, part.gameObject);
+                Pool(enemies, part, 4);
+            }
+            Pool(enemies, head, 1);
         }
 
         static void Enemy(EnemyAI enemy, int id, EnemyAI.EnemyType type, float health, float exp)
@@ -224,6 +250,16 @@ namespace Host
             Set(system, "m_asteroidBeltAmountMin", 2);
             Set(system, "m_asteroidBeltAmountMax", 4);
             Set(system, "m_asteroidThicknessMax", 5f);
+
+            // The boss battle: the screen locks while the snake fights, then the reward drops.
+            WorldSpaceAroundPlayerSpawner snake = SpawnerPrefab<WorldSpaceAroundPlayerSpawner>("SnakeLair", 1, 1f);
+            snake.m_toSpawn = new[] { PoolPrefab(enemies, "BossSnake") };
+            BossSpawner bossSpawner = system.GetComponentInChildren<BossSpawner>(true);
+            EventSpawner battle = Add<EventSpawner>(Child(bossSpawner.gameObject, "BossBattle"));
+            Set(battle, "m_lockScreen", true);
+            Set(battle, "m_moolahDrop", 500f);
+            Set(battle, "m_events", new[] { Wave(1f, snake.gameObject) });
+            Set(bossSpawner, "m_eventSpawner", battle);
         }
         #endregion
 
@@ -249,7 +285,7 @@ namespace Host
             }
             Set(floater, "m_NBTweenScale", Add<NBUITweenScale>(floater.gameObject));
             NBUITweener rise = (NBUITweener)Get(floater, "m_NBPositionVertical");
-            rise.onFinished.Add(new EventDelegate(floater.OnFinished));
+            rise.onFinished.Add(new EventDelegate(floater, "OnFinished"));
             SceneFiller.Fill(floater.gameObject);
             return floater.gameObject;
         }
@@ -259,6 +295,7 @@ namespace Host
             GameObject stat = Prefab<RewardStat>("RewardStat").gameObject;
             Set(reward, "m_statPrefab", stat);
             Set(reward, "m_statGrid", Add<UIGrid>(Child(reward.gameObject, "StatGrid")));
+            Set(reward, "m_randomStatLocs", new[] { "_REWARDSTATS_RANDOM_1" });
         }
 
         /// <summary>The gallery page: a button per enemy in a scroll view, and a preview per enemy.</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,21 +9,27 @@ namespace Game.Tests
     public class EnemiesTests
     {
         /// <summary>
-        /// The waves around the player start after 80 s: a fighter wing comes, fires its spread (a
-        /// 2-point floater over the ship), then rams the ship and dies of it (its bar emptied).
+        /// The waves around the player start after 80 s of play: fighters come, hit the ship with
+        /// their spread (2-point floaters) and die ramming it; each kill pays salvage (a currency
+        /// bubble), XP (a level up and its pop-up) and the kill stat (the First Blood objective).
         /// </summary>
         [Fact]
         public void FightersSpawnNearThePlayerFireAndDieRamming()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + "wait 4700\nshow UI Root/GamePlay\nwait 620\nshow UI Root/GamePlay\n").Replace("\r", "");
-                string[] shows = output.Split("> show UI Root/GamePlay");
+                string output = host.Run(HostRun.ToPlay + "wait 4400\n" + string.Concat(Enumerable.Repeat("wait 60\nshow UI Root/LevelUp\n", 17)) +
+                    "show UI Root/GamePlay\nshow UI Root/levelLabel\nshow MessagesTipsUIManager\n").Replace("\r", "");
+                string play = output.Substring(output.IndexOf("> wait 4400"));
+                string hud = play.Substring(play.IndexOf("> show UI Root/GamePlay"));
 
-                Assert.DoesNotContain("hpLabel = \"2.0\"", shows[1]);
-                Assert.Contains("hpLabel = \"2.0\"", shows[2]);
-                Assert.Matches("healthLabel = \"0/1[01]\"", shows[2]);
-                Assert.DoesNotContain("LogError: System", output.Split("state: GamePlay")[1].Split("state: Tutorial")[0]);
+                Assert.Contains("UI Root/LevelUp: active", play);
+                Assert.Matches("hpLabel = \"2\\.\\d\"", hud);
+                Assert.Matches("healthLabel = \"0/1\\d\"", hud);
+                Assert.Matches("CurrencyBubble = \"\\+#", hud);
+                Assert.Matches("levelLabel = \"[2-9]\"\\s+> show MessagesTipsUIManager", hud);
+                Assert.Contains("Name = \"First Blood\"", hud);
+                Assert.DoesNotContain("LogError: System", play);
             }
         }
 
