@@ -12,7 +12,7 @@ namespace Host
     {
         static partial void WireEnemies(GameObject game, GameObject ui)
         {
-            Set(Get(game.GetComponentInChildren<LayerMasks>(true), "m_enemyMask"), "m_mask", 1 << LayerMask.NameToLayer("Enemy"));
+            Set(game.GetComponentInChildren<LayerMasks>(true), "m_enemyMask", (LayerMask)(1 << LayerMask.NameToLayer("Enemy")));
             HealthUIManager health = ui.GetComponentInChildren<HealthUIManager>(true);
             Set(health, "m_hpFloaterPrefab", FloaterPrefab());
             BuildRewardScreen(ui.GetComponentInChildren<RewardScreenUIManager>(true));
@@ -32,7 +32,7 @@ namespace Host
             GameplayParts.Add(root =>
             {
                 ObjectPoolManager pools = root.GetComponentInChildren<ObjectPoolManager>(true);
-                Pool(pools.gameObject, salvage.GetComponent<PooledObject>(), 20);
+                Pool(pools.gameObject, salvage.GetComponent<PooledObject>(), 80);
                 Pool(pools.gameObject, drone, 4);
                 Set(root.GetComponentInChildren<NB_UbhBulletController>(true), "m_gamePlayBulletPool",
                     new[] { new NB_UbhBulletController.bulletPoolInfo { bulletPrefab = EnemyBullet, initialSize = 20 } });

@@ -33,6 +33,35 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// With the wormhole's price in hand (the cheat menu's money) the ship flies toward the boss:
+        /// the story warns, the screen locks with the boss battle UI, the snake grows its body and
+        /// tail and fights; killed (the cheat menu's kill), it unlocks the screen, shows the reward
+        /// rows and sets the boss-defeated stat (the Boss Hunter objective).
+        /// </summary>
+        [Fact]
+        public void TheSnakeBossLocksTheScreenAndPaysOnDefeat()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Cheat = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/";
+                const string Snake = "Gameplay/SolarSystem1/BossSpawner/BossBattle/SnakeLair/";
+                string output = host.Run(HostRun.ToPlay + Cheat + "GiveMoolah\nclick UI Root/CheatMenu/Quit\nhold A\nwait 330\nrelease A\n" +
+                    string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 4)) + "wait 120\nshow UI Root/screenSpaceBattleUI_Boss\nshow " + Snake + "BossSnake_1/Body/SnakeTail_1\n" +
+                    Cheat + "KillAllEnemies\nclick UI Root/CheatMenu/Quit\nwait 120\nshow UI Root/RewardScreenUIManager\nshow UI Root/screenSpaceBattleUI_Boss\nwait 180\nshow MessagesTipsUIManager\n").Replace("\r", "");
+                string[] after = output.Split("click UI Root/CheatMenu/KillAllEnemies");
+
+                Assert.Contains("UI Root/screenSpaceBattleUI_Boss: active", after[0]);
+                Assert.Contains("SnakeTail_1: active", after[0]);
+                Assert.Contains("titleLabel = \"Boss defeated!\"", after[1]);
+                Assert.Matches("statName = \"Enemies destroyed\"\\s+statValue = \"[1-9]", after[1]);
+                Assert.Contains("statName = \"Time taken\"", after[1]);
+                Assert.Contains("UI Root/screenSpaceBattleUI_Boss: inactive", after[1]);
+                Assert.Contains("Name = \"Boss Hunter\"", after[1]);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("GiveMoolah")));
+            }
+        }
+
         [Fact]
         public void SpawnerIsClearedOnlyWhenEveryWaveHasSpawned()
         {
