@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 15 (enemies) and 19 (health bars, floaters), and the rules they rest on.</summary>
+    /// <summary>Jobs 15 (enemies), 17 (the boss battle), 21 (the gallery), and the rules they rest on.</summary>
     [Collection("Engine")]
     public class EnemiesTests
     {
@@ -59,6 +59,29 @@ namespace Game.Tests
                 Assert.Contains("UI Root/screenSpaceBattleUI_Boss: inactive", after[1]);
                 Assert.Contains("Name = \"Boss Hunter\"", after[1]);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("GiveMoolah")));
+            }
+        }
+
+        /// <summary>
+        /// A kill (the drone that waits by the ship, gallery entry 0, killed by the cheat menu)
+        /// unlocks its gallery button; the page shows the entry's name and description, and the
+        /// enemies never killed stay "???".
+        /// </summary>
+        [Fact]
+        public void AKillUnlocksItsGalleryEntry()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n" +
+                    string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 3)) + "wait 120\npress Return\nwait 30\n" +
+                    string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 3)) + "show EnemyGalleryUIManager\n").Replace("\r", "");
+                string page = output.Substring(output.IndexOf("> show EnemyGalleryUIManager"));
+
+                Assert.Contains("EnemyGalleryUIManager: active", page);
+                Assert.Contains("nameLabel = \"Fighter\"", page);
+                Assert.Contains("discriptionLabel = \"A light fighter that guards the system's miners.\"", page);
+                Assert.Matches("classLabel = \"Normal\"(\\s+classLabel = \"\\?\\?\\?\"){8}", page);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("KillAllEnemies")));
             }
         }
 
