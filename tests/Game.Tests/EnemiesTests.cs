@@ -1,28 +1,87 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 15 (enemies) and 19 (health bars, floaters), and the rules they rest on.</summary>
+    /// <summary>Jobs 15 (enemies), 17 (the boss battle), 21 (the gallery), and the rules they rest on.</summary>
     [Collection("Engine")]
     public class EnemiesTests
     {
         /// <summary>
-        /// The waves around the player start after 80 s: a fighter wing comes, fires its spread (a
-        /// 2-point floater over the ship), then rams the ship and dies of it (its bar emptied).
+        /// The waves around the player start after 80 s of play: fighters come, hit the ship with
+        /// their spread (2-point floaters) and die ramming it; each kill pays salvage (a currency
+        /// bubble), XP (a level up and its pop-up) and the kill stat (the First Blood objective).
         /// </summary>
         [Fact]
         public void FightersSpawnNearThePlayerFireAndDieRamming()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + "wait 4700\nshow UI Root/GamePlay\nwait 620\nshow UI Root/GamePlay\n").Replace("\r", "");
-                string[] shows = output.Split("> show UI Root/GamePlay");
+                string output = host.Run(HostRun.ToPlay + "wait 4400\n" + string.Concat(Enumerable.Repeat("wait 60\nshow UI Root/LevelUp\n", 17)) +
+                    "show UI Root/GamePlay\nshow UI Root/levelLabel\nshow MessagesTipsUIManager\n").Replace("\r", "");
+                string play = output.Substring(output.IndexOf("> wait 4400"));
+                string hud = play.Substring(play.IndexOf("> show UI Root/GamePlay"));
 
-                Assert.DoesNotContain("hpLabel = \"2.0\"", shows[1]);
-                Assert.Contains("hpLabel = \"2.0\"", shows[2]);
-                Assert.Matches("healthLabel = \"0/1[01]\"", shows[2]);
-                Assert.DoesNotContain("LogError: System", output.Split("state: GamePlay")[1].Split("state: Tutorial")[0]);
+                Assert.Contains("UI Root/LevelUp: active", play);
+                Assert.Matches("hpLabel = \"2\\.\\d\"", hud);
+                Assert.Matches("healthLabel = \"0/1\\d\"", hud);
+                Assert.Matches("CurrencyBubble = \"\\+#", hud);
+                Assert.Matches("levelLabel = \"[2-9]\"\\s+> show MessagesTipsUIManager", hud);
+                Assert.Contains("Name = \"First Blood\"", hud);
+                Assert.DoesNotContain("LogError: System", play);
+            }
+        }
+
+        /// <summary>
+        /// With the wormhole's price in hand (the cheat menu's money) the ship flies toward the boss:
+        /// the story warns, the screen locks with the boss battle UI, the snake grows its body and
+        /// tail and fights; killed (the cheat menu's kill), it unlocks the screen, shows the reward
+        /// rows and sets the boss-defeated stat (the Boss Hunter objective).
+        /// </summary>
+        [Fact]
+        public void TheSnakeBossLocksTheScreenAndPaysOnDefeat()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Cheat = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/";
+                const string Snake = "Gameplay/SolarSystem1/BossSpawner/BossBattle/SnakeLair/";
+                string output = host.Run(HostRun.ToPlay + Cheat + "GiveMoolah\nclick UI Root/CheatMenu/Quit\nhold A\nwait 330\nrelease A\n" +
+                    string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 4)) + "wait 120\nshow UI Root/screenSpaceBattleUI_Boss\nshow " + Snake + "BossSnake_1/Body/SnakeTail_1\n" +
+                    Cheat + "KillAllEnemies\nclick UI Root/CheatMenu/Quit\nwait 120\nshow UI Root/RewardScreenUIManager\nshow UI Root/screenSpaceBattleUI_Boss\nwait 180\nshow MessagesTipsUIManager\n").Replace("\r", "");
+                string[] after = output.Split("click UI Root/CheatMenu/KillAllEnemies");
+
+                Assert.Contains("UI Root/screenSpaceBattleUI_Boss: active", after[0]);
+                Assert.Contains("SnakeTail_1: active", after[0]);
+                Assert.Contains("titleLabel = \"Boss defeated!\"", after[1]);
+                Assert.Matches("statName = \"Enemies destroyed\"\\s+statValue = \"[1-9]", after[1]);
+                Assert.Contains("statName = \"Time taken\"", after[1]);
+                Assert.Contains("UI Root/screenSpaceBattleUI_Boss: inactive", after[1]);
+                Assert.Contains("Name = \"Boss Hunter\"", after[1]);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("GiveMoolah")));
+            }
+        }
+
+        /// <summary>
+        /// A kill (the drone that waits by the ship, gallery entry 0, killed by the cheat menu)
+        /// unlocks its gallery button; the page shows the entry's name and description, and the
+        /// enemies never killed stay "???".
+        /// </summary>
+        [Fact]
+        public void AKillUnlocksItsGalleryEntry()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n" +
+                    string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 3)) + "wait 120\npress Return\nwait 30\n" +
+                    string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 3)) + "show EnemyGalleryUIManager\n").Replace("\r", "");
+                string page = output.Substring(output.IndexOf("> show EnemyGalleryUIManager"));
+
+                Assert.Contains("EnemyGalleryUIManager: active", page);
+                Assert.Contains("nameLabel = \"Fighter\"", page);
+                Assert.Contains("discriptionLabel = \"A light fighter that guards the system's miners.\"", page);
+                Assert.Matches("classLabel = \"Normal\"(\\s+classLabel = \"\\?\\?\\?\"){8}", page);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("KillAllEnemies")));
             }
         }
 
