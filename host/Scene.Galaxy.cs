@@ -87,6 +87,8 @@ namespace Host
         {
             // Pages wake when the menu first shows them, after the pause menu is known.
             map.gameObject.SetActive(false);
+            map.input = Add<NBInput>(map.gameObject);
+            map.input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             GameObject strip = (GameObject)Get(map, "m_movingRoot");
             GameObject list = (GameObject)Get(map, "m_planetListRoot");
             list.transform.SetParent(strip.transform);

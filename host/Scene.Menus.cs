@@ -13,6 +13,12 @@ namespace Host
             GenericUIManager manager = ui.GetComponent<GenericUIManager>();
             GameObject pause = (GameObject)Get(manager, "pauseMenuPrefab");
             pause.GetComponent<MultiUI>().input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
+            // The pages are saved hidden: each wakes when the menu first shows it, once the pause
+            // menu the pages ask for in Awake exists.
+            foreach (GameObject page in (GameObject[])Get(pause.GetComponent<MultiUI>(), "menus"))
+            {
+                page.SetActive(false);
+            }
             WireSettings(pause.GetComponentInChildren<SettingsMenuUIManager>(true));
             WireDialog((GameObject)Get(manager, "m_cancelConfirmMenuPrefab"), true);
             WireDialog((GameObject)Get(manager, "m_confirmMenuPrefab"), false);
@@ -24,9 +30,6 @@ namespace Host
         #region Settings page
         static void WireSettings(SettingsMenuUIManager settings)
         {
-            // A page waiting its turn: it wakes when first shown, once the pause menu it asks for
-            // in Awake exists.
-            settings.gameObject.SetActive(false);
             Add<NBInput>(settings.gameObject).inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             SettingsMenuButton button = Prefab<SettingsMenuButton>("SettingsButton");
             Add<UIKeyNavigation>(button.gameObject);
@@ -167,7 +170,10 @@ namespace Host
             Set(tips, "m_buildingIcon", Add<UISprite>(Child(building, "Icon")));
         }
 
-        /// <summary>The wheel of the five weapon slots the d-pad picks from.</summary>
+        /// <summary>
+        /// The wheel of the five weapon slots the d-pad picks from: up, right, down, left and the
+        /// working weapon in the middle; the picked slot slides out (and the one left slides back).
+        /// </summary>
         static void WireFavourites(GenericUIManager manager, GameObject ui)
         {
             GameObject wheel = Child(ui, "Favourites");
@@ -175,11 +181,17 @@ namespace Host
             Set(manager, "m_favouriteRoot", wheel);
             Set(manager, "m_favouriteDPad", Add<UISprite>(Child(wheel, "DPad")));
             Set(manager, "m_favouriteTweener", Add<TweenScale>(wheel));
-            GenericUIManager.FavouriteSlot[] slots = new GenericUIManager.FavouriteSlot[5];
+            Vector3[] places = { Vector3.up, Vector3.right, Vector3.down, Vector3.left, Vector3.zero };
+            GenericUIManager.FavouriteSlot[] slots = new GenericUIManager.FavouriteSlot[places.Length];
             for (int i = 0; i < slots.Length; i++)
             {
                 slots[i].icon = Add<UISprite>(Child(wheel, "Slot" + i));
-                slots[i].tweeners = new UITweener[] { Add<TweenScale>(slots[i].icon.gameObject) };
+                slots[i].icon.transform.localPosition = places[i] * 60f;
+                TweenPosition slide = Add<TweenPosition>(slots[i].icon.gameObject);
+                slide.from = places[i] * 60f;
+                slide.to = places[i] * 80f;
+                slide.duration = 0.25f;
+                slots[i].tweeners = new UITweener[] { slide };
             }
             Set(manager, "m_favouriteSlots", slots);
         }

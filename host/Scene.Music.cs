@@ -94,7 +94,7 @@ namespace Host
         static void WireMusicPlayer(MusicUIManager player, AudioMixerGroup pauseGroup)
         {
             GameObject go = player.gameObject;
-            player.input.inputPriority = NBInputManager.EInputPriority.P05_MenuMed;
+            player.input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             Add<TweenPosition>(((NB_UIButton)Get(player, "m_hideButton")).gameObject);
             Set(player, "m_trackNameLabel", new[] { Add<UILabel>(Child(go, "TrackName")) });
             int count = SolarSystems + 3;

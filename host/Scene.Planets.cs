@@ -216,6 +216,8 @@ namespace Host
             Set(objectives, "m_objectiveItemPrefab", Add<ObjectiveItem>(item));
             SceneFiller.Fill(item);
             Set(objectives, "m_statTrackers", new ObjectiveUIManager.StatTracker[3]);
+            objectives.input = Add<NBInput>(page);
+            objectives.input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             SceneFiller.Fill(page);
             // The paged menu shows its pages one at a time; they are saved hidden.
             page.SetActive(false);

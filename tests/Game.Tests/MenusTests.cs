@@ -15,8 +15,8 @@ namespace Game.Tests
         const string PauseMenu = "UI Root/Pause/PauseMenu(Clone)/";
         const string Tab = PauseMenu + "tabPrefab(Clone)";
         const string Settings = PauseMenu + "SettingsMenuUIManager";
-        /// <summary>From GamePlay: pause, then page left from the first page round to the last, settings.</summary>
-        const string ToSettings = "press Tab\nwait 5\npress LeftControl\nwait 5\n";
+        /// <summary>From GamePlay: pause, then page left from the first page round past the last (the office) to settings.</summary>
+        const string ToSettings = "press Tab\nwait 5\npress LeftControl\nwait 5\npress LeftControl\nwait 5\n";
         /// <summary>On the settings' root list: Save data, then Save now.</summary>
         const string SaveNow = "press Space\nwait 3\npress Space\nwait 3\n";
         const string OpenCheats = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\n";
@@ -71,17 +71,17 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + "press Return\nwait 5\nshow " + Tab +
+                string output = host.Run(HostRun.ToPlay + "press Return\nwait 5\nshow " + Tab +
                     "\npress RightControl\nwait 5\nshow " + Tab +
                     "\npress LeftControl\nwait 5\npress LeftControl\nwait 40\nshow " + Tab +
                     "\nhold RightShift\nwait 2\nrelease RightShift\nwait 5\nshow " + Tab +
-                    "\npress LeftControl\nwait 5\npress Escape\nwait 5\npress Tab\nwait 5\npress Return\nwait 5\n");
+                    "\npress LeftControl\nwait 5\npress LeftControl\nwait 5\npress Escape\nwait 5\npress Tab\nwait 5\npress Return\nwait 5\n");
                 string[] shows = Shows(output);
 
                 Assert.Contains("state: Pause", shows[0]);
                 Assert.Contains("tabNameLabel = \"Solar system\"", shows[1]);
                 Assert.Contains("tabNameLabel = \"Weapons\"", shows[2]);
-                Assert.Contains("tabNameLabel = \"Settings\"", shows[3]);
+                Assert.Contains("tabNameLabel = \"Executives\"", shows[3]);
                 Assert.Contains("tabNameLabel = \"Solar system\"", shows[4]);
                 InOrder(shows[4], "> press Escape", "state: GamePlay", "> press Tab", "state: Pause", "> press Return", "state: GamePlay");
             }
@@ -93,7 +93,7 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string dialog = "UI Root/CancelConfirmMenu(Clone)";
-                string output = host.Run(HostRun.ToGame + ToSettings + Down(5) + "press Space\nwait 3\npress S\nwait 2\npress Space\nwait 3\npress Escape\nwait 3\npress Escape\nwait 5\n" +
+                string output = host.Run(HostRun.ToPlay + ToSettings + Down(5) + "press Space\nwait 3\npress S\nwait 2\npress Space\nwait 3\npress Escape\nwait 3\npress Escape\nwait 5\n" +
                     OpenCheats + Cheat + "GiveMoolah\n" + Cheat + "Quit\nwait 30\nshow MessagesTipsUIManager/ObjectiveComplete\nwait 200\nshow MessagesTipsUIManager/ObjectiveComplete\n" +
                     "press Tab\nwait 5\n" + Top + SaveNow + "show UI Root/SavingMessage\n" +
                     "press S\nwait 2\npress Space\nwait 5\nshow " + dialog + "\npress D\nwait 3\npress Space\nwait 5\nshow " + dialog + "\n" +
@@ -101,16 +101,16 @@ namespace Game.Tests
                     Top + Down(8) + "press Space\nwait 5\npress D\nwait 3\npress A\nwait 3\npress Space\nwait 5\nshow UI Root\n");
                 string[] shows = Shows(output);
 
-                Assert.Contains("active\n  Name = \"En route vers la fortune\"\n  Description = \"Collectez 1 000 moolah.\"", shows[1]);
+                InOrder(shows[1], "ObjectiveComplete: active ", "\n  Name = \"En route vers la fortune\"\n  Description = \"Collectez 1 000 moolah.\"");
                 Assert.Contains("ObjectiveComplete: inactive", shows[2]);
-                Assert.Contains("SavingMessage: active\n  Label = \"Saving...\"", shows[3]);
-                Assert.Contains("active\n  contentLabel = \"Supprimer toutes les données de sauvegarde et commencer une nouvelle partie ?\"", shows[4]);
+                InOrder(shows[3], "SavingMessage: active ", "\n  Label = \"Saving...\"");
+                InOrder(shows[4], "CancelConfirmMenu(Clone): active ", "\n  contentLabel = \"Supprimer toutes les données de sauvegarde et commencer une nouvelle partie ?\"");
                 // Right, then confirm: the cancel button answers, and the save stays.
                 Assert.Contains("CancelConfirmMenu(Clone): inactive", shows[5]);
                 Assert.DoesNotContain("Deleted save data!", output);
                 Assert.True(File.Exists(SaveFile(host)));
                 // The quit dialog: back cancels; right, left, then confirm saves and quits (so the last show never runs).
-                Assert.Contains("active\n  contentLabel = \"Sauvegarder et quitter le jeu ?\"", shows[6]);
+                InOrder(shows[6], "CancelConfirmMenu(Clone): active ", "\n  contentLabel = \"Sauvegarder et quitter le jeu ?\"");
                 InOrder(shows[6], "> press Escape", "> press A", "> press Space", "WritePCData", "Application.Quit");
                 Assert.DoesNotContain("Application.Quit", shows[6].Substring(0, shows[6].IndexOf("> press A")));
                 Assert.Equal(7, shows.Length);
@@ -122,7 +122,7 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + ToSettings +
+                string output = host.Run(HostRun.ToPlay + ToSettings +
                     "press Space\nwait 3\nshow " + Settings + "/buttonGrid\npress Escape\nwait 3\n" +
                     Down(3) + "press Space\nwait 3\npress Space\nwait 3\nshow " + Settings + "/buttonGrid\npress Escape\nwait 3\n" +
                     "press S\nwait 2\npress Space\nwait 3\npress D\nwait 3\nselect " + Settings + "/AudioRoot/SFXSlider\npress A\nwait 3\nshow " + Settings + "/AudioRoot\npress Escape\nwait 3\n" +
@@ -144,7 +144,7 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + OpenCheats + "show UI Root/CheatMenu\npress L\nwait 1\n" +
+                string output = host.Run(HostRun.ToPlay + OpenCheats + "show UI Root/CheatMenu\npress L\nwait 1\n" +
                     Cheat + "ChangeBoostCurrency\n" + Cheat + "ToggleInvicible\n" + Cheat + "ToggleTutorial\n" + Cheat + "GiveMoolah\n" +
                     Cheat + "LevelUp\n" + Cheat + "UnlockSolarSystem\n" + Cheat + "UnlockBuildings\n" + Cheat + "KillAllEnemies\n" +
                     "show UI Root/CheatMenu\npress Escape\nwait 5\nshow UI Root/levelLabel\n" + ToSettings + SaveNow);
@@ -181,7 +181,7 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string first = host.Run(HostRun.ToGame + OpenCheats + Cheat + "GiveMoolah\n" + Cheat + "LevelUp\n" + Cheat + "Quit\nwait 5\n" +
+                string first = host.Run(HostRun.ToPlay + OpenCheats + Cheat + "GiveMoolah\n" + Cheat + "LevelUp\n" + Cheat + "Quit\nwait 5\n" +
                     ToSettings + Down(4) + "press Space\nwait 3\npress D\nwait 3\npress Escape\nwait 3\n" +
                     "press S\nwait 2\npress Space\nwait 3\npress S\nwait 2\npress Space\nwait 3\npress Escape\nwait 3\n" +
                     "press W\npress W\npress W\npress W\npress W\nwait 3\n" + SaveNow);
@@ -205,7 +205,7 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + OpenCheats + Cheat + "LevelUp\n" + Cheat + "Quit\nwait 5\n" + ToSettings + SaveNow +
+                string output = host.Run(HostRun.ToPlay + OpenCheats + Cheat + "LevelUp\n" + Cheat + "Quit\nwait 5\n" + ToSettings + SaveNow +
                     "show UI Root/levelLabel\npress S\nwait 2\npress Space\nwait 5\npress Space\nwait 60\nshow UI Root/levelLabel\n");
                 string[] shows = Shows(output);
 
@@ -222,7 +222,7 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string cloud = "UI Root/Pause/CloudSyncUI(Clone)";
-                string output = host.Run(HostRun.ToGame + ToSettings + SaveNow + "press Escape\nwait 3\n" +
+                string output = host.Run(HostRun.ToPlay + ToSettings + SaveNow + "press Escape\nwait 3\n" +
                     "press S\nwait 2\npress Space\nwait 5\nshow " + cloud + "/saveRoot\nshow " + cloud + "/noDataRoot\nshow " + Settings +
                     "\npress Escape\nwait 5\nshow " + cloud + "\nshow " + Settings +
                     "\n" + Down(2) + "press Space\nwait 5\nshow " + cloud + "/loadRoot\npress Escape\nwait 5\nshow " + Tab + "\n");
