@@ -117,6 +117,36 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// What the game raises in play: the mothership's button tip on entering it (gone on
+        /// leaving), the shortfall message of an upgrade the player can't pay, and the favourites
+        /// wheel a d-pad switch shows (the picked slot slides out), each hiding itself after.
+        /// </summary>
+        [Fact]
+        public void TipsMessagesAndTheFavouritesWheelShowAsThePlayTriggersThem()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string mixer = "click WeaponUIManager/Slot1/Upgrade\n";
+                string output = host.Run(HostRun.ToPlay + "hold S\nwait 120\nrelease S\nhold W\nwait 130\nrelease W\nwait 60\nshow UI Root/GamePlay/Tips(Clone)\n" +
+                    "press Space\nwait 250\npress Space\nwait 250\npress Return\nwait 30\npress RightControl\nwait 30\nclick WeaponUIManager/Slot1\n" + mixer +
+                    "press I\nwait 5\n" + mixer + mixer + mixer + "wait 2\nshow MessagesTipsUIManager/Message\npress LeftControl\nwait 20\npress Escape\nwait 20\n" +
+                    "hold I\nwait 2\nrelease I\nwait 30\nshow UI Root/Favourites\nshow UI Root/Favourites/Slot0\nhold S\nwait 60\nrelease S\nwait 150\n" +
+                    "show UI Root/GamePlay/Tips(Clone)\nshow MessagesTipsUIManager/Message\nshow UI Root/Favourites\nshow UI Root/Favourites/Slot0\n");
+                string[] shows = Shows(output);
+
+                Assert.Contains("Tips(Clone): active", shows[1]);
+                InOrder(shows[2], "Message: active ", "Text = \"You need ", " more moolah.\"");
+                Assert.Contains("Changed weapon to favourite #0", shows[2]);
+                Assert.Contains("Favourites: active", shows[3]);
+                Assert.Contains("Slot0: active at (0.0, 80.0, 0.0)", shows[4]);
+                Assert.Contains("Tips(Clone): inactive", shows[5]);
+                Assert.Contains("Message: inactive", shows[6]);
+                Assert.Contains("Favourites: inactive", shows[7]);
+                Assert.Contains("Slot0: inactive at (0.0, 80.0, 0.0)", shows[8]);
+            }
+        }
+
         [Fact]
         public void SettingsSubMenusVibrationVolumesAndLanguage()
         {
