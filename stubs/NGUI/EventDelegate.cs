@@ -43,7 +43,7 @@ public class EventDelegate
 	/// </summary>
 	public bool Execute()
 	{
-		if (m_callback == null && m_target != null)
+		if (m_callback == null && m_target != null && m_methodName != null)
 		{
 			MethodInfo method = m_target.GetType().GetMethod(m_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			m_callback = (Callback)Delegate.CreateDelegate(typeof(Callback), m_target, method);
