@@ -26,7 +26,7 @@ namespace Host
             Set(manager, "planetUIPrefab", PlanetUI(particles));
             GameObject mothership = (GameObject)Get(manager, "mothershipUIPrefab");
             ShipUpgradePage(game, mothership.GetComponentInChildren<ShipUpgradeUIManager>(true).gameObject, particles);
-            ShipSelectorPage(mothership.GetComponentInChildren<ShipSelectorUIManager>(true).gameObject);
+            ShipSelectorPage(mothership.GetComponentInChildren<ShipSelectorUIManager>(true).gameObject, (GameObject)Get(game.GetComponentInChildren<PlayerShip>(true), "m_playerVisualPrefab"));
             GameObject pause = (GameObject)Get(manager, "pauseMenuPrefab");
             ObjectivesPage(pause.GetComponentInChildren<ObjectiveUIManager>(true).gameObject);
             SettingsParts(game, pause.GetComponentInChildren<SettingsMenuUIManager>(true));
@@ -183,9 +183,14 @@ namespace Host
             return info;
         }
 
-        /// <summary>One ship-look button for each solar system's ship.</summary>
-        static void ShipSelectorPage(GameObject page)
+        /// <summary>One ship-look button for each solar system's ship; the ship is saved showing its first look.</summary>
+        static void ShipSelectorPage(GameObject page, GameObject visual)
         {
+            PlayerShipVisual.VisualInfo[] looks = (PlayerShipVisual.VisualInfo[])Get(visual.GetComponent<PlayerShipVisual>(), "m_shipVisuals");
+            for (int i = 1; i < looks.Length; i++)
+            {
+                looks[i].root.SetActive(false);
+            }
             ShipSelectorButton[] buttons = new ShipSelectorButton[SolarSystems];
             for (int i = 0; i < buttons.Length; i++)
             {
@@ -231,6 +236,8 @@ namespace Host
                 StoreItem(StoreInfoManager.EStoreFunctionType.RemovePollution, "_STORE_REMOVE_POLLUTION"),
             });
             StoreUIManager store = Prefab<StoreUIManager>("StoreUI");
+            // No purchase is under way when the store opens.
+            ((GameObject)Get(store, "m_connectingMessage")).SetActive(false);
             Set(settings, "m_storeUIPrefab", store.gameObject);
 
             GameObject stats = (GameObject)Get(settings, "m_statsRoot");
@@ -251,9 +258,14 @@ namespace Host
             // The list is taller than the panel that shows it.
             scroll.bounds = new Bounds(Vector3.zero, new Vector3(400, 600, 0));
             Set(display, "m_label", Add<UILabel>(Child(view, "Stats")));
+            // One bar, at the top, shows and moves the list.
+            UIScrollBar bar = Add<UIScrollBar>(Child(stats, "ScrollBar"));
+            bar.value = 0f;
+            Set(display, "m_scrollbar", bar);
             StatsScroll scroller = Add<StatsScroll>(stats);
             Set(scroller, "m_scrollView", scroll);
-            Set(scroller, "m_input", Add<NBInput>(stats));
+            Set(scroller, "m_scrollBar", bar);
+            Set(scroller, "m_input", settings.GetComponent<NBInput>());
             SceneFiller.Fill(stats);
 
             // The store is opened from the save data menu.

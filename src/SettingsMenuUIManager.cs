@@ -149,6 +149,9 @@ public class SettingsMenuUIManager : MonoBehaviour
 		GameObject m_cloudSyncUIInstance = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.Pause].root, m_cloudSyncUIPrefab);
 		m_cloudSyncUIManager = m_cloudSyncUIInstance.GetComponent<CloudSyncUIManager>();
 		m_cloudSyncUIInstance.SetActive(false);
+		GameObject m_storeUIInstance = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.Pause].root, m_storeUIPrefab);
+		m_storeUIManager = m_storeUIInstance.GetComponent<StoreUIManager>();
+		m_storeUIInstance.SetActive(false);
 
 		m_buttonGrid.repositionNow = true;
 

@@ -10,11 +10,11 @@ namespace Game.Tests
     public class PlanetsTests
     {
         /// <summary>
-        /// From the mothership to the nearest planet of the first system (the advisor's tutorial
-        /// on the way is answered), landing, and the planet screen's first tutorial answered.
+        /// From the mothership to the nearest planet of the first system (its tutorial on the way
+        /// answered, then a nudge into the planet), landing, and the planet screen's tutorial answered.
         /// </summary>
-        const string Land = HostRun.ToGame + "hold A\nhold S\nwait 170\nrelease A\nwait 30\nrelease S\nwait 60\n" +
-            "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 120\npress Space\nwait 60\npress Space\nwait 60\n";
+        static readonly string Land = HostRun.ToPlay + "hold W\nhold A\nwait 260\nrelease W\nrelease A\nwait 30\npress Space\nwait 60\npress Space\nwait 60\n" +
+            "hold A\nwait 20\nrelease A\nwait 30\npress Space\nwait 180\npress Space\nwait 60\npress Space\nwait 60\n";
 
         [Fact]
         public void IncomePaysOverTimeAndATransporterShipsThePlanetsOutput()
@@ -37,40 +37,57 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(Land + "show MessagesTipsUIManager\nclick PlanetUI(Clone)/Upgrade1\nwait 60\npress Space\nwait 60\npress Space\nwait 60\n" +
-                    "show MessagesTipsUIManager/messageLabel\nselect PlanetUI(Clone)\nwait 600\npress Space\nwait 10\nshow PlanetUI(Clone)\n" +
-                    "press E\nwait 5\nshow PlanetUI(Clone)/costLabel\npress Space\nwait 10\nshow MessagesTipsUIManager/messageLabel\n" +
+                string output = host.Run(Land + "show MessagesTipsUIManager/BuildingUnlocked\nclick PlanetUI(Clone)/Upgrade1\nwait 60\npress Space\nwait 60\npress Space\nwait 60\n" +
+                    "show MessagesTipsUIManager/Message\nselect PlanetUI(Clone)\nwait 600\npress Space\nwait 10\nshow PlanetUI(Clone)\n" +
+                    "press E\nwait 5\nshow PlanetUI(Clone)/costLabel\npress Space\nwait 10\nshow MessagesTipsUIManager/Message\n" +
                     "press E\nwait 5\npress E\nwait 5\nshow PlanetUI(Clone)/buyXLabel\npress Escape\nwait 200\n");
                 Assert.Contains("state: UI", output);
-                Assert.Contains("buildingName = \"Surface Sampler\"", output);
-                Assert.Contains("messageLabel = \"Build this extractor first.\"", output);
-                Assert.Contains("messageLabel = \"You need #", output);
+                Assert.Contains("Name = \"Surface Sampler\"", output);
+                Assert.Contains("Text = \"Build this extractor first.\"", output);
+                Assert.Contains("Text = \"You need #", output);
                 Assert.Contains("planetName = \"Kaloia\"", output);
                 Assert.Contains("extractorsNumLabel = \"1\"", output);
                 Assert.Contains("baseProductionLabel = \"#0.5\"", output);
                 Assert.Contains("costLabel = \"#17.2\"", output);
                 Assert.Contains("costLabel = \"#350\"", output);
-                Assert.Contains("buyXLabel = \"Buy max(1)\"", output);
+                Assert.Contains("buyXLabel = \"Buy max(3)\"", output);
                 Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: UI")));
             }
         }
 
         [Fact]
-        public void DockingOpensTheMothershipUpgradesThatSellOut()
+        public void DockingOpensTheMothershipUpgradesThatSellOutAndTheShipSelector()
         {
             using (HostRun host = new HostRun())
             {
+                const string Cheat = "click UI Root/CheatMenu/";
+                const string Galaxy = "UI Root/UI/GalaxyUI(Clone)/solarListRoot/SolarSystem2";
                 const string Page = "MothershipUI(Clone)/ShipUpgradeUIManager";
-                string output = host.Run(HostRun.ToGame + "wait 2400\nhold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\n" +
-                    "click " + Page + "/Upgrade3\nwait 10\nshow " + Page + "\nclick " + Page + "/Upgrade3\nwait 10\nshow MessagesTipsUIManager/messageLabel\n" +
-                    "click " + Page + "/Upgrade1\nwait 10\nshow " + Page + "\npress Escape\nwait 120\n");
+                const string Ships = "MothershipUI(Clone)/ShipSelectorUIManager/";
+                // The first boss counted beaten and money given (cheats); the second system's
+                // wormhole built from the galaxy map, the teleport there, and docking at its mothership.
+                string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\n" + Cheat + "UnlockSolarSystem\n" +
+                    Cheat + "GiveMoolah\n" + Cheat + "Quit\nwait 5\nhold S\nwait 30\nhold A\nwait 180\nrelease A\nrelease S\n" +
+                    "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\nselect " + Galaxy + "\nwait 30\npress Space\nwait 30\npress Space\nwait 300\n" +
+                    "hold W\nwait 40\nrelease W\nwait 60\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 180\n" +
+                    "click " + Page + "/Upgrade3\nwait 10\nshow " + Page + "\nclick " + Page + "/Upgrade3\nwait 10\nshow MessagesTipsUIManager/Message\n" +
+                    "click " + Page + "/Upgrade1\nwait 10\nshow " + Page + "\n" +
+                    "press RightControl\nwait 60\nshow " + Ships + "Ship2/locked\nselect " + Ships + "Ship2\nwait 10\npress Space\nwait 10\n" +
+                    "show " + Ships + "Ship1/selector\nshow " + Ships + "Ship2/selector\npress LeftControl\nwait 60\npress Escape\nwait 180\n" +
+                    "show PlayerShip/PlayerShipVisual(Clone)/Ship1\nshow PlayerShip/PlayerShipVisual(Clone)/Ship2\n");
                 Assert.Contains("costLabel = \"Sold out\"", output);
-                Assert.Contains("messageLabel = \"Sold out\"", output);
+                Assert.Contains("Text = \"Sold out\"", output);
                 Assert.Contains("nameLabel = \"Hull Plating\"", output);
                 Assert.Contains("costLabel = \"#15.0\"", output);
                 Assert.Contains("state: UI", output);
-                Assert.EndsWith("state: GamePlay", output.TrimEnd());
+                // The second system's ship is open to the selector, equipped, and flown out.
+                Assert.Contains("Ship2/locked: inactive", output);
+                Assert.Contains("Ship1/selector: inactive", output);
+                Assert.Contains("Ship2/selector: active", output);
+                Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
+                Assert.Contains("Ship1: inactive", output);
+                Assert.Contains("Ship2: active", output);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: UI")));
             }
         }
@@ -86,6 +103,47 @@ namespace Game.Tests
                 Assert.Contains("nameLabel = \"001 Explorer\"", output);
                 Assert.Contains("descriptionLabel = \"Land on a planet.\"", output);
                 Assert.Contains("statLabel = \"1/1\"", output);
+            }
+        }
+
+        /// <summary>From GamePlay: pause, then page left round to the settings page.</summary>
+        const string ToSettings = "press Tab\nwait 5\npress LeftControl\nwait 5\npress LeftControl\nwait 5\n";
+        const string Settings = "UI Root/Pause/PauseMenu(Clone)/SettingsMenuUIManager/";
+
+        [Fact]
+        public void TheStoreOpensFromTheSaveDataListAndClosesBackToIt()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Store = "UI Root/Pause/StoreUI(Clone)";
+                string output = host.Run(HostRun.ToPlay + ToSettings + "press Space\nwait 3\npress S\npress S\nwait 2\npress Space\nwait 10\n" +
+                    "show " + Store + "\nshow " + Settings + "buttonGrid\npress Escape\nwait 10\nshow " + Store + "\nshow " + Settings + "buttonGrid\n");
+                string[] shows = output.Split("> show ");
+                Assert.Contains(Store + ": active", shows[1]);
+                Assert.Contains("buttonGrid: inactive", shows[2]);
+                Assert.Contains(Store + ": inactive", shows[3]);
+                Assert.Contains("buttonGrid: active", shows[4]);
+                Assert.Contains("nameLabel = \"Store\"", shows[4]);
+                Assert.DoesNotContain("state:", shows[3]);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("> press Tab")));
+            }
+        }
+
+        [Fact]
+        public void TheStatisticsEntryListsTheStatsAndScrollsThem()
+        {
+            using (HostRun host = new HostRun())
+            {
+                // An extractor bought on the first planet; the take-off tutorial answered.
+                string output = host.Run(Land + "press Space\nwait 10\npress Escape\nwait 200\npress Space\nwait 60\npress Space\nwait 60\n" + ToSettings +
+                    "press S\npress S\npress S\npress S\npress S\npress S\nwait 2\nshow " + Settings + "statsRoot\n" +
+                    "hold DownArrow\nwait 30\nrelease DownArrow\nshow " + Settings + "statsRoot/ScrollBar\n");
+                string[] shows = output.Replace("\r", "").Split("> show ");
+                Assert.Contains("statsRoot: active", shows[1]);
+                Assert.Contains("Moolah spent\n#15.0\n\nPlanets explored\n1\n\nExtractors built\n1\n\nObjectives completed\n1\n", shows[1]);
+                Assert.Contains("ScrollBar = 0\n", shows[1]);
+                // 30 frames of the right stick down at 0.01 a frame.
+                Assert.InRange(double.Parse(shows[2].Split("ScrollBar = ")[1].Split('\n')[0]), 0.29, 0.31);
             }
         }
 
