@@ -64,14 +64,6 @@ namespace Host
             BuildBusinessmanUI(Child(hud, "BusinessmanUIManager"));
             Set(manager, "m_managerHUD", BuildManagerHUD(Child(hud, "ManagerHUD")));
 
-            // The cheat menu's button that recruits every executive (where the menus' part has not made it).
-            CheatMenu cheats = ui.GetComponent<CheatMenu>();
-            GameObject cheatRoot = (GameObject)Get(cheats, "m_cheatMenuRoot") ?? Child(ui, "CheatMenu");
-            Set(cheats, "m_cheatMenuRoot", cheatRoot);
-            GameObject unlock = Child(cheatRoot, "UnlockExecutives");
-            Add<UIButton>(unlock);
-            Add<NB_UIButton>(unlock).onClick.Add(new EventDelegate(cheats, "UnlockExecutives"));
-
             // The office: the last page of the pause menu.
             MultiUI pause = ((GameObject)Get(manager, "pauseMenuPrefab")).GetComponent<MultiUI>();
             GameObject office = Child(pause.gameObject, "ExecutiveUIManager");
@@ -116,7 +108,7 @@ namespace Host
         {
             BusinessmanUIManager manager = Add<BusinessmanUIManager>(go);
             OxygenBarUI bar = Prefab<OxygenBarUI>("OxygenBar");
-                        Set(manager, "m_oxygenBarPrefab", bar.gameObject);
+            Set(manager, "m_oxygenBarPrefab", bar.gameObject);
             CurrencyFloater floater = Prefab<CurrencyFloater>("CurrencyFloater");
             Set(floater, "m_currencyLabel", Label(floater.gameObject, "Amount"));
             Set(manager, "m_currencyFloaterPrefab", floater.gameObject);

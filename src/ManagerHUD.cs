@@ -261,8 +261,8 @@ public class ManagerHUD : MonoBehaviour
                 GameObject panelInstance = NGUITools.AddChild(gameObject, m_consultantPrefab);
                 panelInstance.transform.localScale = m_consultantPrefab.transform.localScale;
                 panel.root            = panelInstance;
-                panel.productionLabel = panelInstance.GetComponentInChildren<UILabel>();
-                UISprite[] sprites    = panelInstance.GetComponentsInChildren<UISprite>();
+                panel.productionLabel = panelInstance.GetComponentInChildren<UILabel>(true);
+                UISprite[] sprites    = panelInstance.GetComponentsInChildren<UISprite>(true);
                 // The first Filled sprite in the prefab becomes the remaining-time bar.
                 for (int j = 0, clamp = sprites.Length; j < clamp; ++j)
                 {
@@ -340,7 +340,7 @@ public class ManagerHUD : MonoBehaviour
                 GameObject panelInstance = NGUITools.AddChild(gameObject, m_InvestorPrefab);
                 panelInstance.transform.localScale = m_InvestorPrefab.transform.localScale;
                 panel.root = panelInstance;
-                panel.productionLabel = panelInstance.GetComponentInChildren<UILabel>();
+                panel.productionLabel = panelInstance.GetComponentInChildren<UILabel>(true);
 
                 panelInstance.SetActive(false);
 

@@ -7,13 +7,48 @@ namespace Game.Tests
     [Collection("Engine")]
     public class BusinessTests
     {
+        /// <summary>
+        /// Job 32: an extractor bought on Kaloia, the business radar bought at the mothership; a
+        /// businessman (a consultant) spawns with his oxygen bar, the ship flies into him, the manager
+        /// HUD shows his boost, hides, and E brings it back.
+        /// </summary>
+        [Fact]
+        public void WithTheBusinessRadarAndAProducingPlanetABusinessmanSpawnsAndJoins()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Hud = "show UI Root/GamePlay/ManagerHUD\n";
+                string output = host.Run(HostRun.ToPlay +
+                    // To Kaloia, its tutorial, land, the planet screen's tutorial, buy a sampler, leave.
+                    "hold A\nhold W\nwait 225\nrelease W\nwait 40\nrelease A\nwait 30\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\n" +
+                    "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 30\npress Escape\nwait 200\npress Space\nwait 60\npress Space\nwait 60\n" +
+                    // To the mothership, its tutorial, dock, buy the business radar, undock.
+                    "hold D\nhold S\nwait 140\nrelease S\nwait 60\nrelease D\nwait 60\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\npress Space\nwait 60\n" +
+                    "click UI Root/UI/MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade4\nwait 10\nshow UI Root/UI/MothershipUI(Clone)/ShipUpgradeUIManager\npress Escape\nwait 900\n" +
+                    // The spawn's tutorial; fly into the consultant; his tutorial.
+                    "press Space\nwait 10\nshow UI Root/GamePlay/OxygenBar(Clone)\nhold W\nhold A\nwait 50\nrelease W\nwait 340\nrelease A\nwait 30\n" +
+                    "show MessagesTipsUIManager\n" + Hud + "press Space\nwait 60\npress Space\nwait 300\n" + Hud + "press E\nwait 60\n" + Hud);
+                Assert.Contains("nameLabel = \"Business Radar\"", output);
+                Assert.Contains("OxygenBar(Clone): active", output);
+                Assert.Contains("Text = \"Consultant hired: production +200% for 60 seconds\"", output);
+                string[] huds = output.Split("> show UI Root/GamePlay/ManagerHUD");
+                Assert.Equal(4, huds.Length);
+                Assert.Contains("ManagerHUD: active", huds[1]);
+                Assert.Contains("Production = \"X2\"", huds[1]);
+                Assert.Contains("Bonus = \"200%\"", huds[1]);
+                Assert.Contains("ManagerHUD: inactive", huds[2]);
+                Assert.Contains("ManagerHUD: active", huds[3]);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("> hold A")));
+            }
+        }
+
         /// <summary>Job 33: the executives' office is the pause menu's last page (left shoulder from the first).</summary>
         [Fact]
         public void OfficeIsThePauseMenusLastPage()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + "press Return\nwait 60\npress LeftControl\nwait 60\nshow UI Root/Pause/PauseMenu(Clone)/ExecutiveUIManager/Room0\n");
+                string output = host.Run(HostRun.ToPlay + "press Return\nwait 60\npress LeftControl\nwait 60\nshow UI Root/Pause/PauseMenu(Clone)/ExecutiveUIManager/Room0\n");
                 Assert.Contains("state: Pause", output);
                 Assert.Contains("ExecutiveUIManager/Room0: active", output);
             }
