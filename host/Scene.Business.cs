@@ -163,9 +163,14 @@ namespace Host
             GameObject go = Child(room, type.ToString());
             ExecutiveCollider executive = Add<ExecutiveCollider>(go);
             executive.m_executiveIndex = ExecutiveManager.ExecutiveTypeToIndex(type);
-            GameObject bubble = Child(go, "DreamBubble");
-            Set(executive, "m_dreamBubbletRoot", bubble);
-            Set(executive, "m_dreamBubbleSprite", Child(bubble, "Sprite"));
+            Set(executive, "m_dreamBubbletRoot", Child(go, "DreamBubble"));
+            // The bubble to click: it zooms into the tamagotchi, and hides while that is open.
+            GameObject bubble = Child(go, "Bubble");
+            Set(executive, "m_dreamBubbleSprite", bubble);
+            EventDelegate open = new EventDelegate(executive, "EnableTamagotchi");
+            open.parameters[0].obj = bubble;
+            open.parameters[0].field = "activeSelf";
+            Add<NB_UIButton>(bubble).onClick.Add(open);
             ExecutiveCollider.ExecutiveAnim anim = new ExecutiveCollider.ExecutiveAnim();
             anim.spineAnim = Add<SkeletonAnimation>(Child(go, "Spine"));
             anim.normalPosition = anim.angryPosition = go.transform;
@@ -173,9 +178,6 @@ namespace Host
             anim.propAnimName = "prop";
             anim.angryAnimName = "angry";
             Set(executive, "m_executiveAnim", anim);
-            // The executive is a button: clicked (or submitted while selected), it zooms into its tamagotchi.
-            Add<NB_UIButton>(go).onClick.Add(new EventDelegate(() => executive.EnableTamagotchi(true)));
-
             GameObject tamagotchi = Child(go, "Tamagotchi");
             Add<TweenTransform>(tamagotchi).to = Child(go, "ZoomedIn").transform;
             TamagotchiManager manager = Add<TamagotchiManager>(tamagotchi);
@@ -245,7 +247,9 @@ namespace Host
         static TamagotchiMinigame_DroppingItem Item(GameObject parent, string name, TamagotchiMinigame_DroppingItem.ItemType type, TamagotchiMinigameBase game)
         {
             GameObject go = Child(parent, name);
-            Add<BoxCollider>(go).size = new Vector3(8f, 8f, 1f);
+            BoxCollider box = Add<BoxCollider>(go);
+            box.size = new Vector3(8f, 8f, 1f);
+            box.isTrigger = true;
             TamagotchiMinigame_DroppingItem item = Add<TamagotchiMinigame_DroppingItem>(go);
             item.itemType = type;
             Set(item, "m_minigameManager", game);
