@@ -42,15 +42,82 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Job 33: the executives' office is the pause menu's last page (left shoulder from the first).</summary>
+        const string Office = "UI Root/Pause/PauseMenu(Clone)/ExecutiveUIManager/Room0/";
+
+        /// <summary>The cheat menu recruits every executive (its tutorial answered); pause, the office page, its room.</summary>
+        const string ToOffice = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/UnlockExecutives\npress Escape\nwait 10\n" +
+            "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 60\npress Return\nwait 60\npress LeftControl\nwait 60\nclick " + Office + "\nwait 5\n";
+
+        /// <summary>
+        /// Job 33: recruited executives sit in the office, the pause menu's last page; an
+        /// executive's dream bubble zooms into its tamagotchi, whose stats show the items and a
+        /// boost that falls as the needs decay; Escape goes back to its menu and out.
+        /// </summary>
         [Fact]
-        public void OfficeIsThePauseMenusLastPage()
+        public void TheOfficeOpensAnExecutivesTamagotchiWithItsStats()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToPlay + "press Return\nwait 60\npress LeftControl\nwait 60\nshow UI Root/Pause/PauseMenu(Clone)/ExecutiveUIManager/Room0\n");
+                string stats = "show " + Office + "Andreas/Tamagotchi/Stats\n";
+                string output = host.Run(HostRun.ToPlay + ToOffice + "show " + Office + "Andreas\nclick " + Office + "Andreas/Bubble\nwait 90\n" +
+                    "show " + Office + "Andreas/Tamagotchi/HappyFace\npress Space\nwait 10\n" + stats + "wait 600\n" + stats +
+                    "press Escape\nwait 10\nshow " + Office + "Andreas/Tamagotchi/Menu\npress Escape\nwait 90\nshow " + Office + "Andreas/Bubble\n");
                 Assert.Contains("state: Pause", output);
-                Assert.Contains("ExecutiveUIManager/Room0: active", output);
+                Assert.Contains("Room0/Andreas: active", output);
+                Assert.Contains("HappyFace: active", output);
+                // 75 in every need: -25% + 75% of the 75-point range; ten seconds later each need lost 5.
+                string[] shown = output.Split("> show " + Office + "Andreas/Tamagotchi/Stats");
+                Assert.Contains("Production = \"+28%\"", shown[1]);
+                Assert.Contains("Food = \"0\"", shown[1]);
+                Assert.Contains("Production = \"+24%\"", shown[2]);
+                Assert.Contains("Tamagotchi/Menu: active", output);
+                Assert.Contains("Andreas/Bubble: active", output.Substring(output.LastIndexOf("> show")));
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: Pause")));
+            }
+        }
+
+        /// <summary>
+        /// Job 34: each executive's minigame from its tamagotchi menu: start, play, quit to game over
+        /// (score, high score, supplies earned), back to the start screen and the menu. The
+        /// supplies won feed an executive.
+        /// </summary>
+        [Fact]
+        public void EachExecutivesMinigamePlaysToAHighScoreAndEarnsSupplies()
+        {
+            using (HostRun host = new HostRun())
+            {
+                string input = HostRun.ToPlay + ToOffice;
+                // Andreas guesses higher twice, Danielle moves a lane left and shoots, David chops, Eva waits for the crate (a supply).
+                string[] plays = { "press W\nwait 10\npress W\nwait 10\n", "press A\nwait 5\nhold Space\nwait 600\nrelease Space\nwait 2\n",
+                    "hold D\nhold Space\nwait 300\nrelease D\nrelease Space\nwait 2\n", "wait 300\n" };
+                string[] executives = { "Andreas", "Danielle", "David", "Eva" };
+                for (int i = 0; i < executives.Length; i++)
+                {
+                    string game = Office + executives[i] + "/Tamagotchi/Minigame";
+                    input += "click " + Office + executives[i] + "/Bubble\nwait 90\npress S\nwait 10\npress Space\nwait 20\nshow " + game + "/Start\npress Space\nwait 10\n" +
+                        plays[i] + "press Escape\nwait 10\nshow " + game + "\npress Escape\nwait 10\nshow " + game + "/Start\npress Escape\nwait 10\npress Escape\nwait 90\n";
+                }
+                string stats = "show " + Office + "David/Tamagotchi/Stats\n";
+                input += "click " + Office + "David/Bubble\nwait 90\npress Space\nwait 10\npress S\nwait 10\n" + stats + "press Space\nwait 10\npress Space\nwait 10\n" + stats;
+                string output = host.Run(input);
+
+                string[] overs = output.Split("/Tamagotchi/Minigame\n");
+                Assert.Equal(5, overs.Length);
+                Assert.Contains("Score = \"2\"", overs[1]);
+                Assert.Contains("HighScore = \"2\"", overs[1]);
+                // Danielle's enemies fall in random lanes: the run ends on the game-over screen with its best.
+                Assert.Contains("HighScore = \"", overs[2]);
+                Assert.Contains("HighScore = \"1\"", overs[3]);
+                Assert.Contains("Food = \"1\"", overs[3]);
+                Assert.Contains("HighScore = \"5\"", overs[4]);
+                Assert.Equal(9, output.Split("/Minigame/Start: active").Length);
+                string[] shown = output.Split("> show " + Office + "David/Tamagotchi/Stats");
+                // Down selects food, Space feeds one: one item fewer, a higher boost.
+                int food = int.Parse(shown[1].Split("Food = \"")[1].Split('"')[0]);
+                Assert.True(food >= 1);
+                Assert.Contains("Food = \"" + (food - 1) + "\"", shown[2]);
+                Assert.NotEqual(shown[1].Split("Production = ")[1].Split('\n')[0], shown[2].Split("Production = ")[1].Split('\n')[0]);
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: Pause")));
             }
         }
 
