@@ -94,6 +94,9 @@ namespace Host
         static void WireMusicPlayer(MusicUIManager player, AudioMixerGroup pauseGroup)
         {
             GameObject go = player.gameObject;
+            // A page of the paged menu is saved hidden: it wakes when first shown, once the pause
+            // menu it joins in Awake is known.
+            go.SetActive(false);
             player.input.inputPriority = NBInputManager.EInputPriority.P05_MenuMed;
             Add<TweenPosition>(((NB_UIButton)Get(player, "m_hideButton")).gameObject);
             Set(player, "m_trackNameLabel", new[] { Add<UILabel>(Child(go, "TrackName")) });

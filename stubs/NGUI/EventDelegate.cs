@@ -15,9 +15,10 @@ public class EventDelegate
 	public delegate void Callback();
 
 	private Callback m_callback;
-	/// <summary>What a scene wires (kept by Instantiate, re-pointed at the copy).</summary>
-	[SerializeField] private MonoBehaviour m_target;
-	[SerializeField] private string m_methodName;
+	/// <summary>What a scene wires (kept by Instantiate, re-pointed at the copy; drawn by NGUI's own
+	/// inspector, so the scene filler leaves an empty one empty).</summary>
+	[SerializeField, HideInInspector] private MonoBehaviour m_target;
+	[SerializeField, HideInInspector] private string m_methodName;
 
 	public EventDelegate()
 	{

@@ -1,4 +1,3 @@
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,17 +6,6 @@ namespace Game.Tests
     /// <summary>Jobs 35 and 36: the in-game music layers and the pause menu's music player.</summary>
     public class MusicTests
     {
-        /// <summary>Answers the first-boot tutorials and the Sol intro story with the bottom face button.</summary>
-        internal static string AnswerDialogs(int count)
-        {
-            StringBuilder input = new StringBuilder();
-            for (int i = 0; i < count; i++)
-            {
-                input.Append("press Space\nwait 250\n");
-            }
-            return input.ToString();
-        }
-
         /// <summary>The text after the n-th occurrence of the command, up to the next command.</summary>
         internal static string After(string output, string command, int n = 1)
         {
@@ -36,8 +24,7 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 const string music = "show GameController/MusicManager";
-                string output = host.Run(HostRun.ToTitle + music + "\npress Return\nwait 200\n" + AnswerDialogs(13)
-                    + music + "\nhold W\nwait 30\n" + music + "\nwait 90\n" + music + "\nrelease W\nwait 200\n" + music
+                string output = host.Run(HostRun.ToTitle + music + "\n" + HostRun.ToPlay.Substring(HostRun.ToTitle.Length) + music + "\nhold D\nwait 30\n" + music + "\nwait 90\n" + music + "\nrelease D\nwait 200\n" + music
                     + "\npress Return\nwait 100\n" + music + "\n");
 
                 Assert.Matches("TITLE = playing 0.75", After(output, music, 1));
@@ -50,9 +37,10 @@ namespace Game.Tests
                 Assert.DoesNotMatch("IDLE = playing", After(output, music, 4));
                 Assert.Matches("IDLE = playing 0.75", After(output, music, 5));
                 Assert.DoesNotMatch("FLYING = playing", After(output, music, 5));
-                // The pause menu silences the game's layers.
+                // The pause menu stops the game's layers; its map page plays the menus' layer.
                 Assert.Contains("state: Pause", output);
-                Assert.DoesNotMatch("= playing", After(output, music, 6));
+                Assert.DoesNotMatch("IDLE = playing", After(output, music, 6));
+                Assert.Matches("UI_Generic = playing", After(output, music, 6));
             }
         }
 
@@ -62,7 +50,7 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 const string page = "UI Root/Pause/PauseMenu(Clone)/MusicUIManager";
-                string output = host.Run(HostRun.ToGame + AnswerDialogs(13) + "press Return\nwait 30\n"
+                string output = host.Run(HostRun.ToPlay + "press Return\nwait 30\n"
                     + "press RightControl\nwait 40\npress RightControl\nwait 40\npress RightControl\nwait 40\npress RightControl\nwait 40\n"
                     + "show " + page + "\n"
                     + "click " + page + "/musicItemGridRoot/LoopTrack(Clone)\nclick " + page + "/musicItemGridRoot/OneShotTrack(Clone)\nwait 60\n"
@@ -80,8 +68,8 @@ namespace Game.Tests
                 Assert.Matches("LoopTrack\\(Clone\\) = playing 0.75\n  LoopTrack\\(Clone\\) = stopped\n  OneShotTrack\\(Clone\\) = playing", shown);
                 // Toggled off, the layer fades out.
                 Assert.Matches("LoopTrack\\(Clone\\) = stopped\n  LoopTrack\\(Clone\\) = stopped", After(output, "show " + page, 3));
-                // Next: the extra track after the solar systems; previous: back to the first.
-                Assert.Contains("TrackName = \"Track2\"", After(output, "show " + page, 4));
+                // Next: past the locked second system, the extra track after the systems; previous: back to the first.
+                Assert.Contains("TrackName = \"Track3\"", After(output, "show " + page, 4));
                 Assert.Contains("TrackName = \"Track1\"", After(output, "show " + page, 5));
             }
         }

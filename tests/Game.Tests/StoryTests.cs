@@ -40,12 +40,12 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string first = host.Run(HostRun.ToGame + MusicTests.AnswerDialogs(13) + Advisor + "\nwait 7300\n");
+                string first = host.Run(HostRun.ToPlay + Advisor + "\nwait 7300\n");
                 string second = host.Run(HostRun.ToGame + "wait 300\n" + Advisor + "\n");
 
                 // The first-boot chain ends with the basics, after the solar system's triggered hints.
                 Assert.Contains("That's the basics. Now go and find a planet to mine!", MusicTests.After(first, Advisor));
-                Assert.Equal(10, Regex.Matches(first, "state: Tutorial").Count);
+                Assert.Equal(10, Regex.Matches(first.Substring(0, first.IndexOf("> " + Advisor)), "state: Tutorial").Count);
                 // The autosave keeps the seen flags: a new start shows none of them again.
                 Assert.Contains("state: GamePlay", second);
                 Assert.DoesNotContain("state: Tutorial", second);
