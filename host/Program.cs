@@ -25,7 +25,9 @@ namespace Host
                 Application.persistentDataPath = Path.GetFullPath(dataPath);
             }
 
-            Scene.Build();
+            // --scene OrbitRivals: the side game's own scene instead of the game.
+            int scene = Array.IndexOf(args, "--scene") + 1;
+            if (scene > 0 && scene < args.Length && args[scene] == "OrbitRivals") Scene.BuildOrbitRivals(); else Scene.Build();
             Step(1);
 
             string line;

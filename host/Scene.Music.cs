@@ -29,7 +29,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The checkpoint race: 4 to 5 gates 30 units apart, 15 s from the start gate and 5 more a
+        /// The checkpoint race: 4 to 5 gates 30 units apart, 30 s from the start gate and 10 more a
         /// gate; the gates' pools go in the game scene.
         /// </summary>
         static void WireRace(RacingController race)
@@ -42,8 +42,8 @@ namespace Host
             Set(race, "m_degreeBetweenGates", 30f);
             Set(race, "m_minNodesNumber", 4);
             Set(race, "m_maxNodesNumber", 6);
-            Set(race, "m_startTime", 15f);
-            Set(race, "m_timeForEachGate", 5f);
+            Set(race, "m_startTime", 30f);
+            Set(race, "m_timeForEachGate", 10f);
             Set(race, "m_rewardMoolahMultiplier", 10f);
             Set(race, "m_gameOverLoc", "_RACING_FAILED");
             Set(race, "m_gameCompleteLoc", "_RACING_COMPLETE");
@@ -57,6 +57,54 @@ namespace Host
                     Set(pool, "m_initialSize", 5);
                 }
             });
+        }
+
+        /// <summary>
+        /// Orbit Rivals, the side game's own scene (the host's --scene OrbitRivals): a turning home
+        /// planet with a turret for each player and their ships' pools, the target planet above it and
+        /// a rock below, each in a gravity field.
+        /// </summary>
+        public static void BuildOrbitRivals()
+        {
+            GameObject root = Root("OrbitRivals");
+            GameObject pools = Add<ObjectPoolManager>(Child(root, "ObjectPoolManager")).gameObject;
+            OrbitRivalsMainGameManager game = Add<OrbitRivalsMainGameManager>(Child(root, "OrbitRivals"));
+            GameObject home = Child(root, "FromPlanet");
+            Set(game, "fromPlanet", home);
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject turret = Child(home, "Player" + i + "Turret");
+                turret.transform.localPosition = new Vector3(0f, i == 1 ? 2f : -2f, 0f);
+                turret.transform.localRotation = Quaternion.Euler(0f, 0f, i == 1 ? 0f : 180f);
+                Set(game, "player" + i + "Turret", turret);
+                PooledObject ship = Prefab<PooledObject>("Player" + i + "Ship");
+                ship.gameObject.tag = "Player";
+                Add<Rigidbody2D>(ship.gameObject).mass = 10f;
+                Add<CircleCollider2D>(ship.gameObject).radius = 0.5f;
+                Set(game, "player" + i + "ShipPrefab", ship.gameObject);
+                // Empty at first: each launch grows the pool by the ship it needs.
+                ObjectPool pool = Add<ObjectPool>(Child(pools, ship.name + "_pool"));
+                Set(pool, "m_prefab", ship);
+                Set(pool, "m_initialSize", 0);
+                pool.expandable = true;
+            }
+            OrbitPlanet(root, "TargetPlanet", new Vector3(0f, 30f, 0f), true);
+            OrbitPlanet(root, "Rock", new Vector3(0f, -30f, 0f), false);
+            Activate(root);
+        }
+
+        /// <summary>A planet a ship crashes on (or wins on, the target) and its gravity field.</summary>
+        static void OrbitPlanet(GameObject root, string name, Vector3 position, bool target)
+        {
+            GameObject planet = Child(root, name);
+            Add<CircleCollider2D>(planet).radius = 3f;
+            Set(Add<OrbitRivalsTargetPlanet>(planet), "m_isTarget", target);
+            GameObject field = Child(planet, "Gravity");
+            CircleCollider2D pull = Add<CircleCollider2D>(field);
+            pull.radius = 12f;
+            pull.isTrigger = true;
+            Set(Add<OrbitRivalsPlanetGravity>(field), "m_maxGravityForce", 20f);
+            planet.transform.position = position;
         }
 
         /// <summary>A gate: a ring the player flies through, its colour and its number.</summary>

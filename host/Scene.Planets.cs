@@ -143,11 +143,12 @@ namespace Host
                 Upgrade(ShipUpgrades.EUpgradeFunction.Unlimited_HPCapacity, "_UPGRADE_HP", 20f, 10f, ShipUpgrades.EUpgradeType.UnlimitedTimes, 0),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_IncreaseBoostPower, "_UPGRADE_BOOST_POWER", 5f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 3),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_DetectionRadius, "_UPGRADE_RADAR_RADIUS", 50f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Racing, "_UPGRADE_RACING", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
             });
             Add<NBInput>(page);
             ShipUpgradeUIManager upgrades = page.GetComponent<ShipUpgradeUIManager>();
             upgrades.upgradeParticle = Particle(particles, "ShipUpgraded");
-            MothershipUpgradeButton[] buttons = new MothershipUpgradeButton[3];
+            MothershipUpgradeButton[] buttons = new MothershipUpgradeButton[4];
             for (int i = 0; i < buttons.Length; i++)
             {
                 GameObject button = Child(page, "Upgrade" + (i + 1));

@@ -24,9 +24,9 @@ namespace Game.Tests
         /// </summary>
         public static readonly string ToPlay = ToGame + string.Concat(System.Linq.Enumerable.Repeat("press Space\nwait 250\n", 13));
 
-        public string Run(string input)
+        public string Run(string input, string arguments = "")
         {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --data \"" + DataPath + "\"");
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --data \"" + DataPath + "\" " + arguments);
             start.RedirectStandardInput = true;
             start.RedirectStandardOutput = true;
             start.WorkingDirectory = AppContext.BaseDirectory;

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -57,7 +62,8 @@ namespace Game.Tests
                     + "show " + page + "\n"
                     + "click " + page + "/musicItemGridRoot/LoopTrack(Clone)\nwait 90\nshow " + page + "\n"
                     + "click " + page + "/NextTrack\nwait 10\nshow " + page + "\n"
-                    + "click " + page + "/PrevTrack\nwait 10\nshow " + page + "\n");
+                    + "click " + page + "/PrevTrack\nwait 10\nshow " + page + "\n"
+                    + "click " + page + "/NextTrack\nclick " + page + "/musicItemGridRoot/LoopTrack(Clone)\npress Escape\nwait 60\n" + SideGameTests.Dock);
 
                 string shown = After(output, "show " + page, 1);
                 Assert.Contains(": active", shown);
@@ -71,6 +77,123 @@ namespace Game.Tests
                 // Next: past the locked second system, the extra track after the systems; previous: back to the first.
                 Assert.Contains("TrackName = \"Track3\"", After(output, "show " + page, 4));
                 Assert.Contains("TrackName = \"Track1\"", After(output, "show " + page, 5));
+                // A layer played on the third track is a remix, kept in the save made at docking.
+                Assert.Equal(1.0, SavedStat(host.DataPath, StatisticManager.StatType.STAT_Remix_The_Third_Song));
+            }
+        }
+
+        /// <summary>A statistic as the save file holds it: after the count of stats (785), each as a double.</summary>
+        internal static double SavedStat(string dataPath, StatisticManager.StatType stat)
+        {
+            byte[] save = File.ReadAllBytes(Path.Combine(dataPath, "VostokSaveData.dat"));
+            int at = 0;
+            while (BitConverter.ToInt32(save, at) != 785)
+            {
+                at++;
+            }
+            return BitConverter.ToDouble(save, at + 4 + 8 * (int)stat);
+        }
+    }
+
+    /// <summary>Jobs 39 and 40: the checkpoint race and Orbit Rivals.</summary>
+    public class SideGameTests
+    {
+        /// <summary>From the ship's start below the mothership: dock (answering its tutorial), which saves.</summary>
+        internal const string Dock = "hold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\n";
+
+        /// <summary>Into play, docked to buy the racing radar (fourth upgrade), out again until a race's gates and its tutorial come.</summary>
+        static readonly string ToRace = HostRun.ToPlay + Dock + "click MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade4\nwait 10\npress Escape\nwait 900\nshow UI Root/Advisor(Clone)\npress Space\nwait 100\n";
+
+        const string Reward = "show UI Root/RewardScreenUIManager";
+
+        static float[] At(string output, string path)
+        {
+            Match at = Regex.Match(output, Regex.Escape(path) + ": \\w+ at \\(([-\\d.]+), ([-\\d.]+)");
+            return at.Success ? new[] { float.Parse(at.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(at.Groups[2].Value, CultureInfo.InvariantCulture) } : null;
+        }
+
+        /// <summary>
+        /// Flies from rest to rest, across then up: the ship reaches 10 units a second in half a second
+        /// (2.5 units) and stops in one (5 units), so holding n frames moves n²/120 units below 30
+        /// frames and 7.5 + (n - 30)/6 from there.
+        /// </summary>
+        static string Fly(float[] from, float[] to)
+        {
+            StringBuilder input = new StringBuilder();
+            for (int axis = 0; axis < 2; axis++)
+            {
+                float distance = Math.Abs(to[axis] - from[axis]);
+                int frames = (int)Math.Round(distance >= 7.5f ? 30 + 6 * (distance - 7.5f) : Math.Sqrt(120 * distance));
+                string key = axis == 0 ? (to[0] > from[0] ? "D" : "A") : (to[1] > from[1] ? "W" : "S");
+                if (frames > 0)
+                {
+                    input.Append("hold " + key + "\nwait " + frames + "\nrelease " + key + "\nwait 60\n");
+                }
+            }
+            return input.ToString();
+        }
+
+        [Fact]
+        public void GatesFlownInOrderCompleteTheRaceAndStoppingAfterTheStartRunsOutOfTime()
+        {
+            const string gates = "Gameplay/SolarSystem1/";
+            string[] names = { "StartGate_1", "MidGate_1", "MidGate_2", "MidGate_3", "MidGate_4", "EndGate_1" };
+            string course;
+            using (HostRun host = new HostRun())
+            {
+                course = host.Run(ToRace + "show PlayerShip\nshow " + gates + string.Join("\nshow " + gates, names) + "\n");
+            }
+            float[] ship = At(course, "PlayerShip");
+            List<float[]> path = new List<float[]>();
+            StringBuilder flight = new StringBuilder();
+            foreach (string name in names)
+            {
+                if (At(course, gates + name) != null)
+                {
+                    path.Add(At(course, gates + name));
+                    flight.Append(Fly(path.Count == 1 ? ship : path[path.Count - 2], path[path.Count - 1]));
+                }
+            }
+            string complete, late;
+            using (HostRun host = new HostRun())
+            {
+                complete = host.Run(ToRace + flight + "wait 300\n" + Reward + "\n");
+            }
+            using (HostRun host = new HostRun())
+            {
+                late = host.Run(ToRace + Fly(ship, path[0]) + "wait 600\nshow UI Root/GamePlay/RacingController\nwait 1300\n" + Reward + "\n");
+            }
+
+            // The radar's upgrade spawns 4 or 5 gates and the racing tutorial.
+            Assert.InRange(path.Count, 4, 5);
+            Assert.Contains("Fly through every gate before the time runs out!", course);
+            // Through all of them in time: the reward screen with the time left and the checkpoints.
+            string shown = MusicTests.After(complete, Reward);
+            Assert.Contains("titleLabel = \"Race complete!\"", shown);
+            Assert.Matches("statValue = \"[1-9][0-9]?\\.[0-9]{2} s\"", shown);
+            Assert.Contains("statValue = \"" + path.Count + "\"", shown);
+            // The start gate alone starts the clock (30 s), which runs out: the fail screen, no rewards.
+            Assert.Matches("timeLebel = \"1[0-9]\\.[0-9]{2}\"", MusicTests.After(late, "show UI Root/GamePlay/RacingController"));
+            shown = MusicTests.After(late, Reward);
+            Assert.Contains("titleLabel = \"Out of time!\"", shown);
+            Assert.DoesNotContain("statName", shown);
+        }
+
+        [Fact]
+        public void OrbitRivalsShipLaunchedAtTheTargetWinsAndOneAtTheRockCrashes()
+        {
+            using (HostRun host = new HostRun())
+            {
+                // The home planet turns a degree a frame: near a full turn player 1's turret faces the
+                // target and player 2's the rock; each launches, then boosts.
+                string output = host.Run("wait 355\npress Return\npress KeypadEnter\nwait 10\npress Return\npress KeypadEnter\nwait 120\n"
+                    + "show Player1Ship_1\nshow Player2Ship_1\n", "--scene OrbitRivals");
+
+                Assert.DoesNotContain("state:", output);
+                Assert.DoesNotContain("WIN!!!", output.Substring(0, output.IndexOf("> wait 120")));
+                Assert.Contains("WIN!!!", MusicTests.After(output, "wait 120"));
+                Assert.Contains("Player1Ship_1: active", MusicTests.After(output, "show Player1Ship_1"));
+                Assert.Contains("Player2Ship_1: inactive", output);
             }
         }
     }
