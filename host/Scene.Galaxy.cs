@@ -15,7 +15,6 @@ namespace Host
             BuildTransitions(game.GetComponentInChildren<ShipTransitionManager>(true));
             BuildRadar(game.GetComponentInChildren<RadarManager>(true));
             GenericUIManager menus = ui.GetComponent<GenericUIManager>();
-            OfferPlanetRadar(game.GetComponentInChildren<ShipUpgrades>(true), ((GameObject)Get(menus, "mothershipUIPrefab")).GetComponentInChildren<ShipUpgradeUIManager>(true));
             BuildGalaxyMap(((GameObject)Get(menus, "galaxyUIPrefab")).GetComponent<GalaxyUIManager>());
             BuildSolarSystemMap(((GameObject)Get(menus, "pauseMenuPrefab")).GetComponentInChildren<SolarSystemMapUIManager>(true));
             GameplayParts.Add(root =>
@@ -65,20 +64,6 @@ namespace Host
             }
             Add<UILabel>(Child(((GameObject)Get(radar, "m_businessmanPrefab")), "distance"));
             Add<UILabel>(Child(((GameObject)Get(radar, "m_start_racingGate")), "distance"));
-        }
-
-        /// <summary>
-        /// The mothership also sells the planet radar: its first level tracks a planet chosen on the
-        /// solar-system map, its second shows the distance to it.
-        /// </summary>
-        static void OfferPlanetRadar(ShipUpgrades ship, ShipUpgradeUIManager page)
-        {
-            ShipUpgrades.UpgradeInfo[] infos = (ShipUpgrades.UpgradeInfo[])Get(ship, "m_upgradeInfos");
-            Set(ship, "m_upgradeInfos", infos.Append(Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Planet, "_UPGRADE_RADAR_PLANET", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2)).ToArray());
-            MothershipUpgradeButton button = Add<MothershipUpgradeButton>(Child(page.gameObject, "Upgrade" + (infos.Length + 1)));
-            Set(button, "m_function", ShipUpgrades.EUpgradeFunction.Limited_Planet);
-            SceneFiller.Fill(button.gameObject);
-            Set(page, "m_upgradeButtons", ((MothershipUpgradeButton[])Get(page, "m_upgradeButtons")).Append(button).ToArray());
         }
 
         /// <summary>The galaxy map: a list item, a camera position and a boss hint for each solar system.</summary>

@@ -135,7 +135,7 @@ namespace Host
             return go;
         }
 
-        /// <summary>The mothership's upgrades: a ship upgrade bought without end, one bought a few times, a radar upgrade bought once, the businessmen's radar bought twice.</summary>
+        /// <summary>The mothership's upgrades: a ship upgrade bought without end, one bought a few times, a radar upgrade bought once, the businessmen's, the race's and the planets' radars bought twice.</summary>
         static void ShipUpgradePage(GameObject game, GameObject page, ParticleManager particles)
         {
             Set(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos", new[]
@@ -144,11 +144,14 @@ namespace Host
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_IncreaseBoostPower, "_UPGRADE_BOOST_POWER", 5f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 3),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_DetectionRadius, "_UPGRADE_RADAR_RADIUS", 50f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Manager, "_UPGRADE_MANAGER_RADAR", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Racing, "_UPGRADE_RACING", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
+                // Its first level tracks a planet chosen on the solar-system map, its second shows the distance.
+                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Planet, "_UPGRADE_RADAR_PLANET", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
             });
             Add<NBInput>(page);
             ShipUpgradeUIManager upgrades = page.GetComponent<ShipUpgradeUIManager>();
             upgrades.upgradeParticle = Particle(particles, "ShipUpgraded");
-            MothershipUpgradeButton[] buttons = new MothershipUpgradeButton[4];
+            MothershipUpgradeButton[] buttons = new MothershipUpgradeButton[((ShipUpgrades.UpgradeInfo[])Get(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos")).Length];
             for (int i = 0; i < buttons.Length; i++)
             {
                 GameObject button = Child(page, "Upgrade" + (i + 1));

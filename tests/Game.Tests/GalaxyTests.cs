@@ -105,7 +105,7 @@ namespace Game.Tests
                     "select " + Map + "/movingRoot/sun\nwait 60\nshow " + Map + "\n" +
                     "select " + Item + "\nwait 30\nshow " + Map + "/movingRoot\n" +
                     "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\npress Return\nwait 60\n" +
-                    Dock + "click " + Upgrades + "Upgrade4\nwait 10\nshow " + Upgrades + "Upgrade4\npress Escape\nwait 120\npress Return\nwait 60\nselect " + Item + "\nwait 30\n" +
+                    Dock + "click " + Upgrades + "Upgrade6\nwait 10\nshow " + Upgrades + "Upgrade6\npress Escape\nwait 120\npress Return\nwait 60\nselect " + Item + "\nwait 30\n" +
                     "show " + Map + "/planetTrackRoot\npress Space\nwait 10\nshow " + Map + "/untrackLabel\nshow " + Item + "\npress Space\nwait 10\nshow " + Map + "/untrackLabel\n");
                 string[] shows = output.Split("> show ");
                 Assert.Contains("state: Pause", shows[0]);
@@ -178,7 +178,7 @@ namespace Game.Tests
             {
                 const string Item = "select " + Map + "/movingRoot/planetListRoot/PlanetItem(Clone)\nwait 30\n";
                 string output = host.Run(HostRun.ToPlay + "show " + Radar + "indicatorMotherBase\nshow " + Radar + "indicatorSun\nshow " + Radar + "indicatorwormhole\n" +
-                    "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorBoss\n" + Dock + "click " + Upgrades + "Upgrade4\nwait 10\nclick " + Upgrades + "Upgrade4\nwait 10\nshow " + Upgrades + "Upgrade4\n" +
+                    "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorBoss\n" + Dock + "click " + Upgrades + "Upgrade6\nwait 10\nclick " + Upgrades + "Upgrade6\nwait 10\nshow " + Upgrades + "Upgrade6\n" +
                     "press Escape\nwait 120\npress Return\nwait 60\n" + Item + "press Space\nwait 10\nshow " + Map + "/movingRoot/planetListRoot\npress Return\nwait 60\n" +
                     "show " + Radar + "indicatorPlanet\nshow " + Radar + "indicatorMotherBase\n").Replace("\r", "");
                 string[] shows = output.Split("> show ");
