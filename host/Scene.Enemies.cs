@@ -12,7 +12,7 @@ namespace Host
     {
         static partial void WireEnemies(GameObject game, GameObject ui)
         {
-            Set(Get(game.GetComponentInChildren<LayerMasks>(true), "m_enemyMask"), "m_mask", 1 << LayerMask.NameToLayer("Enemy"));
+            Set(game.GetComponentInChildren<LayerMasks>(true), "m_enemyMask", (LayerMask)(1 << LayerMask.NameToLayer("Enemy")));
             HealthUIManager health = ui.GetComponentInChildren<HealthUIManager>(true);
             Set(health, "m_hpFloaterPrefab", FloaterPrefab());
             BuildRewardScreen(ui.GetComponentInChildren<RewardScreenUIManager>(true));

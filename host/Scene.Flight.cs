@@ -214,6 +214,11 @@ namespace Host
         /// <summary>The weapon mixer page: three slots with their buy buttons, four favourites, the preview ship.</summary>
         static void BuildWeaponMixer(WeaponUIManager mixer, ParticleManager particles)
         {
+            // A page waiting its turn (it wakes when the menu first shows it, once the advisor its
+            // OnDisable asks for exists), listening at the pause menu's priority.
+            mixer.gameObject.SetActive(false);
+            Set(mixer, "m_input", Add<NBInput>(mixer.gameObject));
+            mixer.GetComponent<NBInput>().inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             WeaponEquipSlot[] slots = new WeaponEquipSlot[Weapon.SLOT_COUNT];
             for (int i = 0; i < slots.Length; i++)
             {

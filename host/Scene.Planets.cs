@@ -2,6 +2,7 @@
 // screen, the mothership pages, the store, the stats page, the objectives page, and the planets and
 // mothership the ship lands on.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -143,7 +144,7 @@ namespace Host
                 Upgrade(ShipUpgrades.EUpgradeFunction.Unlimited_HPCapacity, "_UPGRADE_HP", 20f, 10f, ShipUpgrades.EUpgradeType.UnlimitedTimes, 0),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_IncreaseBoostPower, "_UPGRADE_BOOST_POWER", 5f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 3),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_DetectionRadius, "_UPGRADE_RADAR_RADIUS", 50f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
-            });
+            }.Concat((ShipUpgrades.UpgradeInfo[])Get(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos")).ToArray());
             Add<NBInput>(page);
             ShipUpgradeUIManager upgrades = page.GetComponent<ShipUpgradeUIManager>();
             upgrades.upgradeParticle = Particle(particles, "ShipUpgraded");

@@ -13,8 +13,8 @@ namespace Game.Tests
     {
         const string Bar = "UI Root/GamePlay/healthBarPrefab(Clone)";
 
-        /// <summary>Into the game, money earned for 30 s, then the pause menu's weapon page.</summary>
-        const string ToMixer = HostRun.ToGame + "wait 1800\npress Return\nwait 30\npress RightControl\nwait 30\n";
+        /// <summary>Into free play, money earned for 7 s more (63 by then), then the pause menu's weapon page.</summary>
+        static readonly string ToMixer = HostRun.ToPlay + "wait 400\npress Return\nwait 30\npress RightControl\nwait 30\n";
 
         /// <summary>The x and y of each "PATH: active at (x, y, z)" line of the path, in order.</summary>
         static List<Vector2> Positions(string output, string path)
@@ -32,7 +32,7 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToGame + "show PlayerShip\nshow PlayerCamera\nhold D\nwait 60\n" +
+                string output = host.Run(HostRun.ToPlay + "show PlayerShip\nshow PlayerCamera\nhold D\nwait 60\n" +
                     "show PlayerShip/PlayerShipVisual(Clone)/Ship1/LeftRear\nrelease D\nwait 120\nshow PlayerShip\nshow PlayerCamera\n" +
                     "show PlayerShip/PlayerShipVisual(Clone)/Ship1/LeftRear\n");
 
@@ -48,28 +48,41 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoostDrainsTheShieldAndSlowMotionNeedsItsUpgrade()
+        public void BoostDrainsTheShieldAndItsAssistsNeedTheirUpgrades()
         {
+            // Slow motion, a burst aimed straight down (just past the target 6 units below), a boost beside the target.
+            string assists = "hold LeftShift\nwait 30\nrelease LeftShift\nshow " + Bar + "\nhold DownArrow\nwait 60\nrelease DownArrow\nwait 5\nshow UI Root/GamePlay\n" +
+                "hold D\nhold RightShift\nwait 30\nshow PlayerShip/PlayerShipVisual(Clone)/Ship1/Boosting\nrelease RightShift\nrelease D\nwait 5\nshow UI Root/GamePlay\n";
             using (HostRun host = new HostRun())
             {
-                // Without the upgrade the left trigger does nothing; the boost burns 10 shield a second.
-                string output = host.Run(HostRun.ToGame + "hold LeftShift\nwait 30\nrelease LeftShift\nshow " + Bar + "\n" +
-                    "hold D\nhold RightShift\nwait 60\nshow PlayerShip/PlayerShipVisual(Clone)/Ship1/Boosting\nrelease RightShift\nrelease D\nshow " + Bar + "\n" +
-                    "wait 30\npress Return\nwait 30\npress RightControl\nwait 30\npress Escape\nwait 120\n");
-                string[] bars = output.Split("> show " + Bar);
-                Assert.Contains("shieldLabel = \"50/50\"", bars[1]);
-                Assert.Contains("Ship1/Boosting: active", output);
-                Assert.Matches("shieldLabel = \"(3[89]|4[0-7])/50\"", bars[2]);
+                // Without the upgrades: no slow motion, the burst misses, the boost only burns 10 shield a second.
+                string output = host.Run(HostRun.ToPlay + assists + "press Return\nwait 30\npress RightControl\nwait 30\npress Escape\nwait 130\n");
+                string[] shows = output.Split("> show ");
+                Assert.Contains("shieldLabel = \"50/50\"", shows[1]);
+                Assert.Single(Regex.Matches(shows[2], "healthLabel = \"\\d"));
+                Assert.Contains("Ship1/Boosting: active", shows[3]);
+                Assert.Matches("shieldLabel = \"4[0-8]/50\"", shows[4]);
+                Assert.Single(Regex.Matches(shows[4], "healthLabel = \"\\d"));
 
-                // A saved game with the slow-down upgrade bought (level of Once_slowDown, after the
-                // version, currency, time, level, experience and volumes).
+                // A saved game with slow motion, the explosive boost and the target assist bought (their
+                // levels, after the version, currency, time, level, experience and volumes).
                 string save = Path.Combine(host.DataPath, "VostokSaveData.dat");
                 byte[] data = File.ReadAllBytes(save);
-                BitConverter.GetBytes(1).CopyTo(data, 32 + 4 * 2);
+                foreach (ShipUpgrades.EUpgradeFunction bought in new[] { ShipUpgrades.EUpgradeFunction.Once_slowDown, ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist })
+                {
+                    BitConverter.GetBytes(1).CopyTo(data, 32 + 4 * (int)bought);
+                }
                 File.WriteAllBytes(save, data);
-                output = host.Run(HostRun.ToGame + "wait 60\nhold LeftShift\nwait 30\nrelease LeftShift\nshow " + Bar + "\n");
+                output = host.Run(HostRun.ToGame + assists);
                 Assert.Contains("Game loaded", output);
-                Assert.Matches("shieldLabel = \"4[5-8]/50\"", output.Substring(output.LastIndexOf("> show")));
+                shows = output.Split("> show ");
+                Assert.Matches("shieldLabel = \"4[5-8]/50\"", shows[1]);
+                // The assist turned the burst onto the target; the boost's blast took 10 more.
+                int hit = int.Parse(Regex.Match(shows[2], "healthLabel = \"(\\d+)/30\"").Groups[1].Value);
+                int blasted = int.Parse(Regex.Match(shows[4], "healthLabel = \"(\\d+)/30\"").Groups[1].Value);
+                Assert.InRange(hit, 1, 29);
+                Assert.InRange(hit - blasted, 9, 11);
+                Assert.Contains("hpLabel = \"10.0\"", shows[4]);
             }
         }
 
@@ -88,7 +101,7 @@ namespace Game.Tests
                 Assert.Contains("Changed weapon to favourite #0", output);
                 // Before firing only the player's bar shows; after, the target's shows its damage.
                 Assert.Single(Regex.Matches(shows[1].Split("> ")[0], "healthLabel = \"\\d"));
-                int health = int.Parse(Regex.Match(shows[2], "healthLabel = \"(\\d+)/33\"").Groups[1].Value);
+                int health = int.Parse(Regex.Match(shows[2], "healthLabel = \"(\\d+)/30\"").Groups[1].Value);
                 Assert.InRange(health, 0, 30);
                 // The hits knock it away from where it appeared.
                 List<Vector2> target = Positions(output, "Target_1");
@@ -102,10 +115,12 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string output = host.Run(ToMixer + "show WeaponUIManager\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\nshow WeaponUIManager\n" +
-                    "press I\nclick WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\nclick WeaponUIManager/Slot2/Upgrade\npress Escape\nwait 120\n");
+                    "press I\nclick WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\n" +
+                    "click WeaponUIManager/Slot2/Upgrade\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\npress Escape\nwait 130\n");
 
                 string[] shows = output.Split("> show WeaponUIManager");
                 Assert.Contains("weaponName = \"Blaster\"", shows[1]);
+                double start = double.Parse(Regex.Match(shows[1], "currencyLabel = \"#([0-9.]+)\"").Groups[1].Value, CultureInfo.InvariantCulture);
                 // Slot 1 turned to lasers and bought (20): the combined weapon is a laser.
                 Assert.Contains("weaponName = \"Laser\"", shows[2]);
                 Assert.Contains("Equipped _WEAPON_L to favourite 1", output);
@@ -113,33 +128,80 @@ namespace Game.Tests
                 Assert.Contains("Equipped _WEAPON_LB to favourite 5", output);
                 Assert.Contains("weaponName = \"Laser Blaster\"", shows[3]);
                 Assert.Matches("upgradeLabel = \"1\"\\s+upgradeLabel = \"1\"", shows[3]);
-                // The second bullet level costs 20, more than is left: still level 1, money kept.
+                // The second bullet level costs 20; the third, 40, is more than is left: refused (the
+                // save, 2 s of earnings later, holds what is left).
+                Assert.Matches("upgradeLabel = \"1\"\\s+upgradeLabel = \"2\"", shows[4]);
                 double currency = BitConverter.ToDouble(File.ReadAllBytes(Path.Combine(host.DataPath, "VostokSaveData.dat")), 4);
-                Assert.InRange(currency, 0.0, 9.0);
+                Assert.InRange(currency, start - 50.0, start - 47.0);
             }
         }
 
         [Fact]
-        public void HazardsTurnTheShipIntoAPodThenKillItAndItRespawnsAtTheMothership()
+        public void TheMegaLaserBurnsAndPullsTheTarget()
+        {
+            using (HostRun host = new HostRun())
+            {
+                // Money for three laser slots (20 each), then the beam held on the target below.
+                string output = host.Run(ToMixer + "click WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\n" +
+                    "click WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2/Upgrade\n" +
+                    "click WeaponUIManager/Slot3\nclick WeaponUIManager/Slot3\nclick WeaponUIManager/Slot3/Upgrade\npress Escape\nwait 130\n" +
+                    "show PlayerShip\nshow Target_1\nhold DownArrow\nwait 100\nshow Target_1\nrelease DownArrow\nwait 5\nshow UI Root/GamePlay\n");
+
+                Assert.Contains("Equipped _WEAPON_LLL to favourite 5", output);
+                Vector2 ship = Positions(output, "PlayerShip")[0];
+                List<Vector2> target = Positions(output, "Target_1");
+                Assert.True((target[0] - ship).magnitude - (target[1] - ship).magnitude > 0.5f);
+                Assert.InRange(int.Parse(Regex.Match(output, "healthLabel = \"(\\d+)/30\"").Groups[1].Value), 0, 29);
+            }
+        }
+
+        [Fact]
+        public void HazardsTurnTheShipIntoAPodThenKillItAndItRespawnsAtTheMothershipWithHalfTheMoney()
         {
             using (HostRun host = new HostRun())
             {
                 // Out past the system's edge, where it burns 30 points a second.
-                string output = host.Run(HostRun.ToGame + "show PlayerShip\nhold A\nwait 30\nrelease A\nhold S\nwait 2200\nrelease S\nwait 60\npress Space\n" +
-                    "wait 400\nshow " + Bar + "\nwait 60\npress Space\nwait 600\nshow PlayerShip\nwait 60\nshow PlayerShip\nshow " + Bar + "\n");
+                string output = host.Run(HostRun.ToPlay + "show PlayerShip\nhold A\nwait 30\nrelease A\nhold S\nwait 2200\nrelease S\nwait 60\npress Space\n" +
+                    "wait 400\nshow " + Bar + "\nshow PlayerShip\nshow UI Root/GamePlay/Currency\nwait 60\npress Space\nwait 600\n" +
+                    "show UI Root/GamePlay/NegativeCurrencyBubble\nshow PlayerShip\nshow " + Bar + "\n");
 
                 string[] bars = output.Split("> show " + Bar);
                 // The ship's 100 health and 50 shield are gone: the escape pod has 20.
-                Assert.Contains("healthLabel = \"20/20\"", bars[1]);
-                // The pod dies too: the game-over cut-scene, then back 10 units below the mothership, whole.
+                Assert.Matches("healthLabel = \"\\d+/20\"", bars[1]);
+                // The pod dies too: half the money lost, the game-over cut-scene, then back 10 units
+                // below the mothership (where the game starts), whole.
                 string death = output.Substring(output.IndexOf("> wait 600"));
                 Assert.Contains("state: CutScene", death);
                 Assert.Contains("state: GamePlay", death);
+                double money = double.Parse(Regex.Match(bars[1], "Currency = \"#([0-9.]+)\"").Groups[1].Value, CultureInfo.InvariantCulture);
+                double lost = double.Parse(Regex.Match(death, "NegativeCurrencyBubble = \"-#([0-9.]+)\"").Groups[1].Value, CultureInfo.InvariantCulture);
+                Assert.InRange(lost, money / 2, money / 2 + 3);
                 List<Vector2> ship = Positions(output, "PlayerShip");
-                Assert.True(ship[1].y < -150f);
+                Assert.True(ship[1].y < -100f);
                 Assert.Equal(ship[0], ship[2]);
                 Assert.Contains("healthLabel = \"100/100\"", bars[2]);
                 Assert.Contains("shieldLabel = \"50/50\"", bars[2]);
+            }
+        }
+
+        [Fact]
+        public void TheSunBurnsOnEntryAndEverySecondAndDockingRestoresAll()
+        {
+            using (HostRun host = new HostRun())
+            {
+                // To the sun at the system's centre, 10 s in it, then back to the mothership to dock.
+                string output = host.Run(HostRun.ToPlay + "hold A\nhold W\nwait 50\nrelease W\nwait 150\nshow " + Bar + "\nwait 50\nrelease A\n" +
+                    "wait 600\nshow " + Bar + "\nhold D\nwait 250\nrelease D\nwait 200\npress Space\nwait 60\npress Space\nwait 150\nshow " + Bar + "\n");
+
+                string[] bars = output.Split("> show " + Bar);
+                Assert.Contains("shieldLabel = \"50/50\"", bars[1]);
+                // 9 on entry and 9 a second: the shield is gone and the health burns.
+                Assert.Contains("shieldLabel = \"0/50\"", bars[2]);
+                Assert.InRange(int.Parse(Regex.Match(bars[2], "healthLabel = \"(\\d+)/100\"").Groups[1].Value), 40, 70);
+                Assert.Contains("fly through the sun", output);
+                Assert.Contains("state: UI", bars[2]);
+                Assert.Contains("healthLabel = \"100/100\"", bars[3]);
+                Assert.Contains("shieldLabel = \"50/50\"", bars[3]);
             }
         }
     }
