@@ -23,9 +23,15 @@ public class EventDelegate
 	{
 	}
 
+	/// <summary>
+	/// A delegate to a MonoBehaviour's method is kept as its target and name too, as NGUI does, so
+	/// a copy made by Instantiate calls its own copy.
+	/// </summary>
 	public EventDelegate(Callback call)
 	{
 		m_callback = call;
+		m_target = call.Target as MonoBehaviour;
+		m_methodName = call.Method.Name;
 	}
 
 	/// <summary>
