@@ -1,6 +1,5 @@
-// The flight and combat part of the scene (jobs 11-14 and 16): the ship's tuning, looks and
-// effects, the camera, the projectiles and the weapon mixer page, a target enemy, the sun and the
-// mothership the hazards and the docking need.
+// The flight and combat part of the scene (jobs 11-14 and 16): the ship's tuning, upgrades, looks
+// and effects, the camera, the projectiles and the weapon mixer page, a target enemy.
 using EnemyCommon;
 using UnityEngine;
 
@@ -41,8 +40,6 @@ namespace Host
             Set(info, "m_slot1", price);
             Set(info, "m_slot2", price);
             Set(info, "m_slot3", price);
-
-            // The layers the explosive boost and the target assist look for (unless another part set them).
 
             GameObject splash = BuildProjectiles(particles);
             // The favourites wheel the d-pad shows (unless the menus' part gave it already).
