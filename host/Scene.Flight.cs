@@ -1,6 +1,5 @@
-// The flight and combat part of the scene (jobs 11-14 and 16): the ship's tuning, looks and
-// effects, the camera, the projectiles and the weapon mixer page, a target enemy, the sun and the
-// mothership the hazards and the docking need.
+// The flight and combat part of the scene (jobs 11-14 and 16): the ship's tuning, upgrades, looks
+// and effects, the camera, the projectiles and the weapon mixer page, a target enemy.
 using EnemyCommon;
 using UnityEngine;
 
@@ -41,8 +40,6 @@ namespace Host
             Set(info, "m_slot1", price);
             Set(info, "m_slot2", price);
             Set(info, "m_slot3", price);
-
-            // The layers the explosive boost and the target assist look for (unless another part set them).
 
             GameObject splash = BuildProjectiles(particles);
             // The favourites wheel the d-pad shows (unless the menus' part gave it already).
@@ -214,6 +211,11 @@ namespace Host
         /// <summary>The weapon mixer page: three slots with their buy buttons, four favourites, the preview ship.</summary>
         static void BuildWeaponMixer(WeaponUIManager mixer, ParticleManager particles)
         {
+            // A page waiting its turn (it wakes when the menu first shows it, once the advisor its
+            // OnDisable asks for exists), listening at the pause menu's priority.
+            mixer.gameObject.SetActive(false);
+            Set(mixer, "m_input", Add<NBInput>(mixer.gameObject));
+            mixer.GetComponent<NBInput>().inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             WeaponEquipSlot[] slots = new WeaponEquipSlot[Weapon.SLOT_COUNT];
             for (int i = 0; i < slots.Length; i++)
             {

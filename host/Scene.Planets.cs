@@ -2,6 +2,7 @@
 // screen, the mothership pages, the store, the stats page, the objectives page, and the planets and
 // mothership the ship lands on.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -147,7 +148,7 @@ namespace Host
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Racing, "_UPGRADE_RACING", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
                 // Its first level tracks a planet chosen on the solar-system map, its second shows the distance.
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Planet, "_UPGRADE_RADAR_PLANET", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
-            });
+            }.Concat((ShipUpgrades.UpgradeInfo[])Get(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos")).ToArray());
             Add<NBInput>(page);
             ShipUpgradeUIManager upgrades = page.GetComponent<ShipUpgradeUIManager>();
             upgrades.upgradeParticle = Particle(particles, "ShipUpgraded");
