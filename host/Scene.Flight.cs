@@ -47,8 +47,8 @@ namespace Host
             {
                 Set(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots", new GenericUIManager.FavouriteSlot[4]);
             }
-            GameObject pause = (GameObject)Get(ui.GetComponent<GenericUIManager>(), "pauseMenuPrefab");
-            BuildWeaponMixer(pause.GetComponentInChildren<WeaponUIManager>(true), particles);
+            GameObject mothership = (GameObject)Get(ui.GetComponent<GenericUIManager>(), "mothershipUIPrefab");
+            BuildWeaponMixer(mothership.GetComponentInChildren<WeaponUIManager>(true), particles);
 
             PooledObject target = TargetEnemy(particles);
             GameplayParts.Add(root =>

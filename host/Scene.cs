@@ -209,15 +209,15 @@ namespace Host
         /// <summary>The pause menu's pages: tab name and the page's script.</summary>
         static readonly string[,] PausePages =
         {
-            { "_PAUSE_SOLARSYSTEM_MAP", "SolarSystemMapUIManager" }, { "_PAUSE_WEAPONS", "WeaponUIManager" },
-            { "_PAUSE_OBJECTIVES", "ObjectiveUIManager" }, { "_PAUSE_ENEMY_GALLERY", "EnemyGalleryUIManager" },
+            { "_PAUSE_SOLARSYSTEM_MAP", "SolarSystemMapUIManager" }, { "_PAUSE_OBJECTIVES", "ObjectiveUIManager" }, { "_PAUSE_ENEMY_GALLERY", "EnemyGalleryUIManager" },
             { "_PAUSE_MUSIC", "MusicUIManager" }, { "_PAUSE_SETTINGS", "SettingsMenuUIManager" },
         };
 
         /// <summary>The mothership's pages.</summary>
         static readonly string[,] MothershipPages =
         {
-            { "_MOTHERSHIP_UPGRADES", "ShipUpgradeUIManager" }, { "_PAUSE_SHIPS", "ShipSelectorUIManager" },
+            { "_MOTHERSHIP_UPGRADES", "ShipUpgradeUIManager" }, { "_PAUSE_WEAPONS", "WeaponUIManager" },
+            { "_PAUSE_SHIPS", "ShipSelectorUIManager" },
         };
 
         /// <summary>Gives a paged menu one page for each script, with its tab name.</summary>
