@@ -56,14 +56,14 @@ namespace Game.Tests
             {
                 const string page = "UI Root/Pause/PauseMenu(Clone)/MusicUIManager";
                 string output = host.Run(HostRun.ToPlay + "press Return\nwait 30\n"
-                    + "press RightControl\nwait 40\npress RightControl\nwait 40\npress RightControl\nwait 40\npress RightControl\nwait 40\n"
+                    + "press RightControl\nwait 40\npress RightControl\nwait 40\npress RightControl\nwait 40\n"
                     + "show " + page + "\n"
                     + "click " + page + "/musicItemGridRoot/LoopTrack(Clone)\nclick " + page + "/musicItemGridRoot/OneShotTrack(Clone)\nwait 60\n"
                     + "show " + page + "\n"
                     + "click " + page + "/musicItemGridRoot/LoopTrack(Clone)\nwait 90\nshow " + page + "\n"
                     + "click " + page + "/NextTrack\nwait 10\nshow " + page + "\n"
                     + "click " + page + "/PrevTrack\nwait 10\nshow " + page + "\n"
-                    + "click " + page + "/NextTrack\nclick " + page + "/musicItemGridRoot/LoopTrack(Clone)\npress Escape\nwait 60\n" + SideGameTests.Dock);
+                    + "click " + page + "/NextTrack\nclick " + page + "/musicItemGridRoot/LoopTrack(Clone)\npress Escape\n" + SideGameTests.Dock);
 
                 string shown = After(output, "show " + page, 1);
                 Assert.Contains(": active", shown);
