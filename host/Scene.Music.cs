@@ -147,7 +147,19 @@ namespace Host
             go.SetActive(false);
             player.input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             Add<TweenPosition>(((NB_UIButton)Get(player, "m_hideButton")).gameObject);
-            Set(player, "m_trackNameLabel", new[] { Add<UILabel>(Child(go, "TrackName")) });
+            UILabel trackName = Add<UILabel>(Child(go, "TrackName"));
+            Set(player, "m_trackNameLabel", new[] { trackName });
+            // Shown, the page slides its track name in; its background label types away, in the beat's colours.
+            TweenPosition slide = Add<TweenPosition>(trackName.gameObject);
+            slide.from = new Vector3(0f, 200f, 0f);
+            slide.duration = 0.5f;
+            TweenController intro = Add<TweenController>(go);
+            Set(intro, "m_tweenEvents", new[] { new TweenController.TweenEvent { tweener = slide } });
+            Set(intro, "m_autoPlayOnEnable", true);
+            UILabel background = Add<UILabel>(Child(go, "Background"));
+            Set(Add<UITypingEffect>(background.gameObject), "m_uilabel", background);
+            Set(player, "m_tweenLabelColor", true);
+            Set(player, "m_backgroundLabelColorTweener", new[] { background });
             int count = SolarSystems + 3;
             UISprite[] indicators = new UISprite[count];
             MusicUIManager.MusicTrack[] tracks = new MusicUIManager.MusicTrack[count];

@@ -82,6 +82,28 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void MusicPageSlidesItsTrackNameInAndTypesItsBackground()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string page = "UI Root/Pause/PauseMenu(Clone)/MusicUIManager/";
+                string output = host.Run(HostRun.ToPlay + "press Return\nwait 30\npress RightControl\nwait 2\npress RightControl\nwait 2\npress RightControl\nwait 10\n"
+                    + "show " + page + "TrackName\nwait 60\nshow " + page + "TrackName\nshow " + page + "Background\nwait 120\nshow " + page + "Background\n");
+
+                // The page's tween controller slides the track name in when the page shows.
+                Match sliding = Regex.Match(After(output, "show " + page + "TrackName", 1), "local \\(0\\.0, ([\\d.]+), 0\\.0\\)");
+                Assert.InRange(float.Parse(sliding.Groups[1].Value, CultureInfo.InvariantCulture), 1f, 199f);
+                Assert.Contains("local (0.0, 0.0, 0.0)", After(output, "show " + page + "TrackName", 2));
+                // Its background label types random capitals and spaces, a few a second.
+                string first = Regex.Match(After(output, "show " + page + "Background", 1), "Background = \"([^\"]*)\"").Groups[1].Value;
+                string later = Regex.Match(After(output, "show " + page + "Background", 2), "Background = \"([^\"]*)\"").Groups[1].Value;
+                Assert.Matches("^[A-Z \n]{2,}$", first);
+                Assert.StartsWith(first, later);
+                Assert.InRange(later.Length - first.Length, 5, 14);
+            }
+        }
+
         /// <summary>A statistic as the save file holds it: after the count of stats (785), each as a double.</summary>
         internal static double SavedStat(string dataPath, StatisticManager.StatType stat)
         {
