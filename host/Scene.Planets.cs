@@ -26,6 +26,8 @@ namespace Host
             ParticleManager particles = (ParticleManager)Get(Get(game.GetComponent<GameController>(), "m_initList"), "particleManagerPrefab");
             Set(manager, "planetUIPrefab", PlanetUI(particles));
             GameObject mothership = (GameObject)Get(manager, "mothershipUIPrefab");
+            // The mothership pages at the menus' priority, as its weapon mixer page listens.
+            mothership.GetComponent<MultiUI>().input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             ShipUpgradePage(game, mothership.GetComponentInChildren<ShipUpgradeUIManager>(true).gameObject, particles);
             ShipSelectorPage(mothership.GetComponentInChildren<ShipSelectorUIManager>(true).gameObject, (GameObject)Get(game.GetComponentInChildren<PlayerShip>(true), "m_playerVisualPrefab"));
             GameObject pause = (GameObject)Get(manager, "pauseMenuPrefab");
@@ -149,7 +151,7 @@ namespace Host
                 // Its first level tracks a planet chosen on the solar-system map, its second shows the distance.
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_Planet, "_UPGRADE_RADAR_PLANET", 1f, 20f, ShipUpgrades.EUpgradeType.LimitedTimes, 2),
             }.Concat((ShipUpgrades.UpgradeInfo[])Get(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos")).ToArray());
-            Add<NBInput>(page);
+            Add<NBInput>(page).inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             ShipUpgradeUIManager upgrades = page.GetComponent<ShipUpgradeUIManager>();
             upgrades.upgradeParticle = Particle(particles, "ShipUpgraded");
             MothershipUpgradeButton[] buttons = new MothershipUpgradeButton[((ShipUpgrades.UpgradeInfo[])Get(game.GetComponentInChildren<ShipUpgrades>(true), "m_upgradeInfos")).Length];
@@ -203,6 +205,7 @@ namespace Host
             }
             Set(page.GetComponent<ShipSelectorUIManager>(), "m_shipVisualButtons", buttons);
             SceneFiller.Fill(page);
+            page.GetComponent<ShipSelectorUIManager>().input.inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             page.SetActive(false);
         }
 

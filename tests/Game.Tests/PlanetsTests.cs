@@ -10,10 +10,11 @@ namespace Game.Tests
     public class PlanetsTests
     {
         /// <summary>
-        /// From the mothership to the nearest planet of the first system (its tutorial on the way
-        /// answered, then a nudge into the planet), landing, and the planet screen's tutorial answered.
+        /// From below the mothership, round its right side, up to the nearest planet of the first system
+        /// (its tutorial on the way answered, then a nudge into the planet), landing, and the planet
+        /// screen's tutorial answered.
         /// </summary>
-        static readonly string Land = HostRun.ToPlay + "hold W\nhold A\nwait 260\nrelease W\nrelease A\nwait 30\npress Space\nwait 60\npress Space\nwait 60\n" +
+        static readonly string Land = HostRun.ToPlay + "hold W\nhold D\nwait 60\nrelease D\nwait 140\nrelease W\nwait 30\npress Space\nwait 60\npress Space\nwait 60\n" +
             "hold A\nwait 20\nrelease A\nwait 30\npress Space\nwait 180\npress Space\nwait 60\npress Space\nwait 60\n";
 
         [Fact]
@@ -45,7 +46,7 @@ namespace Game.Tests
                 Assert.Contains("Name = \"Surface Sampler\"", output);
                 Assert.Contains("Text = \"Build this extractor first.\"", output);
                 Assert.Contains("Text = \"You need #", output);
-                Assert.Contains("planetName = \"Kaloia\"", output);
+                Assert.Contains("planetName = \"Nepais\"", output);
                 Assert.Contains("extractorsNumLabel = \"1\"", output);
                 Assert.Contains("baseProductionLabel = \"#0.5\"", output);
                 Assert.Contains("costLabel = \"#17.2\"", output);
@@ -73,7 +74,7 @@ namespace Game.Tests
                     "hold W\nwait 40\nrelease W\nwait 60\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 180\n" +
                     "click " + Page + "/Upgrade3\nwait 10\nshow " + Page + "\nclick " + Page + "/Upgrade3\nwait 10\nshow MessagesTipsUIManager/Message\n" +
                     "click " + Page + "/Upgrade1\nwait 10\nshow " + Page + "\n" +
-                    "press RightControl\nwait 60\nshow " + Ships + "Ship2/locked\nselect " + Ships + "Ship2\nwait 10\npress Space\nwait 10\n" +
+                    "press RightControl\nwait 60\npress RightControl\nwait 60\nshow " + Ships + "Ship2/locked\nselect " + Ships + "Ship2\nwait 10\npress Space\nwait 10\n" +
                     "show " + Ships + "Ship1/selector\nshow " + Ships + "Ship2/selector\npress LeftControl\nwait 60\npress Escape\nwait 180\n" +
                     "show PlayerShip/PlayerShipVisual(Clone)/Ship1\nshow PlayerShip/PlayerShipVisual(Clone)/Ship2\n");
                 Assert.Contains("costLabel = \"Sold out\"", output);
@@ -97,7 +98,7 @@ namespace Game.Tests
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(Land + "press Escape\nwait 200\npress Return\nwait 60\npress RightControl\nwait 60\npress RightControl\nwait 60\n" +
+                string output = host.Run(Land + "press Escape\nwait 200\npress Return\nwait 60\npress RightControl\nwait 60\n" +
                     "show ObjectiveUIManager/progressLabel\nselect ObjectiveUIManager/ScrollView/Rows/Row(Clone)/1\nwait 2\nshow ObjectiveUIManager\n");
                 Assert.Contains("progressLabel = \"1/6\"", output);
                 Assert.Contains("nameLabel = \"001 Explorer\"", output);
