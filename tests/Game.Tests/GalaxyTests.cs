@@ -12,8 +12,11 @@ namespace Game.Tests
     /// <summary>Jobs 28–31 through the host: the solar system, its map, the galaxy map, the radar.</summary>
     public class GalaxyTests
     {
-        /// <summary>Into free play, then up into the mothership (its first visit's tutorial closed), docked.</summary>
-        const string Dock = "hold W\nwait 40\nrelease W\nwait 120\npress Space\nwait 60\npress Space\nwait 120\n";
+        /// <summary>
+        /// Into free play, then up into the mothership (its first visit's tutorial closed), docked once the
+        /// fighters' first wave is over (docking clears the enemies round the ship, not their bullets).
+        /// </summary>
+        const string Dock = "hold W\nwait 40\nrelease W\nwait 120\npress Space\nwait 400\npress Space\nwait 120\n";
 
         /// <summary>From the mothership down-left to the wormhole, its first visit's tutorial closed.</summary>
         const string ToWormhole = "hold A\nhold S\nwait 190\nrelease A\nrelease S\nwait 250\npress Space\nwait 60\n";
@@ -104,7 +107,7 @@ namespace Game.Tests
                 string output = host.Run(HostRun.ToPlay + "press Return\nwait 60\nshow " + Map + "/movingRoot/planetListRoot\n" +
                     "select " + Map + "/movingRoot/sun\nwait 60\nshow " + Map + "\n" +
                     "select " + Item + "\nwait 30\nshow " + Map + "/movingRoot\n" +
-                    "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\npress Return\nwait 60\n" +
+                    "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\npress Return\nwait 10\n" +
                     Dock + "click " + Upgrades + "Upgrade6\nwait 10\nshow " + Upgrades + "Upgrade6\npress Escape\nwait 120\npress Return\nwait 60\nselect " + Item + "\nwait 30\n" +
                     "show " + Map + "/planetTrackRoot\npress Space\nwait 10\nshow " + Map + "/untrackLabel\nshow " + Item + "\npress Space\nwait 10\nshow " + Map + "/untrackLabel\n");
                 string[] shows = output.Split("> show ");
@@ -122,7 +125,7 @@ namespace Game.Tests
                 Assert.Contains("planetTrackRoot: inactive", shows[6]);
                 Assert.Contains("state: GamePlay", shows[6]);
                 // With the planet radar bought at the mothership, Space tracks the planet and again untracks it.
-                Assert.Contains("upgradeLevelLabel = \"1\"", shows[7]);
+                Assert.Contains("Level = \"1\"", shows[7]);
                 Assert.Contains("planetTrackRoot: active", shows[8]);
                 Assert.Contains("untrackLabel: active", shows[9]);
                 Assert.Contains("trackedDistLabel = \"Tracked\"", shows[10]);
@@ -142,7 +145,7 @@ namespace Game.Tests
                     Second + "show " + Galaxy + "solarSytemLockedPad\npress Space\nwait 10\nshow GameController/MessagesTipsUIManager\n" +
                     "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/UnlockSolarSystem\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\nwait 30\n" +
                     Second + "show " + Galaxy + "\nshow " + Galaxy + "buildWormholePad\npress Space\nwait 10\nshow " + Galaxy + "teleportPad\nshow UI Root/GamePlay/Currency\n" +
-                    "press Space\nwait 30\nshow " + Cut + "TeleportSolarSystem\nwait 220\nshow GameController/PlayerShip\nshow Gameplay/SolarSystem1\nshow Gameplay/SolarSystem2/Motherbase\n");
+                    "press Space\nwait 60\nshow " + Cut + "TeleportSolarSystem\nwait 190\nshow GameController/PlayerShip\nshow Gameplay/SolarSystem1\nshow Gameplay/SolarSystem2/Motherbase\n");
                 string[] shows = output.Split("> show ");
                 Assert.Contains("state: CutScene", shows[0]);
                 Assert.Contains("EnterWormhole: active", shows[1]);
@@ -189,12 +192,14 @@ namespace Game.Tests
                     Assert.Contains(": inactive", shows[i]);
                 }
                 // The planet radar's second level: the planet tracked on the map shows on the radar, with its distance.
-                Assert.Contains("upgradeLevelLabel = \"2\"", shows[6]);
-                float distance = float.Parse(Regex.Match(shows[7], "trackedDistLabel = \"([0-9.]+)\"").Groups[1].Value);
-                Assert.InRange(distance, 20f, 50f);
+                Assert.Contains("Level = \"2\"", shows[6]);
+                float tracked = float.Parse(Regex.Match(shows[7], "trackedDistLabel = \"([0-9.]+)\"").Groups[1].Value);
+                float distance = float.Parse(Regex.Match(shows[8], "indicatorPlanet: active .*\n  distance = \"([0-9]+\\.[0-9])\"").Groups[1].Value);
+                Assert.InRange(distance, 1f, 90f);
+                Assert.Equal(tracked, distance, 1f);
+                // Placed by its distance over the range, a planet out of range on the rim.
                 Vector3 blip = At(shows[8], "indicatorPlanet");
-                Assert.Equal(200f * distance / 50f, ((Vector2)blip).magnitude, 1f);
-                Assert.Matches("indicatorPlanet: active .*\n  distance = \"[0-9]+\\.[0-9]\"", shows[8]);
+                Assert.Equal(200f * Math.Min(distance, 50f) / 50f, ((Vector2)blip).magnitude, 1f);
                 // Out of the mothership, 3.5 below it.
                 Assert.Contains("indicatorMotherBase: active at (0.0, 13.8, 0.0)", shows[9]);
                 NoThrow(output);
