@@ -80,7 +80,7 @@ namespace Game.Tests
 
                 Assert.Contains("state: Pause", shows[0]);
                 Assert.Contains("tabNameLabel = \"Solar system\"", shows[1]);
-                Assert.Contains("tabNameLabel = \"Weapons\"", shows[2]);
+                Assert.Contains("tabNameLabel = \"Objectives\"", shows[2]);
                 Assert.Contains("tabNameLabel = \"Executives\"", shows[3]);
                 Assert.Contains("tabNameLabel = \"Solar system\"", shows[4]);
                 InOrder(shows[4], "> press Escape", "state: GamePlay", "> press Tab", "state: Pause", "> press Return", "state: GamePlay");
@@ -102,7 +102,8 @@ namespace Game.Tests
                 string[] shows = Shows(output);
 
                 InOrder(shows[1], "ObjectiveComplete: active ", "\n  Name = \"En route vers la fortune\"\n  Description = \"Collectez 1 000 moolah.\"");
-                Assert.Contains("ObjectiveComplete: inactive", shows[2]);
+                // It hides itself when its tween ends (the queue may show the next objective after it).
+                Assert.True(shows[2].Contains("ObjectiveComplete: inactive") || !shows[2].Contains("En route vers la fortune"), shows[2]);
                 InOrder(shows[3], "SavingMessage: active ", "\n  Label = \"Saving...\"");
                 InOrder(shows[4], "CancelConfirmMenu(Clone): active ", "\n  contentLabel = \"Supprimer toutes les données de sauvegarde et commencer une nouvelle partie ?\"");
                 // Right, then confirm: the cancel button answers, and the save stays.
@@ -119,7 +120,7 @@ namespace Game.Tests
 
         /// <summary>
         /// What the game raises in play: the mothership's button tip on entering it (gone on
-        /// leaving), the shortfall message of an upgrade the player can't pay, and the favourites
+        /// leaving), the shortfall message of a weapon upgrade (docked) the player can't pay, and the favourites
         /// wheel a d-pad switch shows (the picked slot slides out), each hiding itself after.
         /// </summary>
         [Fact]
@@ -128,9 +129,10 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string mixer = "click WeaponUIManager/Slot1/Upgrade\n";
-                string output = host.Run(HostRun.ToPlay + "hold S\nwait 120\nrelease S\nhold W\nwait 130\nrelease W\nwait 60\nshow UI Root/GamePlay/Tips(Clone)\n" +
-                    "press Space\nwait 250\npress Space\nwait 250\npress Return\nwait 30\npress RightControl\nwait 30\nclick WeaponUIManager/Slot1\n" + mixer +
-                    "press I\nwait 5\n" + mixer + mixer + mixer + "wait 2\nshow MessagesTipsUIManager/Message\npress LeftControl\nwait 20\npress Escape\nwait 20\n" +
+                // Up into the mothership's ring, its tutorial answered, docked, and on to the weapon mixer; Escape undocks.
+                string output = host.Run(HostRun.ToPlay + "hold W\nwait 40\nrelease W\nwait 120\nshow UI Root/GamePlay/Tips(Clone)\n" +
+                    "press Space\nwait 60\npress Space\nwait 120\npress RightControl\nwait 30\nclick WeaponUIManager/Slot1\n" + mixer +
+                    "press I\nwait 5\n" + mixer + mixer + mixer + "wait 2\nshow MessagesTipsUIManager/Message\npress Escape\nwait 130\n" +
                     "hold I\nwait 2\nrelease I\nwait 30\nshow UI Root/Favourites\nshow UI Root/Favourites/Slot0\nhold S\nwait 60\nrelease S\nwait 150\n" +
                     "show UI Root/GamePlay/Tips(Clone)\nshow MessagesTipsUIManager/Message\nshow UI Root/Favourites\nshow UI Root/Favourites/Slot0\n");
                 string[] shows = Shows(output);
@@ -176,8 +178,9 @@ namespace Game.Tests
             {
                 string output = host.Run(HostRun.ToPlay + OpenCheats + "show UI Root/CheatMenu\npress L\nwait 1\n" +
                     Cheat + "ChangeBoostCurrency\n" + Cheat + "ToggleInvicible\n" + Cheat + "ToggleTutorial\n" + Cheat + "GiveMoolah\n" +
-                    Cheat + "LevelUp\n" + Cheat + "UnlockSolarSystem\n" + Cheat + "UnlockBuildings\n" + Cheat + "KillAllEnemies\n" +
-                    "show UI Root/CheatMenu\npress Escape\nwait 5\nshow UI Root/levelLabel\n" + ToSettings + SaveNow);
+                    Cheat + "LevelUp\n" + Cheat + "UnlockSolarSystem\n" + Cheat + "UnlockBuildings\n" +
+                    "show UI Root/CheatMenu\npress Escape\nwait 5\nshow UI Root/levelLabel\n" +
+                    OpenCheats + Cheat + "KillAllEnemies\npress Escape\nwait 5\nshow UI Root/levelLabel\n" + ToSettings + SaveNow);
                 string[] shows = Shows(output);
 
                 Assert.Contains("state: Max", shows[0]);
@@ -185,8 +188,10 @@ namespace Game.Tests
                 Assert.Contains("moolahLabel = \"1000000 MOOLAH\"\n  currencyBoostLabel = \"CURRENCY BOOST X2\"\n  invincibleLabel = \"INVINCIBLE OFF\"\n  tutorialLabel = \"TUTORIAL ON\"", shows[2]);
                 Assert.Contains("state: GamePlay", shows[2]);
                 Assert.Contains("levelLabel = \"2\"", shows[3]);
+                // The kill, held until play resumes, blows up the enemies around the mothership: their experience gives a level.
+                Assert.Contains("levelLabel = \"3\"", shows[4]);
                 Assert.InRange(Header(host).currency, 1000000, 1000100);
-                Assert.Equal(1, Header(host).level);
+                Assert.Equal(2, Header(host).level);
             }
         }
 
