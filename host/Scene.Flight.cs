@@ -48,7 +48,7 @@ namespace Host
                 Set(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots", new GenericUIManager.FavouriteSlot[4]);
             }
             GameObject mothership = (GameObject)Get(ui.GetComponent<GenericUIManager>(), "mothershipUIPrefab");
-            BuildWeaponMixer(mothership.GetComponentInChildren<WeaponUIManager>(true), particles);
+            BuildWeaponMixer(mothership.GetComponentInChildren<WeaponUIManager>(true), mothership.GetComponent<MultiUI>(), particles);
 
             PooledObject target = TargetEnemy(particles);
             GameplayParts.Add(root =>
@@ -56,12 +56,9 @@ namespace Host
                 ObjectPoolManager pools = root.GetComponentInChildren<ObjectPoolManager>(true);
                 Pool(pools.gameObject, splash.GetComponent<PooledObject>(), 5);
                 Pool(pools.solarSystemEnemiesRoot[0], target, 1);
-                WorldSpaceAroundPlayerSpawner spawner = Add<WorldSpaceAroundPlayerSpawner>(Child(root, "TargetSpawner"));
-                spawner.m_toSpawn = new[] { target };
-                spawner.m_numOfWaves = 1;
+                TargetSpawner spawner = Add<TargetSpawner>(Child(root, "TargetSpawner"));
+                spawner.m_toSpawn = target;
                 spawner.startDelay = 1f;
-                Set(spawner, "spawnRadius", 6f);
-                Set(spawner, "spawnMinRadius", 6f);
             });
         }
 
@@ -98,23 +95,13 @@ namespace Host
             settings.shipDeceleration = 10f;
             settings.podDeceleration = 10f;
             Set(upgrades, "m_initSettings", settings);
+            // Sold in the mothership after its own upgrades; the assist's effect is its reach in degrees.
             Set(upgrades, "m_upgradeInfos", new[]
             {
-                Upgrade(ShipUpgrades.EUpgradeFunction.Once_slowDown, 0f),
-                Upgrade(ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, 0f),
-                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist, 30f),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_slowDown, "_UPGRADE_SLOWDOWN", 0f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, "_UPGRADE_EXPLOSIVE_BOOST", 0f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist, "_UPGRADE_TARGET_ASSIST", 30f, 15f, ShipUpgrades.EUpgradeType.LimitedTimes, 1),
             });
-        }
-
-        static ShipUpgrades.UpgradeInfo Upgrade(ShipUpgrades.EUpgradeFunction function, float effect)
-        {
-            ShipUpgrades.UpgradeInfo info = new ShipUpgrades.UpgradeInfo();
-            info.upgradeFunction = function;
-            info.basicEffect = effect;
-            info.basicCost = 100f;
-            info.limitedLevel = 1;
-            info.upgradeType = function == ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist ? ShipUpgrades.EUpgradeType.LimitedTimes : ShipUpgrades.EUpgradeType.Once;
-            return info;
         }
 
         static PlayerCamera.CameraSettings CameraSettings(float centerRadius, float lead)
@@ -209,13 +196,13 @@ namespace Host
         }
 
         /// <summary>The weapon mixer page: three slots with their buy buttons, four favourites, the preview ship.</summary>
-        static void BuildWeaponMixer(WeaponUIManager mixer, ParticleManager particles)
+        static void BuildWeaponMixer(WeaponUIManager mixer, MultiUI mothership, ParticleManager particles)
         {
             // A page waiting its turn (it wakes when the menu first shows it, once the advisor its
-            // OnDisable asks for exists), listening at the pause menu's priority.
+            // OnDisable asks for exists), listening at the mothership menu's priority.
             mixer.gameObject.SetActive(false);
             Set(mixer, "m_input", Add<NBInput>(mixer.gameObject));
-            mixer.GetComponent<NBInput>().inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
+            mixer.GetComponent<NBInput>().inputPriority = mothership.input.inputPriority;
             WeaponEquipSlot[] slots = new WeaponEquipSlot[Weapon.SLOT_COUNT];
             for (int i = 0; i < slots.Length; i++)
             {
@@ -268,6 +255,31 @@ namespace Host
             Set(ai, "m_disppearEffectPrefab", Particle(particles, "EnemyDisappear"));
             SceneFiller.Fill(go);
             return enemy;
+        }
+    }
+
+    /// <summary>
+    /// The scene's spawner of the target drone: 6 units below the ship and a little to its right,
+    /// again whenever none is out (docking and death clear the enemies around).
+    /// </summary>
+    public class TargetSpawner : Spawner
+    {
+        public PooledObject m_toSpawn;
+
+        protected override void spawn()
+        {
+            spawn(m_toSpawn);
+            base.spawn();
+        }
+
+        protected override bool shouldSpawn()
+        {
+            return m_spawnedList.Count == 0;
+        }
+
+        protected override Vector3 getLocalSpawnPosition()
+        {
+            return PlayerShip.GetTransform().position - transform.position + new Vector3(1.2f, -6f, 0f);
         }
     }
 }

@@ -13,8 +13,11 @@ namespace Game.Tests
     {
         const string Bar = "UI Root/GamePlay/healthBarPrefab(Clone)";
 
-        /// <summary>Into free play, money earned for 7 s more (63 by then), then the pause menu's weapon page.</summary>
-        static readonly string ToMixer = HostRun.ToPlay + "wait 400\npress Return\nwait 30\npress RightControl\nwait 30\n";
+        /// <summary>Up from the ship's start into the mothership's ring: its first visit's hint, then docking.</summary>
+        const string Dock = "hold W\nwait 40\nrelease W\nwait 120\npress Space\nwait 60\npress Space\nwait 120\n";
+
+        /// <summary>Into free play, money earned for 7 s more, docked, then the mothership's weapon page.</summary>
+        static readonly string ToMixer = HostRun.ToPlay + "wait 400\n" + Dock + "press RightControl\nwait 30\n";
 
         /// <summary>The x and y of each "PATH: active at (x, y, z)" line of the path, in order.</summary>
         static List<Vector2> Positions(string output, string path)
@@ -50,38 +53,32 @@ namespace Game.Tests
         [Fact]
         public void BoostDrainsTheShieldAndItsAssistsNeedTheirUpgrades()
         {
-            // Slow motion, a burst aimed straight down (just past the target 6 units below), a boost beside the target.
+            // Slow motion, a burst aimed straight down (just past the target below), a boost beside the target.
             string assists = "hold LeftShift\nwait 30\nrelease LeftShift\nshow " + Bar + "\nhold DownArrow\nwait 60\nrelease DownArrow\nwait 5\nshow UI Root/GamePlay\n" +
                 "hold D\nhold RightShift\nwait 30\nshow PlayerShip/PlayerShipVisual(Clone)/Ship1/Boosting\nrelease RightShift\nrelease D\nwait 5\nshow UI Root/GamePlay\n";
             using (HostRun host = new HostRun())
             {
                 // Without the upgrades: no slow motion, the burst misses, the boost only burns 10 shield a second.
-                string output = host.Run(HostRun.ToPlay + assists + "press Return\nwait 30\npress RightControl\nwait 30\npress Escape\nwait 130\n");
-                string[] shows = output.Split("> show ");
+                string[] shows = host.Run(HostRun.ToPlay + assists).Split("> show ");
                 Assert.Contains("shieldLabel = \"50/50\"", shows[1]);
                 Assert.Single(Regex.Matches(shows[2], "healthLabel = \"\\d"));
                 Assert.Contains("Ship1/Boosting: active", shows[3]);
                 Assert.Matches("shieldLabel = \"4[0-8]/50\"", shows[4]);
                 Assert.Single(Regex.Matches(shows[4], "healthLabel = \"\\d"));
-
-                // A saved game with slow motion, the explosive boost and the target assist bought (their
-                // levels, after the version, currency, time, level, experience and volumes).
-                string save = Path.Combine(host.DataPath, "VostokSaveData.dat");
-                byte[] data = File.ReadAllBytes(save);
-                foreach (ShipUpgrades.EUpgradeFunction bought in new[] { ShipUpgrades.EUpgradeFunction.Once_slowDown, ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist })
-                {
-                    BitConverter.GetBytes(1).CopyTo(data, 32 + 4 * (int)bought);
-                }
-                File.WriteAllBytes(save, data);
-                output = host.Run(HostRun.ToGame + assists);
-                Assert.Contains("Game loaded", output);
-                shows = output.Split("> show ");
+            }
+            using (HostRun host = new HostRun())
+            {
+                // Slow motion, the explosive boost and the target assist bought in the mothership, then
+                // back down beside the target (there again once the docking cleared it).
+                const string Upgrades = "click MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade";
+                string[] shows = host.Run(HostRun.ToPlay + Dock + Upgrades + "7\n" + Upgrades + "8\n" + Upgrades + "9\npress Escape\nwait 130\n" +
+                    "hold S\nwait 30\nrelease S\nwait 60\n" + assists).Split("> show ");
                 Assert.Matches("shieldLabel = \"4[5-8]/50\"", shows[1]);
                 // The assist turned the burst onto the target; the boost's blast took 10 more.
-                int hit = int.Parse(Regex.Match(shows[2], "healthLabel = \"(\\d+)/30\"").Groups[1].Value);
-                int blasted = int.Parse(Regex.Match(shows[4], "healthLabel = \"(\\d+)/30\"").Groups[1].Value);
-                Assert.InRange(hit, 1, 29);
-                Assert.InRange(hit - blasted, 9, 11);
+                Match hit = Regex.Matches(shows[2], "healthLabel = \"(\\d+)/(\\d+)\"")[1];
+                int health = int.Parse(hit.Groups[1].Value);
+                Assert.InRange(health, 1, int.Parse(hit.Groups[2].Value) - 1);
+                Assert.InRange(health - int.Parse(Regex.Matches(shows[4], "healthLabel = \"(\\d+)/")[1].Groups[1].Value), 9, 11);
                 Assert.Contains("hpLabel = \"10.0\"", shows[4]);
             }
         }
@@ -92,7 +89,7 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string output = host.Run(ToMixer + "click WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\n" +
-                    "press I\nwait 10\npress Escape\nwait 120\nshow Target_1\nshow UI Root/GamePlay\nhold J\nwait 2\nrelease J\nhold I\nwait 2\nrelease I\n" +
+                    "press I\nwait 10\npress Escape\nwait 130\nshow Target_1\nshow UI Root/GamePlay\nhold J\nwait 2\nrelease J\nhold I\nwait 2\nrelease I\n" +
                     "hold DownArrow\nwait 100\nrelease DownArrow\nshow Target_1\nshow UI Root/GamePlay\n");
 
                 string[] shows = output.Split("> show UI Root/GamePlay");
@@ -101,8 +98,8 @@ namespace Game.Tests
                 Assert.Contains("Changed weapon to favourite #0", output);
                 // Before firing only the player's bar shows; after, the target's shows its damage.
                 Assert.Single(Regex.Matches(shows[1].Split("> ")[0], "healthLabel = \"\\d"));
-                int health = int.Parse(Regex.Match(shows[2], "healthLabel = \"(\\d+)/30\"").Groups[1].Value);
-                Assert.InRange(health, 0, 30);
+                Match health = Regex.Matches(shows[2], "healthLabel = \"(\\d+)/(\\d+)\"")[1];
+                Assert.InRange(int.Parse(health.Groups[1].Value), 0, int.Parse(health.Groups[2].Value) - 1);
                 // The hits knock it away from where it appeared.
                 List<Vector2> target = Positions(output, "Target_1");
                 Assert.True((target[1] - target[0]).magnitude > 1f);
@@ -116,7 +113,8 @@ namespace Game.Tests
             {
                 string output = host.Run(ToMixer + "show WeaponUIManager\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\nshow WeaponUIManager\n" +
                     "press I\nclick WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\n" +
-                    "click WeaponUIManager/Slot2/Upgrade\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\npress Escape\nwait 130\n");
+                    "click WeaponUIManager/Slot2/Upgrade\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\n" +
+                    "press RightControl\nwait 40\nshow MothershipUI(Clone)/ShipUpgradeUIManager\npress LeftControl\nwait 40\npress Escape\nwait 130\n");
 
                 string[] shows = output.Split("> show WeaponUIManager");
                 Assert.Contains("weaponName = \"Blaster\"", shows[1]);
@@ -129,10 +127,14 @@ namespace Game.Tests
                 Assert.Contains("weaponName = \"Laser Blaster\"", shows[3]);
                 Assert.Matches("upgradeLabel = \"1\"\\s+upgradeLabel = \"1\"", shows[3]);
                 // The second bullet level costs 20; the third, 40, is more than is left: refused (the
-                // save, 2 s of earnings later, holds what is left).
+                // save at leaving, 3 to 4 s of earnings later, holds what is left).
                 Assert.Matches("upgradeLabel = \"1\"\\s+upgradeLabel = \"2\"", shows[4]);
                 double currency = BitConverter.ToDouble(File.ReadAllBytes(Path.Combine(host.DataPath, "VostokSaveData.dat")), 4);
-                Assert.InRange(currency, start - 50.0, start - 47.0);
+                Assert.InRange(currency, start - 50.0, start - 45.0);
+                // The mothership pages on from the mixer (both hear the keys at one level), past the ship
+                // selector (one system open) round to the upgrades; back on the mixer, Escape leaves.
+                Assert.Contains("ShipUpgradeUIManager: active", shows[4]);
+                Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
             }
         }
 
@@ -151,7 +153,8 @@ namespace Game.Tests
                 Vector2 ship = Positions(output, "PlayerShip")[0];
                 List<Vector2> target = Positions(output, "Target_1");
                 Assert.True((target[0] - ship).magnitude - (target[1] - ship).magnitude > 0.5f);
-                Assert.InRange(int.Parse(Regex.Match(output, "healthLabel = \"(\\d+)/30\"").Groups[1].Value), 0, 29);
+                Match health = Regex.Matches(output.Substring(output.LastIndexOf("> show")), "healthLabel = \"(\\d+)/(\\d+)\"")[1];
+                Assert.InRange(int.Parse(health.Groups[1].Value), 0, int.Parse(health.Groups[2].Value) - 1);
             }
         }
 
