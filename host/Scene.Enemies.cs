@@ -1,6 +1,6 @@
 // The enemies' part of the scene (jobs 15, 17-21): the enemies the pools hold and their behaviour
-// assets and guns, the spawners that bring them (around the player, asteroid fields, scout battles,
-// the boss), the snake boss, loot, drones, health bars and floaters, the reward screen and the
+// assets and guns, the spawners that bring them (around the player, an asteroid field, scout
+// battles, the boss), the snake boss, loot, drones, health bars and floaters, the reward screen and the
 // enemy gallery page.
 using System.Collections.Generic;
 using EnemyCommon;
@@ -214,10 +214,7 @@ namespace Host
             return spawner.gameObject;
         }
 
-        /// <summary>
-        /// The system's spawners: the waves around the player, the asteroid fields and hives on its
-        /// belts, and the boss battle.
-        /// </summary>
+        /// <summary>The system's spawners: the waves around the player, an asteroid field and the boss battle.</summary>
         static void WireSystemSpawners(SolarSystemGenerator system, GameObject enemies)
         {
             PooledObject fighter = PoolPrefab(enemies, "Fighter");
@@ -231,25 +228,17 @@ namespace Host
             Set(waves, "m_events", new[] { Wave(3f, wing.gameObject), Wave(5f, patrol.gameObject) });
             Set(system, "playerSurroundingSpawner", waves);
 
-            RadialSpawner field = SpawnerPrefab<RadialSpawner>("AsteroidField", -1, 2f);
+            // An asteroid field ringing the system outside its planets: it spawns while the ship is
+            // in the system, keeping up to three asteroids to mine (culled when far, still targets).
+            RadialSpawner field = Add<RadialSpawner>(Child(system.gameObject, "AsteroidField"));
+            field.m_numOfWaves = -1;
+            field.cooldown = 2f;
             field.toSpawn = PoolPrefab(enemies, "Asteroid");
-            field.spawnMinRadius = 10f;
-            field.spawnMaxRadius = 25f;
+            field.spawnMinRadius = 55f;
+            field.spawnMaxRadius = 65f;
             field.detectMinRadius = 0f;
-            field.detectMaxRadius = 50f;
-            field.maxExist = 4;
-            HiveSpawner hive = SpawnerPrefab<HiveSpawner>("FighterHive", 3, 8f);
-            hive.toSpawn = fighter;
-            hive.spawnMinRadius = 5f;
-            hive.spawnMaxRadius = 10f;
-            hive.detectMinRadius = 0f;
-            hive.detectMaxRadius = 40f;
-            hive.maxExist = 2;
-            Set(system, "m_asteroidPrefab", new[] { field.gameObject, hive.gameObject });
-            Set(system, "m_asteroidPrefabPercentage", new[] { 0.7f, 0.3f });
-            Set(system, "m_asteroidBeltAmountMin", 2);
-            Set(system, "m_asteroidBeltAmountMax", 4);
-            Set(system, "m_asteroidThicknessMax", 5f);
+            field.detectMaxRadius = 100f;
+            field.maxExist = 3;
 
             // The boss battle: the screen locks while the snake fights, then the reward drops.
             WorldSpaceAroundPlayerSpawner snake = SpawnerPrefab<WorldSpaceAroundPlayerSpawner>("SnakeLair", 1, 1f);
@@ -271,6 +260,16 @@ namespace Host
             drone.gameObject.tag = "Drone";
             Add<CircleCollider2D>(drone.gameObject).radius = 0.3f;
             Add<Health>(drone.gameObject).MaxHealthPoints = 5f;
+            // Its gun, ready before the AI starts it, fires at an enemy; the bullets have no enemy
+            // of their own, so they hit enemies only.
+            Add<UbhShotCtrl>(drone.gameObject)._ShotInterval = 1f;
+            UbhSpreadNwayLockOnShot shot = Add<UbhSpreadNwayLockOnShot>(drone.gameObject);
+            shot._BulletPrefab = EnemyBullet;
+            shot._BulletNum = 1;
+            shot._WayNum = 1;
+            shot._BulletSpeed = 12f;
+            shot._AutoReleaseTime = 3f;
+            shot._TargetTagName = "Enemy";
             Add<DroneAI>(drone.gameObject);
             return drone;
         }

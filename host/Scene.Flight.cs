@@ -103,6 +103,7 @@ namespace Host
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_slowDown, 0f),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, 0f),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist, 30f),
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_droneOnEnemyDeath, 0.5f),
             });
         }
 
@@ -113,6 +114,7 @@ namespace Host
             info.basicEffect = effect;
             info.basicCost = 100f;
             info.limitedLevel = 1;
+            info.requestUpgrade = ShipUpgrades.EUpgradeFunction.None;
             info.upgradeType = function == ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist ? ShipUpgrades.EUpgradeType.LimitedTimes : ShipUpgrades.EUpgradeType.Once;
             return info;
         }

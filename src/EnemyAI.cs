@@ -853,11 +853,11 @@ public class EnemyAI : MonoBehaviour {
                                 nextScreenIndex = screenSpacePattern.screenSpacePathIndex;
                                 if (nextScreenIndex >= screenSpacePattern.screenNodes.Length)
                                 {
-                                    OnDisappear();
                                     // Once reaching past the last node ends the pattern by
                                     // starting the disappear state, and the rest of this frame is
                                     // skipped.
                                     nextScreenIndex = screenSpacePattern.screenSpacePathIndex % screenSpacePattern.screenNodes.Length;
+                                    OnDisappear();
                                     return;
                                 }
                                 break;

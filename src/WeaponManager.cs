@@ -351,7 +351,7 @@ public class WeaponManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes every projectile out of flight and puts out every burn.
+    /// Takes every projectile and enemy bullet out of flight and puts out every burn.
     /// </summary>
     public static void ClearAllBullets()
     {
@@ -366,6 +366,11 @@ public class WeaponManager : MonoBehaviour
             }
         }
         m_burns.Clear();
+        // The enemies' bullets go too, so nothing hits the ship while it docks or lands.
+        foreach (UbhBullet bullet in FindObjectsOfType<UbhBullet>())
+        {
+            UbhObjectPool.Instance.ReleaseGameObject(bullet.gameObject);
+        }
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 15 (enemies), 17 (the boss battle), 21 (the gallery), and the rules they rest on.</summary>
+    /// <summary>Jobs 15 (enemies), 17 (the boss and scout battles), 18 (drones), 21 (the gallery), and the rules they rest on.</summary>
     [Collection("Engine")]
     public class EnemiesTests
     {
@@ -12,26 +12,37 @@ namespace Game.Tests
         /// The waves around the player start after 80 s of play: fighters come, hit the ship with
         /// their spread (2-point floaters) and die ramming it; each kill pays salvage (a currency
         /// bubble), XP (a level up and its pop-up) and the kill stat (the First Blood objective).
+        /// Then a scout comes, spots the ship and calls a screen-locked battle that ends in the
+        /// reward screen. The asteroid field keeps no more than its three asteroids.
         /// </summary>
         [Fact]
-        public void FightersSpawnNearThePlayerFireAndDieRamming()
+        public void FightersFireAndDieRammingThenAScoutCallsABattle()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToPlay + "wait 4400\n" + string.Concat(Enumerable.Repeat("wait 60\nshow UI Root/LevelUp\n", 17)) +
-                    "show UI Root/GamePlay\nshow UI Root/levelLabel\nshow MessagesTipsUIManager\n").Replace("\r", "");
+                string output = host.Run(HostRun.ToPlay + "wait 4400\n" + string.Concat(Enumerable.Repeat("wait 60\nshow UI Root/LevelUp\nshow UI Root/GamePlay\n", 17)) +
+                    "show UI Root/GamePlay\nshow UI Root/levelLabel\nshow MessagesTipsUIManager\n" +
+                    "wait 900\n" + string.Concat(Enumerable.Repeat("press Space\nwait 100\n", 4)) + "wait 600\nshow UI Root/RewardScreenUIManager\n" +
+                    "show " + Field + "Asteroid_3\nshow " + Field + "Asteroid_4\n").Replace("\r", "");
                 string play = output.Substring(output.IndexOf("> wait 4400"));
-                string hud = play.Substring(play.IndexOf("> show UI Root/GamePlay"));
+                string hud = play.Substring(play.LastIndexOf("> show UI Root/GamePlay"), play.IndexOf("> wait 900") - play.LastIndexOf("> show UI Root/GamePlay"));
+                string scout = play.Substring(play.IndexOf("> wait 900"));
 
                 Assert.Contains("UI Root/LevelUp: active", play);
-                Assert.Matches("hpLabel = \"2\\.\\d\"", hud);
+                Assert.Matches("hpLabel = \"2\\.\\d\"", play);
                 Assert.Matches("healthLabel = \"0/1\\d\"", hud);
                 Assert.Matches("CurrencyBubble = \"\\+#", hud);
                 Assert.Matches("levelLabel = \"[2-9]\"\\s+> show MessagesTipsUIManager", hud);
                 Assert.Contains("Name = \"First Blood\"", hud);
+                Assert.Contains("titleLabel = \"Battle won!\"", scout);
+                Assert.Contains("statName = \"Time taken\"", scout);
+                Assert.Contains("AsteroidField/Asteroid_3: active", scout);
+                Assert.Contains("not found: " + Field + "Asteroid_4", scout);
                 Assert.DoesNotContain("LogError: System", play);
             }
         }
+
+        const string Field = "Gameplay/SolarSystem1/AsteroidField/";
 
         /// <summary>
         /// With the wormhole's price in hand (the cheat menu's money) the ship flies toward the boss:
@@ -63,6 +74,34 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The drone upgrade bought in the mothership (the cheat menu's money; a look at the weapons
+        /// page readies the drones' preview): a fighter's death then brings a drone that orbits the
+        /// ship about 3 units out (it follows its slot with a lag).
+        /// </summary>
+        [Fact]
+        public void TheDroneUpgradeGivesKillsADroneOrbitingTheShip()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string Upgrade = "UI Root/UI/MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade10";
+                string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\n" +
+                    "hold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\nclick " + Upgrade + "\nwait 10\nshow " + Upgrade + "\n" +
+                    "press RightControl\nwait 30\npress Escape\nwait 4800\n" + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\n", 8))).Replace("\r", "");
+
+                Assert.Contains("Level = \"1\"", output.Substring(output.IndexOf("> show " + Upgrade)));
+                System.Text.RegularExpressions.MatchCollection orbits = System.Text.RegularExpressions.Regex.Matches(output,
+                    "PlayerPerkDrone_1: active at \\(([-\\d.]+), ([-\\d.]+), 0.0\\).*\\n> show PlayerShip\\nPlayerShip: active at \\(([-\\d.]+), ([-\\d.]+),");
+                Assert.NotEmpty(orbits);
+                foreach (System.Text.RegularExpressions.Match orbit in orbits)
+                {
+                    float[] p = orbit.Groups.Cast<System.Text.RegularExpressions.Group>().Skip(1).Select(g => float.Parse(g.Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    Assert.InRange(new Vector2(p[0] - p[2], p[1] - p[3]).magnitude, 1.5f, 4.5f);
+                }
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("GiveMoolah")));
+            }
+        }
+
+        /// <summary>
         /// A kill (the drone that waits by the ship, gallery entry 0, killed by the cheat menu)
         /// unlocks its gallery button; the page shows the entry's name and description, and the
         /// enemies never killed stay "???".
@@ -74,7 +113,7 @@ namespace Game.Tests
             {
                 string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n" +
                     string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 3)) + "wait 120\npress Return\nwait 30\n" +
-                    string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 3)) + "show EnemyGalleryUIManager\n").Replace("\r", "");
+                    string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 2)) + "show EnemyGalleryUIManager\n").Replace("\r", "");
                 string page = output.Substring(output.IndexOf("> show EnemyGalleryUIManager"));
 
                 Assert.Contains("EnemyGalleryUIManager: active", page);
