@@ -101,6 +101,8 @@ namespace Host
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_slowDown, "_UPGRADE_SLOWDOWN", 0f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Once_explosionOnBoost, "_UPGRADE_EXPLOSIVE_BOOST", 0f, 15f, ShipUpgrades.EUpgradeType.Once, 0),
                 Upgrade(ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist, "_UPGRADE_TARGET_ASSIST", 30f, 15f, ShipUpgrades.EUpgradeType.LimitedTimes, 1),
+                // Half the kills leave a drone that joins the ship.
+                Upgrade(ShipUpgrades.EUpgradeFunction.Once_droneOnEnemyDeath, "_UPGRADE_DRONE", 0.5f, 100f, ShipUpgrades.EUpgradeType.Once, 0),
             });
         }
 
