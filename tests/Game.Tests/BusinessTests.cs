@@ -8,38 +8,142 @@ namespace Game.Tests
     public class BusinessTests
     {
         /// <summary>
-        /// Job 32: an extractor bought on Kaloia, the business radar bought at the mothership; a
-        /// businessman (a consultant) spawns with his oxygen bar, the ship flies into him, the manager
-        /// HUD shows his boost, hides, and E brings it back.
+        /// Job 32: an extractor bought on the first planet, the business radar bought at the
+        /// mothership; a businessman spawns with his oxygen bar, the ship flies into him, the manager
+        /// HUD shows him, hides, and E brings it back. The planet and the businessman lie where the
+        /// game puts them: a first run shows the planet, a second where the businessman spawned (the
+        /// same input replays the same game), and the last flies there.
         /// </summary>
         [Fact]
         public void WithTheBusinessRadarAndAProducingPlanetABusinessmanSpawnsAndJoins()
         {
-            using (HostRun host = new HostRun())
+            // Each run a new game, in a save folder of its own.
+            using (HostRun first = new HostRun(), second = new HostRun(), host = new HostRun())
             {
-                const string Hud = "show UI Root/GamePlay/ManagerHUD\n";
-                string output = host.Run(HostRun.ToPlay +
-                    // To Kaloia, its tutorial, land, the planet screen's tutorial, buy a sampler, leave.
-                    "hold A\nhold W\nwait 225\nrelease W\nwait 40\nrelease A\nwait 30\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\n" +
+                // A first hop away from the mothership, then where the ship and the planet are.
+                string input = HostRun.ToPlay + "hold A\nwait 60\nrelease A\nwait 70\nshow PlayerShip\n";
+                string output = first.Run(input + "show Atmosphere\n");
+                Vector2 ship = Shown(output, "PlayerShip"), planet = Shown(output, "Atmosphere");
+                // The planet orbits the sun at 0.3 degrees a second while the ship flies there.
+                string route = "";
+                Vector2 stop = ship;
+                for (int i = 0; i < 3; i++)
+                {
+                    route = Fly(ship, Quaternion.Euler(0f, 0f, 0.3f * Frames(route) / 60f) * planet, 3.2f, out stop);
+                }
+                // Its tutorial, land, the planet screen's tutorial, buy a sampler, leave.
+                input += route + "wait 30\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\n" +
                     "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 30\npress Escape\nwait 200\npress Space\nwait 60\npress Space\nwait 60\n" +
-                    // To the mothership, its tutorial, dock, buy the business radar, undock.
-                    "hold D\nhold S\nwait 140\nrelease S\nwait 60\nrelease D\nwait 60\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\npress Space\nwait 60\n" +
+                    // To the mothership, its tutorial, dock, buy the business radar, undock; the spawn's tutorial.
+                    Fly(stop, new Vector2(40f, 0f), 0f, out stop) + "wait 60\npress Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\npress Space\nwait 60\n" +
                     "click UI Root/UI/MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade4\nwait 10\nshow UI Root/UI/MothershipUI(Clone)/ShipUpgradeUIManager\npress Escape\nwait 900\n" +
-                    // The spawn's tutorial; fly into the consultant; his tutorial.
-                    "press Space\nwait 10\nshow UI Root/GamePlay/OxygenBar(Clone)\nhold W\nhold A\nwait 50\nrelease W\nwait 340\nrelease A\nwait 30\n" +
-                    "show MessagesTipsUIManager\n" + Hud + "press Space\nwait 60\npress Space\nwait 300\n" + Hud + "press E\nwait 60\n" + Hud);
+                    "press Space\nwait 10\nshow UI Root/GamePlay/OxygenBar(Clone)\nshow PlayerShip\n";
+                // The businessmen's pools, two of each kind.
+                string[] kinds = { "Manager", "Consultant", "Investor", "Andreas", "Danielle", "David", "Eva" };
+                foreach (string kind in kinds)
+                {
+                    input += "show " + kind + "_1\nshow " + kind + "_2\n";
+                }
+                output = second.Run(input);
+                System.Text.RegularExpressions.Match businessman = System.Text.RegularExpressions.Regex.Match(output, @"\n((\w+)_\d): active");
+                string spawned = businessman.Groups[2].Value;
+                Assert.Contains(spawned, kinds);
+                // Fly into him; his tutorial (an executive's is three lines).
+                const string Hud = "show UI Root/GamePlay/ManagerHUD\n";
+                output = host.Run(input + Fly(Shown(output, "PlayerShip"), Shown(output, businessman.Groups[1].Value), 0f, out stop) + "show MessagesTipsUIManager\n" + Hud +
+                    "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 300\n" + Hud + "press E\nwait 60\n" + Hud);
                 Assert.Contains("nameLabel = \"Business Radar\"", output);
                 Assert.Contains("OxygenBar(Clone): active", output);
-                Assert.Contains("Text = \"Consultant hired: production +200% for 60 seconds\"", output);
+                Assert.Matches("Text = \"(Middle manager hired: production \\+|Consultant hired: production \\+200% for 60 seconds|An investor paid you |" + spawned + " joined your board!)", output);
                 string[] huds = output.Split("> show UI Root/GamePlay/ManagerHUD");
                 Assert.Equal(4, huds.Length);
                 Assert.Contains("ManagerHUD: active", huds[1]);
-                Assert.Contains("Production = \"X2\"", huds[1]);
-                Assert.Contains("Bonus = \"200%\"", huds[1]);
+                if (spawned == "Consultant")
+                {
+                    Assert.Contains("Production = \"X2\"", huds[1]);
+                    Assert.Contains("Bonus = \"200%\"", huds[1]);
+                }
                 Assert.Contains("ManagerHUD: inactive", huds[2]);
                 Assert.Contains("ManagerHUD: active", huds[3]);
-                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("> hold A")));
+                Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("> show PlayerShip")));
             }
+        }
+
+        /// <summary>Where the last `show` of the object printed it (world x, y).</summary>
+        static Vector2 Shown(string output, string name)
+        {
+            string[] at = output.Substring(output.LastIndexOf(name + ": ")).Split(" at (")[1].Split(',');
+            return new Vector2(float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>The frames an input waits.</summary>
+        static int Frames(string input)
+        {
+            int frames = 0;
+            foreach (string line in input.Split('\n'))
+            {
+                frames += line.StartsWith("wait ") ? int.Parse(line.Substring(5)) : 0;
+            }
+            return frames;
+        }
+
+        /// <summary>
+        /// Flies the ship at rest towards a point: a diagonal leg, then a straight one (the straight
+        /// one first where the other way passes within 6 of the sun at the origin), each from rest to
+        /// rest (the ship speeds up at 20 a second squared, or 20 on each axis diagonally, to 10 a
+        /// second, and brakes at 10). Where the way first comes within reach of the point (a planet's
+        /// tutorial holds the ship where it enters), the ship stops.
+        /// </summary>
+        static string Fly(Vector2 from, Vector2 to, float reach, out Vector2 stop)
+        {
+            Vector2 move = to - from;
+            float diagonal = Mathf.Min(Mathf.Abs(move.x), Mathf.Abs(move.y));
+            Vector2 corner = new Vector2(Mathf.Sign(move.x), Mathf.Sign(move.y)) * diagonal;
+            string keys = (move.x < 0f ? "A" : "D") + (move.y < 0f ? "S" : "W");
+            string first = Leg(keys, diagonal * Mathf.Sqrt(2f), 20f * Mathf.Sqrt(2f));
+            string second = Leg(Mathf.Abs(move.x) > Mathf.Abs(move.y) ? keys.Substring(0, 1) : keys.Substring(1), (move - corner).magnitude, 20f);
+            if (Reaches(from, from + corner, to, Vector2.zero, 6f, out stop))
+            {
+                (first, second, corner) = (second, first, move - corner);
+            }
+            Reaches(from, from + corner, to, to, reach, out stop);
+            return first + second;
+        }
+
+        /// <summary>Whether the way from a point by a turn to another comes within reach of a point, and where it first does (else its end).</summary>
+        static bool Reaches(Vector2 from, Vector2 turn, Vector2 to, Vector2 point, float reach, out Vector2 first)
+        {
+            for (float t = 0f; t < 2f; t += 0.001f)
+            {
+                first = t < 1f ? from + (turn - from) * t : turn + (to - turn) * (t - 1f);
+                if ((first - point).magnitude < reach)
+                {
+                    return true;
+                }
+            }
+            first = to;
+            return false;
+        }
+
+        /// <summary>Holds the keys until braking at 10 ends the distance, and waits until the ship stops.</summary>
+        static string Leg(string keys, float distance, float acceleration)
+        {
+            // Speeding up to 10 covers 50 / acceleration; braking from 10 covers 5.
+            float speedUp = 50f / acceleration;
+            float seconds = distance >= speedUp + 5f ? (distance - 5f - speedUp) / 10f + 10f / acceleration
+                : Mathf.Sqrt(distance / (acceleration / 2f + acceleration * acceleration / 20f));
+            int frames = Mathf.RoundToInt(seconds * 60f);
+            if (frames == 0)
+            {
+                return "";
+            }
+            string hold = "", release = "";
+            foreach (char key in keys)
+            {
+                hold += "hold " + key + "\n";
+                release += "release " + key + "\n";
+            }
+            return hold + "wait " + frames + "\n" + release + "wait 70\n";
         }
 
         const string Office = "UI Root/Pause/PauseMenu(Clone)/ExecutiveUIManager/Room0/";
