@@ -188,11 +188,18 @@ namespace Game.Tests
         [Fact]
         public void EachExecutivesMinigamePlaysToAHighScoreAndEarnsSupplies()
         {
-            using (HostRun host = new HostRun())
+            // Each run a new game, in a save folder of its own.
+            using (HostRun first = new HostRun(), host = new HostRun())
             {
                 string input = HostRun.ToPlay + ToOffice;
-                // Andreas guesses higher twice, Danielle moves a lane left and shoots, David chops, Eva waits for the crate (a supply).
-                string[] plays = { "press W\nwait 10\npress W\nwait 10\n", "press A\nwait 5\nhold Space\nwait 600\nrelease Space\nwait 2\n",
+                // A first game shows which way Andreas's hidden card lies (the same input deals the
+                // same cards): a guess of higher either scores and shows it or ends the game showing it.
+                string cards = Office + "Andreas/Tamagotchi/Minigame";
+                string[] dealt = first.Run(input + "click " + Office + "Andreas/Bubble\nwait 90\npress S\nwait 10\npress Space\nwait 20\npress Space\nwait 10\n" +
+                    "show " + cards + "\npress W\nwait 10\nshow " + cards + "\n").Split("> show " + cards);
+                string guess = Card(dealt[2]) >= Card(dealt[1]) ? "W" : "S";
+                // Andreas guesses right, Danielle moves a lane left and shoots, David chops, Eva waits for the crate (a supply).
+                string[] plays = { "press " + guess + "\nwait 10\n", "press A\nwait 5\nhold Space\nwait 600\nrelease Space\nwait 2\n",
                     "hold D\nhold Space\nwait 300\nrelease D\nrelease Space\nwait 2\n", "wait 300\n" };
                 string[] executives = { "Andreas", "Danielle", "David", "Eva" };
                 for (int i = 0; i < executives.Length; i++)
@@ -202,13 +209,13 @@ namespace Game.Tests
                         plays[i] + "press Escape\nwait 10\nshow " + game + "\npress Escape\nwait 10\nshow " + game + "/Start\npress Escape\nwait 10\npress Escape\nwait 90\n";
                 }
                 string stats = "show " + Office + "David/Tamagotchi/Stats\n";
-                input += "click " + Office + "David/Bubble\nwait 90\npress Space\nwait 10\npress S\nwait 10\n" + stats + "press Space\nwait 10\npress Space\nwait 10\n" + stats;
+                input += "click " + Office + "David/Bubble\nwait 90\npress Space\nwait 10\npress S\nwait 10\n" + stats + "press Space\nwait 10\npress Space\nwait 60\n" + stats;
                 string output = host.Run(input);
 
                 string[] overs = output.Split("/Tamagotchi/Minigame\n");
                 Assert.Equal(5, overs.Length);
-                Assert.Contains("Score = \"2\"", overs[1]);
-                Assert.Contains("HighScore = \"2\"", overs[1]);
+                Assert.Contains("Score = \"1\"", overs[1]);
+                Assert.Contains("HighScore = \"1\"", overs[1]);
                 // Danielle's enemies fall in random lanes: the run ends on the game-over screen with its best.
                 Assert.Contains("HighScore = \"", overs[2]);
                 Assert.Contains("HighScore = \"1\"", overs[3]);
@@ -216,13 +223,20 @@ namespace Game.Tests
                 Assert.Contains("HighScore = \"5\"", overs[4]);
                 Assert.Equal(9, output.Split("/Minigame/Start: active").Length);
                 string[] shown = output.Split("> show " + Office + "David/Tamagotchi/Stats");
-                // Down selects food, Space feeds one: one item fewer, a higher boost.
+                // Down selects food, Space feeds one: one item fewer, a higher boost at the next second's count.
                 int food = int.Parse(shown[1].Split("Food = \"")[1].Split('"')[0]);
                 Assert.True(food >= 1);
                 Assert.Contains("Food = \"" + (food - 1) + "\"", shown[2]);
                 Assert.NotEqual(shown[1].Split("Production = ")[1].Split('\n')[0], shown[2].Split("Production = ")[1].Split('\n')[0]);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: Pause")));
             }
+        }
+
+        /// <summary>The value of the card a show printed, ace 1 to king 13.</summary>
+        static int Card(string shown)
+        {
+            string card = shown.Split("Card = \"")[1].Split('"')[0].Split('\n')[1];
+            return System.Array.IndexOf(new[] { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" }, card) + 1;
         }
 
         /// <summary>Managers on one object, filled as a scene would be, with the tamagotchi beeps, awake.</summary>
