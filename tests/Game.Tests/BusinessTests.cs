@@ -90,7 +90,7 @@ namespace Game.Tests
         /// <summary>
         /// Flies the ship at rest towards a point: a diagonal leg, then a straight one (the straight
         /// one first where the other way passes within 6 of the sun at the origin), each from rest to
-        /// rest (the ship speeds up at 20 a second squared, or 20 on each axis diagonally, to 10 a
+        /// rest (the ship speeds up at 20 a second squared, diagonally too, to 10 a
         /// second, and brakes at 10). Where the way first comes within reach of the point (a planet's
         /// tutorial holds the ship where it enters), the ship stops.
         /// </summary>
@@ -100,8 +100,8 @@ namespace Game.Tests
             float diagonal = Mathf.Min(Mathf.Abs(move.x), Mathf.Abs(move.y));
             Vector2 corner = new Vector2(Mathf.Sign(move.x), Mathf.Sign(move.y)) * diagonal;
             string keys = (move.x < 0f ? "A" : "D") + (move.y < 0f ? "S" : "W");
-            string first = Leg(keys, diagonal * Mathf.Sqrt(2f), 20f * Mathf.Sqrt(2f));
-            string second = Leg(Mathf.Abs(move.x) > Mathf.Abs(move.y) ? keys.Substring(0, 1) : keys.Substring(1), (move - corner).magnitude, 20f);
+            string first = Leg(keys, diagonal * Mathf.Sqrt(2f));
+            string second = Leg(Mathf.Abs(move.x) > Mathf.Abs(move.y) ? keys.Substring(0, 1) : keys.Substring(1), (move - corner).magnitude);
             if (Reaches(from, from + corner, to, Vector2.zero, 6f, out stop))
             {
                 (first, second, corner) = (second, first, move - corner);
@@ -126,12 +126,11 @@ namespace Game.Tests
         }
 
         /// <summary>Holds the keys until braking at 10 ends the distance, and waits until the ship stops.</summary>
-        static string Leg(string keys, float distance, float acceleration)
+        static string Leg(string keys, float distance)
         {
-            // Speeding up to 10 covers 50 / acceleration; braking from 10 covers 5.
-            float speedUp = 50f / acceleration;
-            float seconds = distance >= speedUp + 5f ? (distance - 5f - speedUp) / 10f + 10f / acceleration
-                : Mathf.Sqrt(distance / (acceleration / 2f + acceleration * acceleration / 20f));
+            // Speeding up to 10 takes half a second over 2.5, braking from 10 covers 5; held t
+            // seconds below that speed, the ship covers 10 t² and brakes over 20 t².
+            float seconds = distance >= 7.5f ? (distance - 7.5f) / 10f + 0.5f : Mathf.Sqrt(distance / 30f);
             int frames = Mathf.RoundToInt(seconds * 60f);
             if (frames == 0)
             {
