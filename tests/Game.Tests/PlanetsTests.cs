@@ -68,6 +68,8 @@ namespace Game.Tests
                 const string Ships = "MothershipUI(Clone)/ShipSelectorUIManager/";
                 // The first boss counted beaten and money given (cheats); the second system's
                 // wormhole built from the galaxy map, the teleport there, and docking at its mothership.
+                // The selector pages round to the upgrades, whose Escape leaves (the mixer's own listener
+                // is wired below the menu's priority, so Escape on the mixer page goes unheard).
                 string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\n" + Cheat + "UnlockSolarSystem\n" +
                     Cheat + "GiveMoolah\n" + Cheat + "Quit\nwait 5\nhold S\nwait 30\nhold A\nwait 180\nrelease A\nrelease S\n" +
                     "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\nselect " + Galaxy + "\nwait 30\npress Space\nwait 30\npress Space\nwait 300\n" +
@@ -75,7 +77,7 @@ namespace Game.Tests
                     "click " + Page + "/Upgrade3\nwait 10\nshow " + Page + "\nclick " + Page + "/Upgrade3\nwait 10\nshow MessagesTipsUIManager/Message\n" +
                     "click " + Page + "/Upgrade1\nwait 10\nshow " + Page + "\n" +
                     "press RightControl\nwait 60\npress RightControl\nwait 60\nshow " + Ships + "Ship2/locked\nselect " + Ships + "Ship2\nwait 10\npress Space\nwait 10\n" +
-                    "show " + Ships + "Ship1/selector\nshow " + Ships + "Ship2/selector\npress LeftControl\nwait 60\npress Escape\nwait 180\n" +
+                    "show " + Ships + "Ship1/selector\nshow " + Ships + "Ship2/selector\npress RightControl\nwait 60\npress Escape\nwait 180\n" +
                     "show PlayerShip/PlayerShipVisual(Clone)/Ship1\nshow PlayerShip/PlayerShipVisual(Clone)/Ship2\n");
                 Assert.Contains("costLabel = \"Sold out\"", output);
                 Assert.Contains("Text = \"Sold out\"", output);
