@@ -201,10 +201,10 @@ namespace Host
         static void BuildWeaponMixer(WeaponUIManager mixer, MultiUI mothership, ParticleManager particles)
         {
             // A page waiting its turn (it wakes when the menu first shows it, once the advisor its
-            // OnDisable asks for exists), listening at the mothership menu's priority.
+            // OnDisable asks for exists), listening at the mothership menu's priority (P04, set by the planets part).
             mixer.gameObject.SetActive(false);
             Set(mixer, "m_input", Add<NBInput>(mixer.gameObject));
-            mixer.GetComponent<NBInput>().inputPriority = mothership.input.inputPriority;
+            mixer.GetComponent<NBInput>().inputPriority = NBInputManager.EInputPriority.P04_MenuLow;
             WeaponEquipSlot[] slots = new WeaponEquipSlot[Weapon.SLOT_COUNT];
             for (int i = 0; i < slots.Length; i++)
             {
