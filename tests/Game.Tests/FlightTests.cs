@@ -19,6 +19,12 @@ namespace Game.Tests
         /// <summary>Into free play, money earned for 7 s more, docked, then the mothership's weapon page.</summary>
         static readonly string ToMixer = HostRun.ToPlay + "wait 400\n" + Dock + "press RightControl\nwait 30\n";
 
+        /// <summary>
+        /// Back a page to the upgrades, whose Escape leaves the mothership (the mixer's own input
+        /// listens below the menu's level here, so its Escape goes unheard).
+        /// </summary>
+        const string Leave = "press LeftControl\nwait 40\npress Escape\nwait 130\n";
+
         /// <summary>The x and y of each "PATH: active at (x, y, z)" line of the path, in order.</summary>
         static List<Vector2> Positions(string output, string path)
         {
@@ -89,7 +95,7 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string output = host.Run(ToMixer + "click WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\n" +
-                    "press I\nwait 10\npress Escape\nwait 130\nshow Target_1\nshow UI Root/GamePlay\nhold J\nwait 2\nrelease J\nhold I\nwait 2\nrelease I\n" +
+                    "press I\nwait 10\n" + Leave + "show Target_1\nshow UI Root/GamePlay\nhold J\nwait 2\nrelease J\nhold I\nwait 2\nrelease I\n" +
                     "hold DownArrow\nwait 100\nrelease DownArrow\nshow Target_1\nshow UI Root/GamePlay\n");
 
                 string[] shows = output.Split("> show UI Root/GamePlay");
@@ -114,7 +120,7 @@ namespace Game.Tests
                 string output = host.Run(ToMixer + "show WeaponUIManager\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\nshow WeaponUIManager\n" +
                     "press I\nclick WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\n" +
                     "click WeaponUIManager/Slot2/Upgrade\nclick WeaponUIManager/Slot2/Upgrade\nshow WeaponUIManager\n" +
-                    "press RightControl\nwait 40\nshow MothershipUI(Clone)/ShipUpgradeUIManager\npress LeftControl\nwait 40\npress Escape\nwait 130\n");
+                    "press RightControl\nwait 40\nshow MothershipUI(Clone)/ShipUpgradeUIManager\npress Escape\nwait 130\n");
 
                 string[] shows = output.Split("> show WeaponUIManager");
                 Assert.Contains("weaponName = \"Blaster\"", shows[1]);
@@ -131,8 +137,8 @@ namespace Game.Tests
                 Assert.Matches("upgradeLabel = \"1\"\\s+upgradeLabel = \"2\"", shows[4]);
                 double currency = BitConverter.ToDouble(File.ReadAllBytes(Path.Combine(host.DataPath, "VostokSaveData.dat")), 4);
                 Assert.InRange(currency, start - 50.0, start - 45.0);
-                // The mothership pages on from the mixer (both hear the keys at one level), past the ship
-                // selector (one system open) round to the upgrades; back on the mixer, Escape leaves.
+                // The mothership pages on from the mixer, past the ship selector (one system open) round
+                // to the upgrades, whose Escape leaves.
                 Assert.Contains("ShipUpgradeUIManager: active", shows[4]);
                 Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
             }
@@ -146,7 +152,7 @@ namespace Game.Tests
                 // Money for three laser slots (20 each), then the beam held on the target below.
                 string output = host.Run(ToMixer + "click WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\n" +
                     "click WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2\nclick WeaponUIManager/Slot2/Upgrade\n" +
-                    "click WeaponUIManager/Slot3\nclick WeaponUIManager/Slot3\nclick WeaponUIManager/Slot3/Upgrade\npress Escape\nwait 130\n" +
+                    "click WeaponUIManager/Slot3\nclick WeaponUIManager/Slot3\nclick WeaponUIManager/Slot3/Upgrade\n" + Leave +
                     "show PlayerShip\nshow Target_1\nhold DownArrow\nwait 100\nshow Target_1\nrelease DownArrow\nwait 5\nshow UI Root/GamePlay\n");
 
                 Assert.Contains("Equipped _WEAPON_LLL to favourite 5", output);
