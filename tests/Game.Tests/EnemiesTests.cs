@@ -48,7 +48,8 @@ namespace Game.Tests
         /// With the wormhole's price in hand (the cheat menu's money) the ship flies toward the boss:
         /// the story warns, the screen locks with the boss battle UI, the snake grows its body and
         /// tail and fights; killed (the cheat menu's kill), it unlocks the screen, shows the reward
-        /// rows and sets the boss-defeated stat (the Boss Hunter objective).
+        /// rows (the boss alone fell: no fighter counted) and sets the boss-defeated stat (the Boss
+        /// Hunter objective, shown for its 3 s).
         /// </summary>
         [Fact]
         public void TheSnakeBossLocksTheScreenAndPaysOnDefeat()
@@ -59,13 +60,13 @@ namespace Game.Tests
                 const string Snake = "Gameplay/SolarSystem1/BossSpawner/BossBattle/SnakeLair/";
                 string output = host.Run(HostRun.ToPlay + Cheat + "GiveMoolah\nclick UI Root/CheatMenu/Quit\nhold A\nwait 330\nrelease A\n" +
                     string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 4)) + "wait 120\nshow UI Root/screenSpaceBattleUI_Boss\nshow " + Snake + "BossSnake_1/Body/SnakeTail_1\n" +
-                    Cheat + "KillAllEnemies\nclick UI Root/CheatMenu/Quit\nwait 120\nshow UI Root/RewardScreenUIManager\nshow UI Root/screenSpaceBattleUI_Boss\nwait 180\nshow MessagesTipsUIManager\n").Replace("\r", "");
+                    Cheat + "KillAllEnemies\nclick UI Root/CheatMenu/Quit\nwait 120\nshow UI Root/RewardScreenUIManager\nshow UI Root/screenSpaceBattleUI_Boss\nshow MessagesTipsUIManager\n").Replace("\r", "");
                 string[] after = output.Split("click UI Root/CheatMenu/KillAllEnemies");
 
                 Assert.Contains("UI Root/screenSpaceBattleUI_Boss: active", after[0]);
                 Assert.Contains("SnakeTail_1: active", after[0]);
                 Assert.Contains("titleLabel = \"Boss defeated!\"", after[1]);
-                Assert.Matches("statName = \"Enemies destroyed\"\\s+statValue = \"[1-9]", after[1]);
+                Assert.Matches("statName = \"Enemies destroyed\"\\s+statValue = \"0\"", after[1]);
                 Assert.Contains("statName = \"Time taken\"", after[1]);
                 Assert.Contains("UI Root/screenSpaceBattleUI_Boss: inactive", after[1]);
                 Assert.Contains("Name = \"Boss Hunter\"", after[1]);
@@ -75,8 +76,10 @@ namespace Game.Tests
 
         /// <summary>
         /// The drone upgrade bought in the mothership (the cheat menu's money; a look at the weapons
-        /// page readies the drones' preview): a fighter's death then brings a drone that orbits the
-        /// ship about 3 units out (it follows its slot with a lag).
+        /// page readies the drones' preview, and back on the upgrades Escape leaves): a kill (the
+        /// target drone below the ship, killed by the cheat menu twice: the first only takes its
+        /// shield) then brings a drone that orbits the ship about 3 units out (it follows its slot
+        /// with a lag).
         /// </summary>
         [Fact]
         public void TheDroneUpgradeGivesKillsADroneOrbitingTheShip()
@@ -84,9 +87,10 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 const string Upgrade = "UI Root/UI/MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade10";
+                const string Kill = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n";
                 string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\n" +
                     "hold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\nclick " + Upgrade + "\nwait 10\nshow " + Upgrade + "\n" +
-                    "press RightControl\nwait 30\npress Escape\nwait 4800\n" + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\n", 8))).Replace("\r", "");
+                    "press RightControl\nwait 30\npress LeftControl\nwait 40\npress Escape\nwait 200\n" + Kill + "wait 30\n" + Kill + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\n", 8))).Replace("\r", "");
 
                 Assert.Contains("Level = \"1\"", output.Substring(output.IndexOf("> show " + Upgrade)));
                 System.Text.RegularExpressions.MatchCollection orbits = System.Text.RegularExpressions.Regex.Matches(output,
@@ -102,16 +106,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A kill (the drone that waits by the ship, gallery entry 0, killed by the cheat menu)
-        /// unlocks its gallery button; the page shows the entry's name and description, and the
-        /// enemies never killed stay "???".
+        /// Kills (the cheat menu twice: the first takes the target drone's shield and breaks an
+        /// asteroid, entry 5; the second kills the drone, entry 0) unlock their gallery buttons; the
+        /// page shows the first entry's name and description, and the enemies never killed stay "???".
         /// </summary>
         [Fact]
         public void AKillUnlocksItsGalleryEntry()
         {
             using (HostRun host = new HostRun())
             {
-                string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n" +
+                const string Kill = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n";
+                string output = host.Run(HostRun.ToPlay + Kill + "wait 30\n" + Kill +
                     string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 3)) + "wait 120\npress Return\nwait 30\n" +
                     string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 2)) + "show EnemyGalleryUIManager\n").Replace("\r", "");
                 string page = output.Substring(output.IndexOf("> show EnemyGalleryUIManager"));
@@ -119,7 +124,7 @@ namespace Game.Tests
                 Assert.Contains("EnemyGalleryUIManager: active", page);
                 Assert.Contains("nameLabel = \"Fighter\"", page);
                 Assert.Contains("discriptionLabel = \"A light fighter that guards the system's miners.\"", page);
-                Assert.Matches("classLabel = \"Normal\"(\\s+classLabel = \"\\?\\?\\?\"){8}", page);
+                Assert.Matches("classLabel = \"Normal\"(\\s+classLabel = \"\\?\\?\\?\"){4}\\s+classLabel = \"Environment\"(\\s+classLabel = \"\\?\\?\\?\"){3}", page);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("KillAllEnemies")));
             }
         }
