@@ -129,10 +129,10 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 string mixer = "click WeaponUIManager/Slot1/Upgrade\n";
-                // Up into the mothership's ring, its tutorial answered, docked, and on to the weapon mixer; Escape undocks.
+                // Up into the mothership's ring, its tutorial answered, docked, and on to the weapon mixer; back on the upgrades, Escape undocks.
                 string output = host.Run(HostRun.ToPlay + "hold W\nwait 40\nrelease W\nwait 120\nshow UI Root/GamePlay/Tips(Clone)\n" +
                     "press Space\nwait 60\npress Space\nwait 120\npress RightControl\nwait 30\nclick WeaponUIManager/Slot1\n" + mixer +
-                    "press I\nwait 5\n" + mixer + mixer + mixer + "wait 2\nshow MessagesTipsUIManager/Message\npress Escape\nwait 130\n" +
+                    "press I\nwait 5\n" + mixer + mixer + mixer + "wait 2\nshow MessagesTipsUIManager/Message\npress LeftControl\nwait 40\npress Escape\nwait 130\n" +
                     "hold I\nwait 2\nrelease I\nwait 30\nshow UI Root/Favourites\nshow UI Root/Favourites/Slot0\nhold S\nwait 60\nrelease S\nwait 150\n" +
                     "show UI Root/GamePlay/Tips(Clone)\nshow MessagesTipsUIManager/Message\nshow UI Root/Favourites\nshow UI Root/Favourites/Slot0\n");
                 string[] shows = Shows(output);
@@ -179,7 +179,7 @@ namespace Game.Tests
                 string output = host.Run(HostRun.ToPlay + OpenCheats + "show UI Root/CheatMenu\npress L\nwait 1\n" +
                     Cheat + "ChangeBoostCurrency\n" + Cheat + "ToggleInvicible\n" + Cheat + "ToggleTutorial\n" + Cheat + "GiveMoolah\n" +
                     Cheat + "LevelUp\n" + Cheat + "UnlockSolarSystem\n" + Cheat + "UnlockBuildings\n" +
-                    "show UI Root/CheatMenu\npress Escape\nwait 5\nshow UI Root/levelLabel\n" +
+                    "show UI Root/CheatMenu\npress Escape\nwait 5\nshow UI Root/levelLabel\nwait 4850\n" +
                     OpenCheats + Cheat + "KillAllEnemies\npress Escape\nwait 5\nshow UI Root/levelLabel\n" + ToSettings + SaveNow);
                 string[] shows = Shows(output);
 
@@ -188,9 +188,9 @@ namespace Game.Tests
                 Assert.Contains("moolahLabel = \"1000000 MOOLAH\"\n  currencyBoostLabel = \"CURRENCY BOOST X2\"\n  invincibleLabel = \"INVINCIBLE OFF\"\n  tutorialLabel = \"TUTORIAL ON\"", shows[2]);
                 Assert.Contains("state: GamePlay", shows[2]);
                 Assert.Contains("levelLabel = \"2\"", shows[3]);
-                // The kill, held until play resumes, blows up the enemies around the mothership: their experience gives a level.
+                // The kill, held until play resumes, blows up the first wave (80 s into play, before it rams the ship): its experience gives a level.
                 Assert.Contains("levelLabel = \"3\"", shows[4]);
-                Assert.InRange(Header(host).currency, 1000000, 1000100);
+                Assert.InRange(Header(host).currency, 1000000, 1001000);
                 Assert.Equal(2, Header(host).level);
             }
         }
