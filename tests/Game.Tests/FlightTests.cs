@@ -19,11 +19,8 @@ namespace Game.Tests
         /// <summary>Into free play, money earned for 7 s more, docked, then the mothership's weapon page.</summary>
         static readonly string ToMixer = HostRun.ToPlay + "wait 400\n" + Dock + "press RightControl\nwait 30\n";
 
-        /// <summary>
-        /// Back a page to the upgrades, whose Escape leaves the mothership (the mixer's own input
-        /// listens below the menu's level here, so its Escape goes unheard).
-        /// </summary>
-        const string Leave = "press LeftControl\nwait 40\npress Escape\nwait 130\n";
+        /// <summary>Escape on the mixer leaves the mothership.</summary>
+        const string Leave = "press Escape\nwait 130\n";
 
         /// <summary>The x and y of each "PATH: active at (x, y, z)" line of the path, in order.</summary>
         static List<Vector2> Positions(string output, string path)

@@ -68,8 +68,7 @@ namespace Game.Tests
                 const string Ships = "MothershipUI(Clone)/ShipSelectorUIManager/";
                 // The first boss counted beaten and money given (cheats); the second system's
                 // wormhole built from the galaxy map, the teleport there, and docking at its mothership.
-                // The selector pages round to the upgrades, whose Escape leaves (the mixer's own listener
-                // is wired below the menu's priority, so Escape on the mixer page goes unheard).
+                // The selector pages round to the upgrades, whose Escape leaves.
                 string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\n" + Cheat + "UnlockSolarSystem\n" +
                     Cheat + "GiveMoolah\n" + Cheat + "Quit\nwait 5\nhold S\nwait 30\nhold A\nwait 180\nrelease A\nrelease S\n" +
                     "press Space\nwait 60\npress Space\nwait 60\npress Space\nwait 200\nselect " + Galaxy + "\nwait 30\npress Space\nwait 30\npress Space\nwait 300\n" +
