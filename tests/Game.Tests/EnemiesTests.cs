@@ -79,10 +79,11 @@ namespace Game.Tests
         /// page readies the drones' preview, and back on the upgrades Escape leaves): a kill (the
         /// target drone below the ship, killed by the cheat menu twice: the first only takes its
         /// shield) then brings a drone that orbits the ship about 3 units out (it follows its slot
-        /// with a lag).
+        /// with a lag). When the fighters come, the drone fights (its 2-point shots take a fighter's
+        /// bar down while the player never fires) and, hit in turn, is lost.
         /// </summary>
         [Fact]
-        public void TheDroneUpgradeGivesKillsADroneOrbitingTheShip()
+        public void TheDroneUpgradeGivesKillsADroneThatOrbitsFightsAndIsLost()
         {
             using (HostRun host = new HostRun())
             {
@@ -90,7 +91,9 @@ namespace Game.Tests
                 const string Kill = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n";
                 string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\n" +
                     "hold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\nclick " + Upgrade + "\nwait 10\nshow " + Upgrade + "\n" +
-                    "press RightControl\nwait 30\npress LeftControl\nwait 40\npress Escape\nwait 200\n" + Kill + "wait 30\n" + Kill + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\n", 8))).Replace("\r", "");
+                    "press RightControl\nwait 30\npress LeftControl\nwait 40\npress Escape\nwait 200\n" + Kill + "wait 30\n" + Kill + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\n", 8)) +
+                    "wait 4140\n" + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow UI Root/GamePlay\n", 16))).Replace("\r", "");
+                string fight = output.Substring(output.IndexOf("> wait 4140"));
 
                 Assert.Contains("Level = \"1\"", output.Substring(output.IndexOf("> show " + Upgrade)));
                 System.Text.RegularExpressions.MatchCollection orbits = System.Text.RegularExpressions.Regex.Matches(output,
@@ -101,6 +104,7 @@ namespace Game.Tests
                     float[] p = orbit.Groups.Cast<System.Text.RegularExpressions.Group>().Skip(1).Select(g => float.Parse(g.Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     Assert.InRange(new Vector2(p[0] - p[2], p[1] - p[3]).magnitude, 1.5f, 4.5f);
                 }
+                Assert.Matches("PlayerPerkDrone_1: active[\\s\\S]*healthLabel = \"8/10\"[\\s\\S]*healthLabel = \"6/10\"[\\s\\S]*healthLabel = \"4/10\"[\\s\\S]*PlayerPerkDrone_1: inactive", fight);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("GiveMoolah")));
             }
         }
