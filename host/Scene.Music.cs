@@ -26,6 +26,41 @@ namespace Host
             GameObject log = (GameObject)Get(pause.GetComponentInChildren<SettingsMenuUIManager>(true), "m_tutorialRoot");
             Set(Add<TutorialDisplay>(log), "m_label", Add<UILabel>(Child(log, "Text")));
             WireRace(ui.GetComponentInChildren<RacingController>(true));
+            ShipTransitionManager.ShipTransitionScreen[] screens = (ShipTransitionManager.ShipTransitionScreen[])Get(game.GetComponentInChildren<ShipTransitionManager>(true), "m_transitionScreens");
+            WireDockingChain(screens[(int)ShipTransitionManager.ShipTransitionType.EnterMotherBase].camera.gameObject);
+            WireSpaceBackground(Child(game, "SpaceBackground"));
+        }
+
+        /// <summary>The docking cut-scene's banner, then its caption, slide down into place one after the other.</summary>
+        static void WireDockingChain(GameObject screen)
+        {
+            Utility.NGUI.TweenChainer chain = Add<Utility.NGUI.TweenChainer>(Child(screen, "Chain"));
+            chain.playOnAwake = true;
+            chain.tweens = new Utility.NGUI.TweenChainer.ChainedTween[2];
+            string[] names = { "Banner", "Caption" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                TweenPosition tween = Add<TweenPosition>(Child(chain.gameObject, names[i]));
+                tween.from = new Vector3(0f, 300f - 100f * i, 0f);
+                tween.to = new Vector3(0f, 100f - 100f * i, 0f);
+                tween.duration = 0.5f;
+                tween.enabled = false;
+                chain.tweens[i] = new Utility.NGUI.TweenChainer.ChainedTween { tween = tween };
+            }
+        }
+
+        /// <summary>One star layer of 40-unit tiles that drifts at half the ship's movement and keeps the ship covered.</summary>
+        static void WireSpaceBackground(GameObject go)
+        {
+            GameObject stars = Child(go, "Stars");
+            SpaceBackground.SpaceLayer layer = new SpaceBackground.SpaceLayer
+            {
+                root = stars, center = Child(stars, "Center"), horizontal = Child(stars, "Horizontal"),
+                vertical = Child(stars, "Vertical"), diagonal = Child(stars, "Diagonal"),
+                layerMovePositionPercentage = 0.5f, moveSpeed = 20f,
+            };
+            layer.center.transform.localScale = new Vector3(40f, 40f, 1f);
+            Set(Add<SpaceBackground>(go), "m_layers", new[] { layer });
         }
 
         /// <summary>

@@ -104,6 +104,30 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void PresentationHelpersDoTheirWork()
+        {
+            using (HostRun host = new HostRun())
+            {
+                const string stars = "GameController/SpaceBackground/Stars", chain = "GameController/ShipTransitionManager/EnterMotherBase/Chain/";
+                const string tiles = "show " + stars + "\nshow " + stars + "/Center\nshow " + stars + "/Vertical\nshow " + stars + "/Diagonal\n";
+                string output = host.Run(HostRun.ToPlay + tiles + "hold W\nwait 30\nrelease W\nwait 300\n" + tiles
+                    + "press Space\nwait 60\npress Space\nwait 20\nshow " + chain + "Banner\nshow " + chain + "Caption\nwait 50\nshow " + chain + "Caption\n");
+
+                // The star layer's 40-unit tiles make a 2x2 block round the ship (40, -10): the
+                // vertical and diagonal tiles go below, on its side; flying up drifts the layer up.
+                Assert.Contains("Center: active at (40.0, 0.0, 0.0)", After(output, "show " + stars + "/Center"));
+                Assert.Contains("at (40.0, -40.0, 0.0)", After(output, "show " + stars + "/Vertical"));
+                Assert.Contains("at (80.0, -40.0, 0.0)", After(output, "show " + stars + "/Diagonal"));
+                Match drift = Regex.Match(After(output, "show " + stars + "\n", 2), "at \\(0\\.0, ([\\d.]+), 0\\.0\\)");
+                Assert.InRange(float.Parse(drift.Groups[1].Value, CultureInfo.InvariantCulture), 0.5f, 5f);
+                // The docking cut-scene's chain slides its banner in, and only then its caption.
+                Assert.Matches("local \\(0\\.0, 1\\d\\d\\.\\d, 0\\.0\\)", After(output, "show " + chain + "Banner"));
+                Assert.Contains("local (0.0, 200.0, 0.0)", After(output, "show " + chain + "Caption"));
+                Assert.Contains("local (0.0, 0.0, 0.0)", After(output, "show " + chain + "Caption", 2));
+            }
+        }
+
         /// <summary>A statistic as the save file holds it: after the count of stats (785), each as a double.</summary>
         internal static double SavedStat(string dataPath, StatisticManager.StatType stat)
         {
