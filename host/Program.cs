@@ -119,7 +119,10 @@ namespace Host
             return go;
         }
 
-        /// <summary>Prints whether the object is active, where (local position), and the text of every label under it.</summary>
+        /// <summary>
+        /// Prints whether the object is active, where (local position) and its scale, and under it the
+        /// text of every label and 3D text, sprite names, lights, materials, progress bars and audio sources.
+        /// </summary>
         static void Show(string path)
         {
             GameObject go = FindOrSay(path);
@@ -134,10 +137,22 @@ namespace Host
             {
                 sb.Append("\n  ").Append(label.name).Append(" = \"").Append(label.text).Append('"');
             }
+            foreach (TextMesh text in go.GetComponentsInChildren<TextMesh>(true))
+                sb.Append("\n  ").Append(text.name).Append(" = \"").Append(text.text).Append('"');
             foreach (UIProgressBar bar in go.GetComponentsInChildren<UIProgressBar>(true))
             {
                 sb.Append("\n  ").Append(bar.name).Append(" = ").Append(bar.value);
             }
+            if (go.transform.localScale != Vector3.one)
+                sb.Append(" scale ").Append(go.transform.localScale);
+            foreach (UISprite sprite in go.GetComponentsInChildren<UISprite>(true))
+                if (sprite.spriteName != null)
+                    sb.Append("\n  ").Append(sprite.name).Append(" = sprite ").Append(sprite.spriteName).Append(sprite.atlas == null ? "" : " of " + (sprite.atlas.replacement ?? sprite.atlas).name);
+            foreach (Light light in go.GetComponentsInChildren<Light>(true))
+                sb.Append("\n  ").Append(light.name).Append(" = light ").Append(light.enabled ? "on" : "off");
+            foreach (Renderer renderer in go.GetComponentsInChildren<Renderer>(true))
+                if (renderer.sharedMaterial != null)
+                    sb.Append("\n  ").Append(renderer.name).Append(" = material").Append(renderer.sharedMaterial.ToString());
             foreach (AudioSource source in go.GetComponentsInChildren<AudioSource>(true))
                 sb.Append("\n  ").Append(source.name).Append(" = ").Append(source.isPlaying ? "playing " + source.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "stopped");
             Console.WriteLine(sb.ToString());

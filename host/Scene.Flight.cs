@@ -127,6 +127,12 @@ namespace Host
                     GameObject jet = Child(look.root, char.ToUpper(group[0]) + group.Substring(1));
                     jet.SetActive(false);
                     Set(thrusters, group, new[] { jet });
+                    if (group == "trailRenderer")
+                    {
+                        // The trail starts afresh each time it shows.
+                        Add<TrailRenderer>(jet);
+                        Add<TrailRendererReset>(jet);
+                    }
                 }
             }
         }

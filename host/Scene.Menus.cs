@@ -70,6 +70,9 @@ namespace Host
             CloudSyncUIManager cloud = Prefab<CloudSyncUIManager>("CloudSyncUI");
             Set(cloud, "m_saveButtons", new[] { Child((GameObject)Get(cloud, "m_saveRoot"), "CloudSaveButton") });
             Set(cloud, "m_loadButtons", new[] { Child((GameObject)Get(cloud, "m_loadRoot"), "CloudLoadButton") });
+            // Behind the panels, the data being synced types away in ones and zeros.
+            UILabel data = Add<UILabel>(Child(cloud.gameObject, "Data"));
+            Set(Add<UITypingEffectBinary>(data.gameObject), "m_uilabel", data);
             Set(settings, "m_cloudSyncUIPrefab", cloud.gameObject);
         }
 

@@ -29,6 +29,95 @@ namespace Host
             ShipTransitionManager.ShipTransitionScreen[] screens = (ShipTransitionManager.ShipTransitionScreen[])Get(game.GetComponentInChildren<ShipTransitionManager>(true), "m_transitionScreens");
             WireDockingChain(screens[(int)ShipTransitionManager.ShipTransitionType.EnterMotherBase].camera.gameObject);
             WireSpaceBackground(Child(game, "SpaceBackground"));
+            WirePresentation(manager, screens[(int)ShipTransitionManager.ShipTransitionType.EnterMotherBase].camera.gameObject);
+        }
+
+        /// <summary>
+        /// The presentation helpers the rest of the scene holds: the loading spinner, the controller's
+        /// button art, the touch controls a PC turns off, the skippable docking cut-scene and its fader,
+        /// the bullets' hit flash, the suns' surfaces, the wormholes' swirls.
+        /// </summary>
+        static void WirePresentation(GenericUIManager manager, GameObject cutScene)
+        {
+            LoadingScreen loading = ((GameObject)Get(manager, "m_loadingUIPrefab")).GetComponent<LoadingScreen>();
+            UISprite spinner = Add<UISprite>(Child(loading.gameObject, "Spinner"));
+            SpriteLooper looper = Add<SpriteLooper>(spinner.gameObject);
+            Set(looper, "m_sprite", spinner);
+            Set(looper, "m_defaultSpriteName", "Loading0");
+            Set(looper, "m_spriteNames", new[] { "Loading1", "Loading2", "Loading3" });
+            Set(looper, "m_coolDownTime", 0.25f);
+            Set(loading, "m_events", new[]
+            {
+                new LoadingScreen.LoadingEvent { Percentage = 0f, Event = new EventDelegate(looper, "StartTheLooper") },
+                new LoadingScreen.LoadingEvent { Percentage = 1f, Event = new EventDelegate(looper, "FinishTheLooper") },
+            });
+
+            UIAtlas buttons = Prefab<UIAtlas>("ButtonAtlas");
+            platformAtlasController platform = Add<platformAtlasController>(Child(manager.gameObject, "PlatformAtlas"));
+            Set(platform, "m_targetAtlas", buttons);
+            foreach (string name in new[] { "ps4", "psVita", "xbox", "wiiU", "pc" })
+            {
+                Set(platform, "m_" + name + "Atlas", Prefab<UIAtlas>("Buttons_" + name));
+            }
+            UISprite prompt = Add<UISprite>(Child(((TitleScreen)Get(manager, "m_titleScreen")).gameObject, "StartPrompt"));
+            prompt.atlas = buttons;
+            prompt.spriteName = "Start";
+
+            GameObject hud = ((GenericUIManager.MenuRoot[])Get(manager, "menuRoots"))[(int)MainGameController.EState.GamePlay].root;
+            GameObject touch = Child(hud, "TouchControls");
+            Add<UISprite>(Child(touch, "Stick"));
+            Set(Add<PlatformSpecific>(hud), "m_pc_turnOffGameObject", new[] { touch });
+
+            // Escape skips the docking cut-scene: its fader covers the screen and shrinks away.
+            UITexture fade = Add<UITexture>(Child(cutScene, "Fader"));
+            fade.transform.localScale = Vector3.zero;
+            ScreenFader fader = Add<ScreenFader>(fade.gameObject);
+            EventDelegate uncover = new EventDelegate(fader, "BeginFadeIn");
+            uncover.parameters[0].obj = null;
+            Add<CutSceneAnimationEventManager>(cutScene).onSkip.Add(uncover);
+
+            PooledObject flash = HitFlash();
+            ((GameObject)Resources.Load("Bullets/Bullet")).GetComponent<Projectile>().spawnOnHit = flash.gameObject;
+            GameplayParts.Add(root =>
+            {
+                Pool(root.GetComponentInChildren<ObjectPoolManager>(true).gameObject, flash, 5);
+                foreach (SolarSystemGenerator system in root.GetComponentsInChildren<SolarSystemGenerator>(true))
+                {
+                    Sun((GameObject)Get(system, "sun"));
+                    MeshRenderer swirl = Add<MeshRenderer>(Child(((Wormhole)Get(system, "wormhole")).gameObject, "Swirl"));
+                    swirl.sharedMaterial = new Material((Shader)null);
+                    TweenScaleController pulse = Add<TweenScaleController>(swirl.gameObject);
+                    pulse.pingpong = true;
+                    pulse.Rate = 2f;
+                    pulse.EndState = new Vector3(1.5f, 1.5f, 1f);
+                }
+            });
+        }
+
+        /// <summary>A bullet's hit: a flash of flickering light (on every other flash) that despawns itself.</summary>
+        static PooledObject HitFlash()
+        {
+            PooledObject flash = Prefab<PooledObject>("HitFlash");
+            Add<Light>(flash.gameObject);
+            WFX_LightFlicker flicker = Add<WFX_LightFlicker>(flash.gameObject);
+            InterleavedCuller culler = Add<InterleavedCuller>(flash.gameObject);
+            culler.group = "HitFlash";
+            culler.modulus = 2;
+            culler.targets = new MonoBehaviour[] { flicker };
+            Add<Despawn>(flash.gameObject).pooledObject = flash;
+            return flash;
+        }
+
+        /// <summary>A sun's surface: tinted orange from white, its texture scrolling.</summary>
+        static void Sun(GameObject sun)
+        {
+            MeshRenderer surface = Add<MeshRenderer>(Child(sun, "Surface"));
+            surface.sharedMaterial = new Material((Shader)null);
+            surface.sharedMaterial.color = Color.white;
+            Set(Add<AnimatedUVs>(surface.gameObject), "frameOffset", new Vector2(0.1f, 0f));
+            ChangeHueSaturate tint = Add<ChangeHueSaturate>(sun);
+            tint.renderers = new Renderer[] { surface };
+            tint.hueValue = -150f;
         }
 
         /// <summary>The docking cut-scene's banner, then its caption, slide down into place one after the other.</summary>
@@ -116,6 +205,19 @@ namespace Host
                 ship.gameObject.tag = "Player";
                 Add<Rigidbody2D>(ship.gameObject).mass = 10f;
                 Add<CircleCollider2D>(ship.gameObject).radius = 0.5f;
+                // Each launch dresses the ship at random: one of three looks, a stripe or not, a callsign.
+                GameObject looks = Child(ship.gameObject, "Looks");
+                List<GameObject> dresses = new List<GameObject>();
+                for (int k = 0; k < 3; k++)
+                {
+                    dresses.Add(Child(looks, "Look" + k));
+                    dresses[k].SetActive(false);
+                }
+                Set(Add<PickRandomChild>(looks), "m_objects", dresses);
+                Add<EnableRandom>(ship.gameObject).m_gameObject = Child(ship.gameObject, "Stripe");
+                RandomTextString callsign = Add<RandomTextString>(ship.gameObject);
+                callsign.textMesh = Add<TextMesh>(Child(ship.gameObject, "Callsign"));
+                callsign.strings = new[] { "Ace", "Comet", "Nova" };
                 Set(game, "player" + i + "ShipPrefab", ship.gameObject);
                 // Empty at first: each launch grows the pool by the ship it needs.
                 ObjectPool pool = Add<ObjectPool>(Child(pools, ship.name + "_pool"));

@@ -16,7 +16,7 @@ public class EventDelegate
 
 	/// <summary>
 	/// An argument of the called method, as a scene wires it: the value of the field or property
-	/// <c>field</c> of <c>obj</c> when the delegate runs.
+	/// <c>field</c> of <c>obj</c> when the delegate runs; null when no object is wired.
 	/// </summary>
 	[Serializable]
 	public class Parameter
@@ -28,6 +28,10 @@ public class EventDelegate
 		{
 			get
 			{
+				if (obj == null)
+				{
+					return null;
+				}
 				FieldInfo l_field = obj.GetType().GetField(this.field);
 				return l_field != null ? l_field.GetValue(obj) : obj.GetType().GetProperty(this.field).GetValue(obj);
 			}

@@ -194,6 +194,17 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) { m_textures[name] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
 		public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
+
+		/// <summary>The properties set on it, " name value" each (what a host prints of a material).</summary>
+		public override string ToString()
+		{
+			System.Text.StringBuilder l_text = new System.Text.StringBuilder();
+			foreach (KeyValuePair<string, Color> l_pair in m_colors) l_text.Append(' ').Append(l_pair.Key).Append(' ').Append(l_pair.Value);
+			foreach (KeyValuePair<string, float> l_pair in m_floats) l_text.Append(' ').Append(l_pair.Key).Append(' ').Append(l_pair.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			foreach (KeyValuePair<string, Vector4> l_pair in m_vectors) l_text.Append(' ').Append(l_pair.Key).Append(' ').Append(l_pair.Value);
+			foreach (KeyValuePair<string, Vector2> l_pair in m_offsets) l_text.Append(' ').Append(l_pair.Key).Append(" offset ").Append(l_pair.Value);
+			return l_text.ToString();
+		}
 	}
 
 	/// <summary>Base of renderers: whether it is shown and its materials.</summary>

@@ -111,20 +111,59 @@ namespace Game.Tests
             {
                 const string stars = "GameController/SpaceBackground/Stars", chain = "GameController/ShipTransitionManager/EnterMotherBase/Chain/";
                 const string tiles = "show " + stars + "\nshow " + stars + "/Center\nshow " + stars + "/Vertical\nshow " + stars + "/Diagonal\n";
-                string output = host.Run(HostRun.ToPlay + tiles + "hold W\nwait 30\nrelease W\nwait 300\n" + tiles
-                    + "press Space\nwait 60\npress Space\nwait 20\nshow " + chain + "Banner\nshow " + chain + "Caption\nwait 50\nshow " + chain + "Caption\n");
+                const string fader = "show GameController/ShipTransitionManager/EnterMotherBase/Fader\n", flash = "show HitFlash_2\nwait 1\n";
+                string output = host.Run("press Space\nwait 20\nshow UI Root/Loading\nwait 380\nshow UI Root/FrontEnd\n" + HostRun.ToPlay.Substring(HostRun.ToTitle.Length)
+                    + "show UI Root/GamePlay/TouchControls\nshow SolarSystem1/Sun\nshow SolarSystem1/Wormhole\n" + tiles
+                    + "hold D\nwait 12\nrelease D\nwait 60\nhold DownArrow\nwait 20\nrelease DownArrow\nwait 4\nshow HitFlash_1\n" + flash + flash + flash + flash + "wait 150\nshow HitFlash_1\n"
+                    + "hold W\nwait 30\nrelease W\nwait 300\n" + tiles
+                    + "press Space\nwait 60\npress Space\nwait 20\nshow " + chain + "Banner\nshow " + chain + "Caption\nwait 50\nshow " + chain + "Caption\n"
+                    + "press Escape\nwait 30\n" + fader + "wait 60\n"
+                    + "press Escape\nwait 130\npress Tab\nwait 5\npress LeftControl\nwait 5\npress LeftControl\nwait 5\npress Space\nwait 3\npress Space\nwait 3\n"
+                    + "press Escape\nwait 3\npress S\nwait 2\npress Space\nwait 60\nshow UI Root/Pause/CloudSyncUI(Clone)/Data\n");
 
+                // Loading, the spinner loops its sprites; the title's prompt takes the PC's button art.
+                Assert.Contains("Spinner = sprite Loading1", After(output, "show UI Root/Loading"));
+                Assert.Contains("StartPrompt = sprite Start of Buttons_pc", After(output, "show UI Root/FrontEnd"));
+                Assert.Contains("TouchControls: inactive", After(output, "show UI Root/GamePlay/TouchControls"));
+                // The sun's surface is tinted orange and scrolls; the wormhole's swirl pulses back and forth.
+                Assert.Matches("Surface = material _Color RGBA\\(1\\.000, 0\\.500, 0\\.000, 1\\.000\\) _MainTex offset \\([1-9]", After(output, "show SolarSystem1/Sun"));
+                Assert.Contains("_BoolVal1 0 _BoolVal2 1", After(output, "show SolarSystem1/Wormhole"));
                 // The star layer's 40-unit tiles make a 2x2 block round the ship (40, -10): the
                 // vertical and diagonal tiles go below, on its side; flying up drifts the layer up.
                 Assert.Contains("Center: active at (40.0, 0.0, 0.0)", After(output, "show " + stars + "/Center"));
                 Assert.Contains("at (40.0, -40.0, 0.0)", After(output, "show " + stars + "/Vertical"));
                 Assert.Contains("at (80.0, -40.0, 0.0)", After(output, "show " + stars + "/Diagonal"));
-                Match drift = Regex.Match(After(output, "show " + stars + "\n", 2), "at \\(0\\.0, ([\\d.]+), 0\\.0\\)");
+                Match drift = Regex.Match(After(output, "show " + stars + "\n", 2), "at \\([\\d.]+, ([\\d.]+), 0\\.0\\)");
                 Assert.InRange(float.Parse(drift.Groups[1].Value, CultureInfo.InvariantCulture), 0.5f, 5f);
-                // The docking cut-scene's chain slides its banner in, and only then its caption.
+                // Bullets hitting the target flash; only every other flash flickers, and each despawns.
+                Assert.Contains("HitFlash_1 = light on", After(output, "show HitFlash_1"));
+                string flashes = string.Concat(After(output, "show HitFlash_2", 1), After(output, "show HitFlash_2", 2), After(output, "show HitFlash_2", 3), After(output, "show HitFlash_2", 4));
+                Assert.Contains("HitFlash_2 = light on", flashes);
+                Assert.Contains("HitFlash_2 = light off", flashes);
+                Assert.Contains("HitFlash_1: inactive", After(output, "show HitFlash_1", 2));
+                // The docking cut-scene's chain slides its banner in, and only then its caption;
+                // Escape skips it and the fader shrinks away.
                 Assert.Matches("local \\(0\\.0, 1\\d\\d\\.\\d, 0\\.0\\)", After(output, "show " + chain + "Banner"));
                 Assert.Contains("local (0.0, 200.0, 0.0)", After(output, "show " + chain + "Caption"));
                 Assert.Contains("local (0.0, 0.0, 0.0)", After(output, "show " + chain + "Caption", 2));
+                Assert.Matches("scale \\(2\\d\\d\\d\\.", After(output, fader.Trim()));
+                // Behind the cloud panel, ones and zeros type away.
+                Assert.Matches("Data = \"[01\\s]*[01]", After(output, "show UI Root/Pause/CloudSyncUI(Clone)/Data"));
+
+                // Orbit Rivals dresses each launched ship at random: one look, a stripe or not, a callsign.
+                string looks = "";
+                foreach (string part in new[] { "", "/Looks/Look0", "/Looks/Look1", "/Looks/Look2", "/Stripe" })
+                {
+                    looks += "show Player1Ship_1" + part + "\nshow Player2Ship_1" + part + "\n";
+                }
+                output = host.Run("wait 10\npress Return\npress KeypadEnter\nwait 5\n" + looks, "--scene OrbitRivals");
+                foreach (string ship in new[] { "Player1Ship_1", "Player2Ship_1" })
+                {
+                    Assert.Single(Regex.Matches(output, ship + "/Looks/Look\\d: active"));
+                    Assert.Matches("Callsign = \"(Ace|Comet|Nova)\"", After(output, "show " + ship));
+                }
+                Assert.Contains("Player1Ship_1/Stripe: active", output);
+                Assert.Contains("Player2Ship_1/Stripe: inactive", output);
             }
         }
 
