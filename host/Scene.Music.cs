@@ -73,6 +73,7 @@ namespace Host
             fade.transform.localScale = Vector3.zero;
             ScreenFader fader = Add<ScreenFader>(fade.gameObject);
             EventDelegate uncover = new EventDelegate(fader, "BeginFadeIn");
+            // Its one parameter, the callback when the fade ends, is wired to nothing.
             uncover.parameters[0].obj = null;
             Add<CutSceneAnimationEventManager>(cutScene).onSkip.Add(uncover);
 
