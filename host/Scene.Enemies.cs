@@ -260,8 +260,8 @@ namespace Host
             drone.gameObject.tag = "Drone";
             Add<CircleCollider2D>(drone.gameObject).radius = 0.3f;
             Add<Health>(drone.gameObject).MaxHealthPoints = 5f;
-            // Its gun, ready before the AI starts it, fires at an enemy; the bullets have no enemy
-            // of their own, so they hit enemies only.
+            // Its gun, started by the AI, fires at the enemy the AI faces; the bullets have no
+            // enemy of their own, so they hit enemies only.
             Add<UbhShotCtrl>(drone.gameObject)._ShotInterval = 1f;
             UbhSpreadNwayLockOnShot shot = Add<UbhSpreadNwayLockOnShot>(drone.gameObject);
             shot._BulletPrefab = EnemyBullet;
@@ -269,7 +269,7 @@ namespace Host
             shot._WayNum = 1;
             shot._BulletSpeed = 12f;
             shot._AutoReleaseTime = 3f;
-            shot._TargetTagName = "Enemy";
+            shot._SetTargetFromTag = false;
             Add<DroneAI>(drone.gameObject);
             return drone;
         }

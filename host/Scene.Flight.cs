@@ -238,7 +238,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A target drone that stays where it appears (near the ship) and hurts what rams it.
+        /// A target drone that stays where it appears (near the ship) and hurts what rams it; its
+        /// body's drag brakes it after a hit, as its Stay behaviour never does.
         /// </summary>
         static PooledObject TargetEnemy(ParticleManager particles)
         {
@@ -246,7 +247,7 @@ namespace Host
             GameObject go = enemy.gameObject;
             go.tag = "Enemy";
             go.layer = LayerMask.NameToLayer("Enemy");
-            Add<Rigidbody2D>(go);
+            Add<Rigidbody2D>(go).drag = 1f;
             Add<CircleCollider2D>(go).radius = 0.5f;
             Add<Health>(go);
             EnemyAI ai = Add<EnemyAI>(go);

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A drone on the player's side. While active it is registered with DroneController, flies to its
-/// orbit slot around the ship (or the weapon preview), faces the nearest hostile enemy and keeps its
-/// guns firing. It is lost when its health runs out or an enemy rams it.
+/// orbit slot around the ship (or the weapon preview), faces the nearest hostile enemy and fires its
+/// guns at it. It is lost when its health runs out or an enemy rams it.
 /// </summary>
 public class DroneAI : MonoBehaviour
 {
@@ -24,6 +24,7 @@ public class DroneAI : MonoBehaviour
     private Health                  m_health;
     private PooledObject            m_pooledObject;
     private UbhShotCtrl[]           m_shotCtrls;
+    private UbhSpreadNwayLockOnShot[] m_lockOnShots;
 
     public Health health
     {
@@ -35,6 +36,7 @@ public class DroneAI : MonoBehaviour
         this.m_health = GetComponent<Health>();
         this.m_pooledObject = GetComponent<PooledObject>();
         this.m_shotCtrls = GetComponentsInChildren<UbhShotCtrl>(true);
+        this.m_lockOnShots = GetComponentsInChildren<UbhSpreadNwayLockOnShot>(true);
     }
 
     /// <summary>
@@ -45,13 +47,6 @@ public class DroneAI : MonoBehaviour
         this.m_health.ResetHealth();
         this.m_health.ResetShield();
         DroneController.RegisterDrone(this);
-        for (int i = 0; i < this.m_shotCtrls.Length; i++)
-        {
-            if (!this.m_shotCtrls[i].IsShooting)
-            {
-                this.m_shotCtrls[i].StartShotRoutine();
-            }
-        }
     }
 
     void OnDisable()
@@ -76,6 +71,23 @@ public class DroneAI : MonoBehaviour
             if (dir != Vector3.zero)
             {
                 transform.rotation = Quaternion.LookRotation(Vector3.forward, dir);
+            }
+        }
+
+        // The guns lock on to the enemy the drone faces, and rest while there is none.
+        for (int i = 0; i < this.m_lockOnShots.Length; i++)
+        {
+            this.m_lockOnShots[i]._TargetTransform = target;
+        }
+        for (int i = 0; i < this.m_shotCtrls.Length; i++)
+        {
+            if (target != null && !this.m_shotCtrls[i].IsShooting)
+            {
+                this.m_shotCtrls[i].StartShotRoutine();
+            }
+            else if (target == null && this.m_shotCtrls[i].IsShooting)
+            {
+                this.m_shotCtrls[i].StopShotRoutine();
             }
         }
     }

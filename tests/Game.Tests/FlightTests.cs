@@ -93,7 +93,7 @@ namespace Game.Tests
             {
                 string output = host.Run(ToMixer + "click WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\n" +
                     "press I\nwait 10\n" + Leave + "show Target_1\nshow UI Root/GamePlay\nhold J\nwait 2\nrelease J\nhold I\nwait 2\nrelease I\n" +
-                    "hold DownArrow\nwait 100\nrelease DownArrow\nshow Target_1\nshow UI Root/GamePlay\n");
+                    "hold DownArrow\nwait 100\nrelease DownArrow\nshow Target_1\nshow UI Root/GamePlay\nwait 300\nshow Target_1\nwait 60\nshow Target_1\n");
 
                 string[] shows = output.Split("> show UI Root/GamePlay");
                 // The empty favourite 3 is refused; favourite 0 holds the missiles.
@@ -103,9 +103,10 @@ namespace Game.Tests
                 Assert.Single(Regex.Matches(shows[1].Split("> ")[0], "healthLabel = \"\\d"));
                 Match health = Regex.Matches(shows[2], "healthLabel = \"(\\d+)/(\\d+)\"")[1];
                 Assert.InRange(int.Parse(health.Groups[1].Value), 0, int.Parse(health.Groups[2].Value) - 1);
-                // The hits knock it away from where it appeared.
+                // The hits knock it away from where it appeared; its drag then brings it to rest.
                 List<Vector2> target = Positions(output, "Target_1");
                 Assert.True((target[1] - target[0]).magnitude > 1f);
+                Assert.True((target[3] - target[2]).magnitude < 0.5f);
             }
         }
 
