@@ -261,7 +261,10 @@ namespace Host
             TamagotchiHigherLowerManager game = Add<TamagotchiHigherLowerManager>(go);
             Set(game, "m_minigameType", TamagotchiMinigameBase.MinigameType.HigherLower);
             Set(game, "m_cardLabel", new[] { Label(play, "Card") });
-            Set(game, "m_bonusPrefab", Item(play, "Bonus", TamagotchiMinigame_DroppingItem.ItemType.RandomSupplys, game));
+            // The bonus card is hidden until the game deals it.
+            TamagotchiMinigame_DroppingItem bonus = Item(play, "Bonus", TamagotchiMinigame_DroppingItem.ItemType.RandomSupplys, game);
+            bonus.gameObject.SetActive(false);
+            Set(game, "m_bonusPrefab", bonus);
             Set(game, "m_minRewardRound", 2);
             Set(game, "m_maxRewardRound", 3);
             return game;

@@ -41,6 +41,12 @@ namespace Host
             Set(info, "m_slot2", price);
             Set(info, "m_slot3", price);
 
+            // The target assist pop-up and its label show only when Q toggles the assist.
+            GameObject assist = Child(ui, "targetAssistRoot");
+            assist.SetActive(false);
+            Set(ui.GetComponent<GenericUIManager>(), "m_targetAssistRoot", assist);
+            Set(ui.GetComponent<GenericUIManager>(), "m_targetAssisLabel", Add<UILabel>(Child(assist, "targetAssisLabel")));
+
             GameObject splash = BuildProjectiles(particles);
             // The favourites wheel the d-pad shows (unless the menus' part gave it already).
             if (Get(ui.GetComponent<GenericUIManager>(), "m_favouriteSlots") == null)

@@ -49,7 +49,8 @@ namespace Host
             Set(loading, "m_events", new[]
             {
                 new LoadingScreen.LoadingEvent { Percentage = 0f, Event = new EventDelegate(looper, "StartTheLooper") },
-                new LoadingScreen.LoadingEvent { Percentage = 1f, Event = new EventDelegate(looper, "FinishTheLooper") },
+                // The bar's sum of steps ends a rounding error short of 1.
+                new LoadingScreen.LoadingEvent { Percentage = 0.99f, Event = new EventDelegate(looper, "FinishTheLooper") },
             });
 
             UIAtlas buttons = Prefab<UIAtlas>("ButtonAtlas");

@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -225,6 +226,9 @@ namespace Game.Tests
                 // Down selects food, Space feeds one: one item fewer, a higher boost at the next second's count.
                 int food = int.Parse(shown[1].Split("Food = \"")[1].Split('"')[0]);
                 Assert.True(food >= 1);
+                // Every supply held was won in a game, as its game-over screen showed.
+                System.Func<string, int> supplies = text => System.Text.RegularExpressions.Regex.Matches(text.Split("\n> ")[0], "(Food|Drink|Entertainment) = \"(\\d+)\"").Sum(m => int.Parse(m.Groups[2].Value));
+                Assert.Equal(overs.Skip(1).Sum(supplies), supplies(shown[1]));
                 Assert.Contains("Food = \"" + (food - 1) + "\"", shown[2]);
                 Assert.NotEqual(shown[1].Split("Production = ")[1].Split('\n')[0], shown[2].Split("Production = ")[1].Split('\n')[0]);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: Pause")));

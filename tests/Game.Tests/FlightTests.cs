@@ -75,7 +75,8 @@ namespace Game.Tests
                 // back down beside the target (there again once the docking cleared it).
                 const string Upgrades = "click MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade";
                 string[] shows = host.Run(HostRun.ToPlay + Dock + Upgrades + "7\n" + Upgrades + "8\n" + Upgrades + "9\npress Escape\nwait 130\n" +
-                    "hold S\nwait 30\nrelease S\nwait 60\n" + assists).Split("> show ");
+                    "hold S\nwait 30\nrelease S\nwait 60\n" + assists +
+                    "show UI Root/targetAssistRoot\npress Q\nwait 5\nshow UI Root/targetAssistRoot\n").Split("> show ");
                 Assert.Matches("shieldLabel = \"4[5-8]/50\"", shows[1]);
                 // The assist turned the burst onto the target; the boost's blast took 10 more.
                 Match hit = Regex.Matches(shows[2], "healthLabel = \"(\\d+)/(\\d+)\"")[1];
@@ -83,6 +84,9 @@ namespace Game.Tests
                 Assert.InRange(health, 1, int.Parse(hit.Groups[2].Value) - 1);
                 Assert.InRange(health - int.Parse(Regex.Matches(shows[4], "healthLabel = \"(\\d+)/")[1].Groups[1].Value), 9, 11);
                 Assert.Contains("hpLabel = \"10.0\"", shows[4]);
+                // The assist's pop-up shows only when Q toggles it.
+                Assert.Contains("targetAssistRoot: inactive", shows[5]);
+                Assert.Contains("targetAssistRoot: active", shows[6]);
             }
         }
 

@@ -112,7 +112,7 @@ namespace Game.Tests
                 const string stars = "GameController/SpaceBackground/Stars", chain = "GameController/ShipTransitionManager/EnterMotherBase/Chain/";
                 const string tiles = "show " + stars + "\nshow " + stars + "/Center\nshow " + stars + "/Vertical\nshow " + stars + "/Diagonal\n";
                 const string fader = "show GameController/ShipTransitionManager/EnterMotherBase/Fader\n", flash = "show HitFlash_2\nwait 1\n";
-                string output = host.Run("press Space\nwait 20\nshow UI Root/Loading\nwait 380\nshow UI Root/FrontEnd\n" + HostRun.ToPlay.Substring(HostRun.ToTitle.Length)
+                string output = host.Run("press Space\nwait 20\nshow UI Root/Loading\nwait 380\nshow UI Root/FrontEnd\nshow UI Root/Loading\n" + HostRun.ToPlay.Substring(HostRun.ToTitle.Length)
                     + "show UI Root/GamePlay/TouchControls\nshow SolarSystem1/Sun\nshow SolarSystem1/Wormhole\n" + tiles
                     + "hold D\nwait 12\nrelease D\nwait 60\nhold DownArrow\nwait 20\nrelease DownArrow\nwait 4\nshow HitFlash_1\n" + flash + flash + flash + flash + "wait 150\nshow HitFlash_1\n"
                     + "hold W\nwait 30\nrelease W\nwait 300\n" + tiles
@@ -123,6 +123,7 @@ namespace Game.Tests
 
                 // Loading, the spinner loops its sprites; the title's prompt takes the PC's button art.
                 Assert.Contains("Spinner = sprite Loading1", After(output, "show UI Root/Loading"));
+                Assert.Contains("Spinner = sprite Loading0", After(output, "show UI Root/Loading", 2));
                 Assert.Contains("StartPrompt = sprite Start of Buttons_pc", After(output, "show UI Root/FrontEnd"));
                 Assert.Contains("TouchControls: inactive", After(output, "show UI Root/GamePlay/TouchControls"));
                 // The sun's surface is tinted orange and scrolls; the wormhole's swirl pulses back and forth.
