@@ -308,6 +308,8 @@ namespace Host
             EnemyGalleryButton button = Add<EnemyGalleryButton>(Child(gallery.gameObject, "EnemyButton"));
             Set(gallery, "m_enemyButtonPrefab", button.gameObject);
             SceneFiller.Fill(button.gameObject);
+            // The stick and d-pad move along the grid's entries.
+            Add<UIKeyNavigation>(button.gameObject);
             UISprite[] weaknesses = new UISprite[3];
             for (int i = 0; i < weaknesses.Length; i++)
             {

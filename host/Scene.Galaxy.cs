@@ -118,6 +118,8 @@ namespace Host
                 Set(item, look, renderer);
             }
             SceneFiller.Fill(go);
+            // The stick and d-pad move between the sun and the planets along the strip.
+            Add<UIKeyNavigation>(go);
         }
 
         /// <summary>A tagged trigger circle at the system's centre (moved where the generator puts it).</summary>

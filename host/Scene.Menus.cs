@@ -59,11 +59,13 @@ namespace Host
                 F.Language_Sub_De, "_SETTINGS_LANGUAGE_DE", "SwitchToGermany",
                 F.Language_Sub_Es, "_SETTINGS_LANGUAGE_ES", "SwitchToSpanish"));
 
+            // The audio panel sits beside the list, its sliders one under the other.
             GameObject audio = (GameObject)Get(settings, "m_AudioRoot");
+            audio.transform.localPosition = new Vector3(500f, 0f, 0f);
             Set(settings, "m_AudioElements", new[]
             {
-                Volume(audio, "Music", "_SETTINGS_MUSIC_VOLUME", SettingsMenuUIManager.AudioType.Music),
-                Volume(audio, "SFX", "_SETTINGS_SFX_VOLUME", SettingsMenuUIManager.AudioType.SFX),
+                Volume(audio, "Music", "_SETTINGS_MUSIC_VOLUME", SettingsMenuUIManager.AudioType.Music, 0f),
+                Volume(audio, "SFX", "_SETTINGS_SFX_VOLUME", SettingsMenuUIManager.AudioType.SFX, -60f),
             });
 
             SceneFiller.Hold("CloudSyncUIManager.m_statPrefab", typeof(CloudSyncStat));
@@ -94,14 +96,16 @@ namespace Host
             return functions;
         }
 
-        /// <summary>A volume line: its name label and a slider the player can select.</summary>
-        static SettingsMenuUIManager.AudioElements Volume(GameObject parent, string name, string nameLoc, SettingsMenuUIManager.AudioType type)
+        /// <summary>A volume line at height y: its name label and a slider the player can select, moved to with up/down (left/right step it).</summary>
+        static SettingsMenuUIManager.AudioElements Volume(GameObject parent, string name, string nameLoc, SettingsMenuUIManager.AudioType type, float y)
         {
             SettingsMenuUIManager.AudioElements element = new SettingsMenuUIManager.AudioElements();
             element.label = Add<UILabel>(Child(parent, name + "Label"));
             element.nameLocation = nameLoc;
             element.volumeSlider = Add<UISlider>(Child(parent, name + "Slider"));
+            element.volumeSlider.transform.localPosition = new Vector3(0f, y, 0f);
             Add<UIButton>(element.volumeSlider.gameObject);
+            Add<UIKeyNavigation>(element.volumeSlider.gameObject).constraint = UIKeyNavigation.Constraint.Vertical;
             element.audioType = type;
             return element;
         }

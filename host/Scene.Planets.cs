@@ -113,10 +113,12 @@ namespace Host
             Set(planet, "m_extractorButtonRoot", buttons);
             SceneFiller.Hold("PlanetUIManager.m_extractorButtonPrefab", typeof(ExtractorButton));
 
+            // The upgrade buttons sit in a row under the extractor buttons.
             ExtractorUpgradeButton[] upgrades = new ExtractorUpgradeButton[3];
             for (int i = 0; i < upgrades.Length; i++)
             {
                 GameObject button = Child(go, "Upgrade" + (i + 1));
+                button.transform.localPosition = new Vector3(i * 100f, -150f, 0f);
                 Add<ResetNBTweenOnEnable>(button);
                 Add<UIKeyNavigation>(button);
                 upgrades[i] = Add<ExtractorUpgradeButton>(button);
@@ -133,6 +135,8 @@ namespace Host
             Set(planet, "m_buildParticlePrefab", Particle(particles, "ExtractorBuilt"));
             Set(planet, "m_levelUpParticlePrefab", Particle(particles, "ExtractorUpgraded"));
             SceneFiller.Fill(go);
+            // The stick and d-pad move along the extractor buttons (and down to the upgrades).
+            Add<UIKeyNavigation>((GameObject)Get(planet, "m_extractorButtonPrefab"));
             // Saved hidden: Show wakes it once a planet is landed on.
             go.SetActive(false);
             return go;

@@ -122,13 +122,15 @@ namespace Game.Tests
                 const string Kill = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n";
                 string output = host.Run(HostRun.ToPlay + Kill + "wait 30\n" + Kill +
                     string.Concat(Enumerable.Repeat("wait 100\npress Space\n", 3)) + "wait 120\npress Return\nwait 30\n" +
-                    string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 2)) + "show EnemyGalleryUIManager\n").Replace("\r", "");
+                    string.Concat(Enumerable.Repeat("press RightControl\nwait 40\n", 2)) + "show EnemyGalleryUIManager\npress D\nwait 10\nshow EnemyGalleryUIManager/nameLabel\n").Replace("\r", "");
                 string page = output.Substring(output.IndexOf("> show EnemyGalleryUIManager"));
 
                 Assert.Contains("EnemyGalleryUIManager: active", page);
                 Assert.Contains("nameLabel = \"Fighter\"", page);
                 Assert.Contains("discriptionLabel = \"A light fighter that guards the system's miners.\"", page);
                 Assert.Matches("classLabel = \"Normal\"(\\s+classLabel = \"\\?\\?\\?\"){4}\\s+classLabel = \"Environment\"(\\s+classLabel = \"\\?\\?\\?\"){3}", page);
+                // The stick moves the selection on to the second entry.
+                Assert.Contains("nameLabel = \"Small Loot Crate\"", output.Substring(output.IndexOf("> show EnemyGalleryUIManager/nameLabel")));
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("KillAllEnemies")));
             }
         }

@@ -109,7 +109,8 @@ namespace Game.Tests
                     "select " + Item + "\nwait 30\nshow " + Map + "/movingRoot\n" +
                     "press Space\nwait 10\nshow " + Map + "\nshow " + Map + "/movingRoot\nshow " + Map + "/planetTrackRoot\npress Return\nwait 10\n" +
                     Dock + "click " + Upgrades + "Upgrade6\nwait 10\nshow " + Upgrades + "Upgrade6\npress Escape\nwait 120\npress Return\nwait 60\nselect " + Item + "\nwait 30\n" +
-                    "show " + Map + "/planetTrackRoot\npress Space\nwait 10\nshow " + Map + "/untrackLabel\nshow " + Item + "\npress Space\nwait 10\nshow " + Map + "/untrackLabel\n");
+                    "show " + Map + "/planetTrackRoot\npress Space\nwait 10\nshow " + Map + "/untrackLabel\nshow " + Item + "\npress Space\nwait 10\nshow " + Map + "/untrackLabel\n" +
+                    "press D\nwait 120\nshow " + Map + "/movingRoot\n");
                 string[] shows = output.Split("> show ");
                 Assert.Contains("state: Pause", shows[0]);
                 // One item for each planet.
@@ -130,6 +131,8 @@ namespace Game.Tests
                 Assert.Contains("untrackLabel: active", shows[9]);
                 Assert.Contains("trackedDistLabel = \"Tracked\"", shows[10]);
                 Assert.Contains("untrackLabel: inactive", shows[11]);
+                // The stick picks the second planet item: the strip slides on to it (250 along).
+                Assert.InRange(At(shows[12], "movingRoot").x, -260f, -200f);
                 NoThrow(output);
             }
         }

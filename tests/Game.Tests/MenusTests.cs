@@ -157,13 +157,14 @@ namespace Game.Tests
                 string output = host.Run(HostRun.ToPlay + ToSettings +
                     "press Space\nwait 3\nshow " + Settings + "/buttonGrid\npress Escape\nwait 3\n" +
                     Down(3) + "press Space\nwait 3\npress Space\nwait 3\nshow " + Settings + "/buttonGrid\npress Escape\nwait 3\n" +
-                    "press S\nwait 2\npress Space\nwait 3\npress D\nwait 3\nselect " + Settings + "/AudioRoot/SFXSlider\npress A\nwait 3\nshow " + Settings + "/AudioRoot\npress Escape\nwait 3\n" +
+                    "press S\nwait 2\npress Space\nwait 3\npress D\nwait 3\npress S\nwait 2\npress A\nwait 3\nshow " + Settings + "/AudioRoot\npress Escape\nwait 3\n" +
                     "press S\nwait 2\npress Space\nwait 3\npress S\nwait 2\npress Space\nwait 3\npress Escape\nwait 3\nshow " + Settings + "/buttonGrid\n");
                 string[] shows = Shows(output);
 
                 InOrder(shows[1], "nameLabel = \"Save now\"", "nameLabel = \"Delete save data\"");
                 // The button names the next press: rumble is now off.
                 Assert.Contains("nameLabel = \"Vibration: ON\"", shows[2]);
+                // D steps the music slider, S moves down to the SFX slider (not a step), A steps that one.
                 Assert.Contains("MusicLabel = \"Music\"\n  SFXLabel = \"Sound effects\"\n  MusicSlider = 0.875\n  SFXSlider = 0.625", shows[3]);
                 Assert.Equal(2, shows[2].Split("WritePCData").Length - 1);
                 Assert.Equal((0.875f, 0.625f), (Header(host).music, Header(host).sfx));

@@ -41,7 +41,9 @@ namespace Game.Tests
                 string output = host.Run(Land + "show MessagesTipsUIManager/BuildingUnlocked\nclick PlanetUI(Clone)/Upgrade1\nwait 60\npress Space\nwait 60\npress Space\nwait 60\n" +
                     "show MessagesTipsUIManager/Message\nselect PlanetUI(Clone)\nwait 600\npress Space\nwait 10\nshow PlanetUI(Clone)\n" +
                     "press E\nwait 5\nshow PlanetUI(Clone)/costLabel\npress Space\nwait 10\nshow MessagesTipsUIManager/Message\n" +
-                    "press E\nwait 5\npress E\nwait 5\nshow PlanetUI(Clone)/buyXLabel\npress Escape\nwait 200\n");
+                    "press E\nwait 5\npress E\nwait 5\nshow PlanetUI(Clone)/buyXLabel\n" +
+                    "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\nwait 5\npress E\nwait 5\n" +
+                    string.Concat(System.Linq.Enumerable.Repeat("press Space\nwait 5\n", 4)) + "press L\nwait 5\npress Space\nwait 5\nshow PlanetUI(Clone)\npress Escape\nwait 200\n");
                 Assert.Contains("state: UI", output);
                 Assert.Contains("Name = \"Surface Sampler\"", output);
                 Assert.Contains("Text = \"Build this extractor first.\"", output);
@@ -52,6 +54,8 @@ namespace Game.Tests
                 Assert.Contains("costLabel = \"#17.2\"", output);
                 Assert.Contains("costLabel = \"#350\"", output);
                 Assert.Contains("buyXLabel = \"Buy max(3)\"", output);
+                // Five samplers unlock the Deep Drill, the next button right: the d-pad moves to it and Space buys one.
+                Assert.Matches("Count = \"5\"\\s+Count = \"1\"[\\s\\S]*nameLabel = \"Deep Drill\"", output.Substring(output.LastIndexOf("> show PlanetUI(Clone)\n")));
                 Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: UI")));
             }
