@@ -1096,6 +1096,8 @@ public class PlanetUIManager : MonoBehaviour
         {
             CurrencyManager.ReduceCurrency(price);
             m_currentPlanetResource.UpdateExtractorAmount(index, m_currentPlanetResource.GetExtractor(index) + m_buyXAmount);
+            // In buy-max mode the recalculation below sets m_buyXAmount to the next affordable amount.
+            int amountBought = m_buyXAmount;
 
             RecalculateStoredPrice(index);
 
@@ -1109,7 +1111,7 @@ public class PlanetUIManager : MonoBehaviour
             multipliedProductionLabel.text = CurrencyManager.Currency2String(m_currentPlanetResource.GetProduction() * CurrencyManager.GetProductionBoostInTotal(), true, true);
 
             // EXP
-            ExperienceManager.GiveExperience(m_currentPlanetResource.GetExperienceOfExtractor(index) * m_buyXAmount);
+            ExperienceManager.GiveExperience(m_currentPlanetResource.GetExperienceOfExtractor(index) * amountBought);
 
             // Update 
             UpdatePollution();
@@ -1138,10 +1140,10 @@ public class PlanetUIManager : MonoBehaviour
                 }
             }
 
-            StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfExtractorBuilt, m_buyXAmount);
+            StatisticManager.IncrementStat(StatisticManager.StatType.STAT_TotalNumberOfExtractorBuilt, amountBought);
             // This relies on the per-extractor stat enum values being in the same order as the
             // extractor indices.
-            StatisticManager.IncrementStat(StatisticManager.StatType.STAT_NumberOfExtractor0Built + index, m_buyXAmount);
+            StatisticManager.IncrementStat(StatisticManager.StatType.STAT_NumberOfExtractor0Built + index, amountBought);
             StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfPlanetWithExtractor0 + index, numPlanetsWithCurrentExtractorBuilt);
             StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfPlanetWithAnyExtractor, numPlanetsHaveAnyBuildingBuilt);
             StatisticManager.SetStat(StatisticManager.StatType.STAT_NumberOfFullyPollutedPlanets, numFullyPollutePlanet);

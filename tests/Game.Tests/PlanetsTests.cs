@@ -41,7 +41,8 @@ namespace Game.Tests
                 string output = host.Run(Land + "show MessagesTipsUIManager/BuildingUnlocked\nclick PlanetUI(Clone)/Upgrade1\nwait 60\npress Space\nwait 60\npress Space\nwait 60\n" +
                     "show MessagesTipsUIManager/Message\nselect PlanetUI(Clone)\nwait 600\npress Space\nwait 10\nshow PlanetUI(Clone)\n" +
                     "press E\nwait 5\nshow PlanetUI(Clone)/costLabel\npress Space\nwait 10\nshow MessagesTipsUIManager/Message\n" +
-                    "press E\nwait 5\npress E\nwait 5\nshow PlanetUI(Clone)/buyXLabel\npress Escape\nwait 200\n");
+                    "press E\nwait 5\npress E\nwait 5\nshow PlanetUI(Clone)/buyXLabel\npress Space\nwait 10\npress Escape\nwait 200\n" +
+                    "press Space\nwait 60\npress Space\nwait 60\n" + ToSettings + "press S\npress S\npress S\npress S\npress S\npress S\nwait 2\nshow " + Settings + "statsRoot\n");
                 Assert.Contains("state: UI", output);
                 Assert.Contains("Name = \"Surface Sampler\"", output);
                 Assert.Contains("Text = \"Build this extractor first.\"", output);
@@ -52,6 +53,8 @@ namespace Game.Tests
                 Assert.Contains("costLabel = \"#17.2\"", output);
                 Assert.Contains("costLabel = \"#350\"", output);
                 Assert.Contains("buyXLabel = \"Buy max(3)\"", output);
+                // Buy max counts all it bought: the one before and the three.
+                Assert.Contains("Extractors built\n4\n", output.Replace("\r", ""));
                 Assert.Contains("state: GamePlay", output.Substring(output.LastIndexOf("> press Escape")));
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: UI")));
             }
