@@ -80,17 +80,29 @@ public class OrbitRivalsMainGameManager : MonoBehaviour
                 {
                     // The ship is assigned only when the pool callback delivers one; a null result
                     // leaves player 1 free to fire again.
-                    ObjectPoolManager.GenerateObjectInstanceAsync(player1ShipPrefab.name, null, player1Turret.transform.position, player1Turret.transform.rotation, Vector3.one, pooledObj =>
+                    System.Action<PooledObject> launch = pooledObj =>
                     {
                         if (pooledObj != null)
                         {
                             player1 = pooledObj;
                             player1Rigidbody = player1.GetComponentInChildren<Rigidbody2D>();
+                            // A ship taken back from the pool still moves as it did when released.
+                            player1Rigidbody.velocity = Vector2.zero;
                             // Launch push along the turret's up direction.
                             player1Rigidbody.AddForce(m_maxChargedForce * player1Turret.transform.up);
                             player1Boosted = false;
                         }
-                    });
+                    };
+                    // A released ship is taken back first; the pool grows only when none is free.
+                    PooledObject freeShip = ObjectPoolManager.GetObjectInstance(player1ShipPrefab.name, null, player1Turret.transform.position, player1Turret.transform.rotation, Vector3.one);
+                    if (freeShip != null)
+                    {
+                        launch(freeShip);
+                    }
+                    else
+                    {
+                        ObjectPoolManager.GenerateObjectInstanceAsync(player1ShipPrefab.name, null, player1Turret.transform.position, player1Turret.transform.rotation, Vector3.one, launch);
+                    }
                 }
             }
             else
@@ -123,16 +135,26 @@ public class OrbitRivalsMainGameManager : MonoBehaviour
             {
                 if (player2CooldownTimer <= 0f)
                 {
-                    ObjectPoolManager.GenerateObjectInstanceAsync(player2ShipPrefab.name, null, player2Turret.transform.position, player2Turret.transform.rotation, Vector3.one, pooledObj =>
+                    System.Action<PooledObject> launch = pooledObj =>
                     {
                         if (pooledObj != null)
                         {
                             player2 = pooledObj;
                             player2Rigidbody = player2.GetComponentInChildren<Rigidbody2D>();
+                            player2Rigidbody.velocity = Vector2.zero;
                             player2Rigidbody.AddForce(m_maxChargedForce * player2Turret.transform.up);
                             player2Boosted = false;
                         }
-                    });
+                    };
+                    PooledObject freeShip = ObjectPoolManager.GetObjectInstance(player2ShipPrefab.name, null, player2Turret.transform.position, player2Turret.transform.rotation, Vector3.one);
+                    if (freeShip != null)
+                    {
+                        launch(freeShip);
+                    }
+                    else
+                    {
+                        ObjectPoolManager.GenerateObjectInstanceAsync(player2ShipPrefab.name, null, player2Turret.transform.position, player2Turret.transform.rotation, Vector3.one, launch);
+                    }
                 }
             }
             else

@@ -272,13 +272,15 @@ namespace Game.Tests
                 // The home planet turns a degree a frame: near a full turn player 1's turret faces the
                 // target and player 2's the rock; each launches, then boosts.
                 string output = host.Run("wait 355\npress Return\npress KeypadEnter\nwait 10\npress Return\npress KeypadEnter\nwait 120\n"
-                    + "show Player1Ship_1\nshow Player2Ship_1\n", "--scene OrbitRivals");
+                    + "show Player1Ship_1\nshow Player2Ship_1\nwait 300\npress KeypadEnter\nwait 5\nshow Player2Ship_1\n", "--scene OrbitRivals");
 
                 Assert.DoesNotContain("state:", output);
                 Assert.DoesNotContain("WIN!!!", output.Substring(0, output.IndexOf("> wait 120")));
                 Assert.Contains("WIN!!!", MusicTests.After(output, "wait 120"));
                 Assert.Contains("Player1Ship_1: active", MusicTests.After(output, "show Player1Ship_1"));
                 Assert.Contains("Player2Ship_1: inactive", output);
+                // Past the cooldown player 2 relaunches the ship the pool took back.
+                Assert.Contains("Player2Ship_1: active", MusicTests.After(output, "show Player2Ship_1", 2));
             }
         }
     }
