@@ -44,6 +44,10 @@ public class TamagotchiFPSGameManager : TamagotchiMinigameBase
     /// </summary>
     private int m_lastKilledEnemyID;
     private int m_lastKillFrame = -1;
+    /// <summary>The arena's moving bodies (the enemy, the crate) and where and how each game starts them.</summary>
+    private Rigidbody[] m_bodies;
+    private Vector3[] m_bodyStartPositions;
+    private Vector3[] m_bodyStartVelocities;
     #endregion
 
     #region MonoBehaviour Functions
@@ -52,6 +56,14 @@ public class TamagotchiFPSGameManager : TamagotchiMinigameBase
         m_hitIndicatorTimers = new float[m_hitIndicators.Length];
         m_lives = m_maxLives;
         UpdateLivesLabel();
+        m_bodies = m_gamePlayRoot.GetComponentsInChildren<Rigidbody>(true);
+        m_bodyStartPositions = new Vector3[m_bodies.Length];
+        m_bodyStartVelocities = new Vector3[m_bodies.Length];
+        for (int i = 0; i < m_bodies.Length; ++i)
+        {
+            m_bodyStartPositions[i] = m_bodies[i].transform.localPosition;
+            m_bodyStartVelocities[i] = m_bodies[i].velocity;
+        }
         base.Awake();
     }
 
@@ -139,7 +151,8 @@ public class TamagotchiFPSGameManager : TamagotchiMinigameBase
 
     #region Private Functions
     /// <summary>
-    /// Back to full lives with every hit indicator hidden.
+    /// Back to full lives with every hit indicator hidden, and the enemy and the crate back where
+    /// they started, moving as they started.
     /// </summary>
     protected override void Reset()
     {
@@ -149,6 +162,11 @@ public class TamagotchiFPSGameManager : TamagotchiMinigameBase
         {
             m_hitIndicators[i].SetActive(false);
             m_hitIndicatorTimers[i] = 0f;
+        }
+        for (int i = 0; i < m_bodies.Length; ++i)
+        {
+            m_bodies[i].transform.localPosition = m_bodyStartPositions[i];
+            m_bodies[i].velocity = m_bodyStartVelocities[i];
         }
         base.Reset();
     }

@@ -209,6 +209,9 @@ namespace Game.Tests
                 }
                 string stats = "show " + Office + "David/Tamagotchi/Stats\n";
                 input += "click " + Office + "David/Bubble\nwait 90\npress Space\nwait 10\npress S\nwait 10\n" + stats + "press Space\nwait 10\npress Space\nwait 60\n" + stats;
+                // Eva's arena a second time: the crate comes at the player again.
+                input += "press Escape\nwait 10\npress Escape\nwait 90\nclick " + Office + "Eva/Bubble\nwait 90\npress S\nwait 10\npress Space\nwait 20\npress Space\nwait 240\n" +
+                    "show " + Office + "Eva/Tamagotchi/Minigame/GamePlay\n";
                 string output = host.Run(input);
 
                 string[] overs = output.Split("/Tamagotchi/Minigame\n");
@@ -227,6 +230,7 @@ namespace Game.Tests
                 Assert.True(food >= 1);
                 Assert.Contains("Food = \"" + (food - 1) + "\"", shown[2]);
                 Assert.NotEqual(shown[1].Split("Production = ")[1].Split('\n')[0], shown[2].Split("Production = ")[1].Split('\n')[0]);
+                Assert.Contains("Score = \"5\"", output.Substring(output.LastIndexOf("> show " + Office + "Eva/Tamagotchi/Minigame/GamePlay")));
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: Pause")));
             }
         }
