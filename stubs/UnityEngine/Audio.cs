@@ -11,11 +11,11 @@ namespace UnityEngine
 		Custom = 2
 	}
 
-	/// <summary>A sound asset; its length in seconds is a setting of the host.</summary>
+	/// <summary>A sound asset; its length in seconds is a setting of the host. Its data is loaded until unloaded (Unity preloads it by default).</summary>
 	public class AudioClip : Object
 	{
 		public float length { get; set; }
-		public bool loaded { get; private set; }
+		public bool loaded { get; private set; } = true;
 
 		public bool LoadAudioData()
 		{
@@ -50,11 +50,15 @@ namespace UnityEngine
 		public AudioRolloffMode rolloffMode { get; set; }
 		public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-		/// <summary>Playing until Stop, or until the clip's length has passed when not looping.</summary>
+		/// <summary>Playing until Stop, or until the clip's length has passed when not looping; silent while the clip's data is unloaded, heard again once it is loaded.</summary>
 		public bool isPlaying
 		{
 			get
 			{
+				if (clip != null && !clip.loaded)
+				{
+					return false;
+				}
 				if (m_playing && !loop && clip != null && Elapsed > clip.length)
 				{
 					m_playing = false;

@@ -145,7 +145,7 @@ namespace Game.Tests
                     Second + "show " + Galaxy + "solarSytemLockedPad\npress Space\nwait 10\nshow GameController/MessagesTipsUIManager\n" +
                     "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/UnlockSolarSystem\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\nwait 30\n" +
                     Second + "show " + Galaxy + "\nshow " + Galaxy + "buildWormholePad\npress Space\nwait 10\nshow " + Galaxy + "teleportPad\nshow UI Root/GamePlay/Currency\n" +
-                    "press Space\nwait 60\nshow " + Cut + "TeleportSolarSystem\nwait 190\nshow GameController/PlayerShip\nshow Gameplay/SolarSystem1\nshow Gameplay/SolarSystem2/Motherbase\n");
+                    "press Space\nwait 60\nshow " + Cut + "TeleportSolarSystem\nwait 190\nshow GameController/PlayerShip\nshow Gameplay/SolarSystem1\nshow Gameplay/SolarSystem2/Motherbase\nshow GameController/MusicManager\n");
                 string[] shows = output.Split("> show ");
                 Assert.Contains("state: CutScene", shows[0]);
                 Assert.Contains("EnterWormhole: active", shows[1]);
@@ -170,6 +170,8 @@ namespace Game.Tests
                 Assert.Contains("PlayerShip: active at (40.0, -10.0, 0.0)", shows[11]);
                 Assert.Contains("SolarSystem1: inactive", shows[12]);
                 Assert.Contains("SolarSystem2/Motherbase: active at (40.0, 0.0, 0.0)", shows[13]);
+                // Only the second system's track is heard: the first track's twelve layers (its clips unloaded) are silent, the second's IDLE plays.
+                Assert.Matches("MusicManager: active[^\n]*(\n  \\w+ = stopped){13}\n  IDLE = playing[^\n]*(\n  \\w+ = stopped){10}(?!\n  )", shows[14]);
                 NoThrow(output);
             }
         }
