@@ -30,6 +30,25 @@ public class ExecutiveUIManager : MonoBehaviour
     private ExecutiveRoomCollider[] m_rooms;
     #endregion
 
+    #region Unity Methods
+    /// <summary>
+    /// Back, Start and Select close the pause menu, as on the other pages; not while a tamagotchi
+    /// is open or opening, where Back goes back inside it.
+    /// </summary>
+    void Update()
+    {
+        if (!freezed && (NBInputManager.GetButtonDown(NBInputManager.EButton.FaceButtonRight, NBInputManager.EInputPriority.P99_Highest) ||
+            NBInputManager.GetButtonDown(NBInputManager.EButton.Start, NBInputManager.EInputPriority.P99_Highest) ||
+            NBInputManager.GetButtonDown(NBInputManager.EButton.Select, NBInputManager.EInputPriority.P99_Highest)))
+        {
+            if (MainGameController.Exists)
+            {
+                MainGameController.ShowPauseMenu(false);
+            }
+        }
+    }
+    #endregion
+
     #region Normal Methods
     /// <summary>
     /// A click on a room moves the office to it: the room left behind is told first, then the

@@ -154,7 +154,7 @@ namespace Game.Tests
         /// <summary>
         /// Job 33: recruited executives sit in the office, the pause menu's last page; an
         /// executive's dream bubble zooms into its tamagotchi, whose stats show the items and a
-        /// boost that falls as the needs decay; Escape goes back to its menu and out.
+        /// boost that falls as the needs decay; Escape goes back to its menu and out, then closes the pause menu.
         /// </summary>
         [Fact]
         public void TheOfficeOpensAnExecutivesTamagotchiWithItsStats()
@@ -164,7 +164,7 @@ namespace Game.Tests
                 string stats = "show " + Office + "Andreas/Tamagotchi/Stats\n";
                 string output = host.Run(HostRun.ToPlay + ToOffice + "show " + Office + "Andreas\nclick " + Office + "Andreas/Bubble\nwait 90\n" +
                     "show " + Office + "Andreas/Tamagotchi/HappyFace\npress Space\nwait 10\n" + stats + "wait 600\n" + stats +
-                    "press Escape\nwait 10\nshow " + Office + "Andreas/Tamagotchi/Menu\npress Escape\nwait 90\nshow " + Office + "Andreas/Bubble\n");
+                    "press Escape\nwait 10\nshow " + Office + "Andreas/Tamagotchi/Menu\npress Escape\nwait 90\nshow " + Office + "Andreas/Bubble\npress Escape\nwait 10\n");
                 Assert.Contains("state: Pause", output);
                 Assert.Contains("Room0/Andreas: active", output);
                 Assert.Contains("HappyFace: active", output);
@@ -175,6 +175,8 @@ namespace Game.Tests
                 Assert.Contains("Production = \"+24%\"", shown[2]);
                 Assert.Contains("Tamagotchi/Menu: active", output);
                 Assert.Contains("Andreas/Bubble: active", output.Substring(output.LastIndexOf("> show")));
+                // Escape inside the tamagotchi went back in it; out of it, Escape closes the pause menu as on every page.
+                Assert.Matches("Andreas/Bubble: active[^>]*> press Escape\nstate: GamePlay", output);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("state: Pause")));
             }
         }
