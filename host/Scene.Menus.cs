@@ -53,11 +53,10 @@ namespace Host
                 F.DeleteSaveData, "_SETTINGS_DELETE_SAVE_DATA", "DeleteData"));
             Set(settings, "m_conrolSubFunction", Functions(settings,
                 F.VibrationControls, "_SETTINGS_VIBRATION", "ToggleVibration"));
+            // Only the languages Assets/Resources/Localization.csv holds are offered.
             Set(settings, "m_languageSubFunction", Functions(settings,
                 F.Language_Sub_En, "_SETTINGS_LANGUAGE_EN", "SwitchToEnglish",
-                F.Language_Sub_Fr, "_SETTINGS_LANGUAGE_FR", "SwitchToFrench",
-                F.Language_Sub_De, "_SETTINGS_LANGUAGE_DE", "SwitchToGermany",
-                F.Language_Sub_Es, "_SETTINGS_LANGUAGE_ES", "SwitchToSpanish"));
+                F.Language_Sub_Fr, "_SETTINGS_LANGUAGE_FR", "SwitchToFrench"));
 
             GameObject audio = (GameObject)Get(settings, "m_AudioRoot");
             Set(settings, "m_AudioElements", new[]

@@ -158,7 +158,8 @@ namespace Game.Tests
                     "press Space\nwait 3\nshow " + Settings + "/buttonGrid\npress Escape\nwait 3\n" +
                     Down(3) + "press Space\nwait 3\npress Space\nwait 3\nshow " + Settings + "/buttonGrid\npress Escape\nwait 3\n" +
                     "press S\nwait 2\npress Space\nwait 3\npress D\nwait 3\nselect " + Settings + "/AudioRoot/SFXSlider\npress A\nwait 3\nshow " + Settings + "/AudioRoot\npress Escape\nwait 3\n" +
-                    "press S\nwait 2\npress Space\nwait 3\npress S\nwait 2\npress Space\nwait 3\npress Escape\nwait 3\nshow " + Settings + "/buttonGrid\n");
+                    "press S\nwait 2\npress Space\nwait 3\npress S\nwait 2\npress Space\nwait 3\npress Escape\nwait 3\nshow " + Settings + "/buttonGrid\n" +
+                    "press Space\nwait 3\nshow " + Settings + "/buttonGrid\n");
                 string[] shows = Shows(output);
 
                 InOrder(shows[1], "nameLabel = \"Save now\"", "nameLabel = \"Delete save data\"");
@@ -168,6 +169,8 @@ namespace Game.Tests
                 Assert.Equal(2, shows[2].Split("WritePCData").Length - 1);
                 Assert.Equal((0.875f, 0.625f), (Header(host).music, Header(host).sfx));
                 InOrder(shows[4], "nameLabel = \"Données de sauvegarde\"", "nameLabel = \"Commandes\"", "nameLabel = \"Langue\"", "nameLabel = \"Sauvegarder et quitter\"");
+                // The language list offers only the languages the localization data holds.
+                Assert.Matches("(?s)nameLabel = \"English\"\n  nameLabel = \"Français\"\n(?!.*(Deutsch|Español))", shows[5]);
             }
         }
 
