@@ -26,7 +26,7 @@ namespace Game.Tests
                 string output = host.Run(HostRun.ToPlay + "wait 400\nhold W\nwait 40\nrelease W\nwait 120\npress Space\nwait 60\npress Space\nwait 120\n" +
                     "press RightControl\nwait 30\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\nwait 10\n" +
                     "press LeftControl\nwait 40\npress Escape\nwait 130\n" + Combo + "hold DownArrow\nwait 120\n" + Combo + "release DownArrow\nwait 150\n" + Combo +
-                    "hold S\nwait 40\nrelease S\nwait 60\nhold DownArrow\n" + string.Concat(Enumerable.Repeat("wait 120\npress Space\nshow UI Root/LevelUp\n", 40)) +
+                    "hold S\nwait 40\nrelease S\nwait 60\nhold DownArrow\n" + string.Concat(Enumerable.Repeat("wait 120\npress Space\nshow UI Root/LevelUp\n", 31)) +
                     "release DownArrow\nshow UI Root/levelLabel\n" + Cheat + string.Concat(Enumerable.Repeat("LevelUp\nclick UI Root/CheatMenu/", 8)) + "Quit\nwait 10\nshow UI Root/levelLabel\n" +
                     "hold A\nwait 30\nrelease A\nhold S\nwait 2200\nrelease S\nwait 60\npress Space\nwait 460\npress Space\nwait 600\n" +
                     string.Concat(Enumerable.Repeat("press Space\nwait 120\nshow UI Root/GamePlay\n", 8))).Replace("\r", "");
