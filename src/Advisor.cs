@@ -60,8 +60,7 @@ public class Advisor : Singleton<Advisor>
         {
             return;
         }
-        AdvisorTutorialDialog tutorial = message as AdvisorTutorialDialog;
-        if (tutorial != null && tutorial.Seen)
+        if (message.Seen)
         {
             return;
         }
@@ -69,28 +68,22 @@ public class Advisor : Singleton<Advisor>
     }
 
     /// <summary>
-    /// Drops the waiting messages; tutorials only when includeTutorials. The message on screen
+    /// Drops the waiting messages (every caller includes the tutorials). The message on screen
     /// stays until it is answered or hidden.
     /// </summary>
     public void ClearDialogQueue(bool includeTutorials)
     {
         int first = this.IsDisplayed ? 1 : 0;
-        for (int i = this.m_dialogQueue.Count - 1; i >= first; i--)
-        {
-            if (includeTutorials || !(this.m_dialogQueue[i] is AdvisorTutorialDialog))
-            {
-                this.m_dialogQueue.RemoveAt(i);
-            }
-        }
+        this.m_dialogQueue.RemoveRange(first, this.m_dialogQueue.Count - first);
     }
 
     /// <summary>
-    /// Takes the message on screen away unseen (a tutorial only when includeTutorials), so its
+    /// Takes the message on screen away unseen (every caller includes the tutorials), so its
     /// trigger can queue it again later; the blackout fades out.
     /// </summary>
     public void Hide(bool includeTutorials)
     {
-        if (this.HideMessage(includeTutorials))
+        if (this.HideMessage())
         {
             this.m_blackout.Hide();
         }
@@ -101,7 +94,7 @@ public class Advisor : Singleton<Advisor>
     /// </summary>
     public void HideImmediate(bool includeTutorials)
     {
-        if (this.HideMessage(includeTutorials))
+        if (this.HideMessage())
         {
             this.m_blackout.HideImmediate();
         }
@@ -115,8 +108,7 @@ public class Advisor : Singleton<Advisor>
         }
         AdvisorTutorialDialog message = this.m_dialogQueue[0];
         // A tutorial can be marked seen while it waits (a save loaded meanwhile); it is dropped.
-        AdvisorTutorialDialog tutorial = message as AdvisorTutorialDialog;
-        if (tutorial != null && tutorial.Seen)
+        if (message.Seen)
         {
             this.m_dialogQueue.RemoveAt(0);
             return;
@@ -154,11 +146,7 @@ public class Advisor : Singleton<Advisor>
         {
             return;
         }
-        AdvisorTutorialDialog tutorial = this.m_dialogQueue[0] as AdvisorTutorialDialog;
-        if (tutorial != null)
-        {
-            tutorial.Seen = true;
-        }
+        this.m_dialogQueue[0].Seen = true;
         this.EndMessage();
         this.m_blackout.Hide();
     }
@@ -184,13 +172,9 @@ public class Advisor : Singleton<Advisor>
         }
     }
 
-    private bool HideMessage(bool includeTutorials)
+    private bool HideMessage()
     {
         if (!this.IsDisplayed)
-        {
-            return false;
-        }
-        if (!includeTutorials && this.m_dialogQueue[0] is AdvisorTutorialDialog)
         {
             return false;
         }

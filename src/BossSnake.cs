@@ -325,12 +325,11 @@ public class BossSnake : MonoBehaviour {
 
     public void OnInstanceRelease()
     {
-        bool wasAlive = isSnakeAlive;
         isSnakeAlive = false;
 
-        // Only a release of a snake that was out, with health at exactly 0, triggers the explosion
-        // and split (a new copy the pool puts away has 0 health too). Other releases just trim the lists.
-        if (wasAlive && m_headEnemyAI.health.HealthPoints == 0)
+        // Only a release with health at exactly 0 triggers the explosion and split. Other releases
+        // just trim the lists.
+        if (m_headEnemyAI.health.HealthPoints == 0)
         {
             MainGameController.StartCoroutineOutside(Explode());
         }

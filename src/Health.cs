@@ -84,8 +84,11 @@ public class Health : MonoBehaviour
     [HideInInspector]
     public HealthBarUI m_attachedHealthBarUI;
 
-    private float m_maxHealthPoints;
-    private float m_healthPoints;
+    /// <summary>
+    /// A fresh object is at full health (not dead) until its owner sets the maximum and resets it.
+    /// </summary>
+    private float m_maxHealthPoints = 1f;
+    private float m_healthPoints = 1f;
     private float m_maxShieldPoints;
     private float m_shieldPoints;
     private float m_healthRegenerate;

@@ -122,7 +122,7 @@ public class RacingController : MonoBehaviour
 			m_timer -= Time.deltaTime;
 			if (m_timer <= 0)
 			{
-				// Courses spawn only when the VelocitySensor radar upgrade is owned; the countdown
+				// Courses spawn only when the racing gates indicator radar upgrade is owned; the countdown
 				// restarts either way.
 				if (RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.IndicatorToRacingGates] > 0)
 				{

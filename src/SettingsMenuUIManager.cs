@@ -144,7 +144,7 @@ public class SettingsMenuUIManager : MonoBehaviour
 			UIButton sliderButton = m_AudioElements[i].volumeSlider.GetComponent<UIButton>();
 			m_AudioButtonList.Add(sliderButton);
 		}
-		// The cloud sync UI is created once under the settings menu root and kept hidden until
+		// The cloud sync UI is created once under the pause menu root and kept hidden until
 		// CloudSave or CloudLoad shows it.
 		GameObject m_cloudSyncUIInstance = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.Pause].root, m_cloudSyncUIPrefab);
 		m_cloudSyncUIManager = m_cloudSyncUIInstance.GetComponent<CloudSyncUIManager>();

@@ -303,6 +303,8 @@ namespace Game.Tests
         {
             GameObject go = Managers(typeof(StatisticManager), typeof(SoundManager), typeof(NBInput), typeof(TamagotchiFPSGameManager));
             TamagotchiFPSGameManager game = go.GetComponent<TamagotchiFPSGameManager>();
+            // The type the scene gives the FPS game picks its high-score stat.
+            typeof(TamagotchiMinigameBase).GetField("m_minigameType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(game, TamagotchiMinigameBase.MinigameType.ZombieAttack);
             game.State = TamagotchiMinigameBase.EState.GamePlay;
             game.EnemyKilled(1);
             game.EnemyKilled(1);
@@ -312,7 +314,7 @@ namespace Game.Tests
             Assert.Equal(TamagotchiMinigameBase.EState.GamePlay, game.State);
             game.EnemyHitPlayer(TamagotchiFPSGameManager.HitDirection.behind);
             Assert.Equal(TamagotchiMinigameBase.EState.GameOver, game.State);
-            Assert.Equal(10f, StatisticManager.GetStat(StatisticManager.StatType.STAT_Minigame_HighScore_HigherLower));
+            Assert.Equal(10f, StatisticManager.GetStat(StatisticManager.StatType.STAT_Minigame_HighScore_ZombieAttack));
         }
     }
 }

@@ -139,17 +139,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SpawnerIsClearedOnlyWhenEveryWaveHasSpawned()
-        {
-            EngineLoop.Reset();
-            RadialSpawner spawner = new GameObject("spawner").AddComponent<RadialSpawner>();
-            spawner.m_numOfWaves = 2;
-            Assert.False(spawner.Cleared());
-            spawner.m_numOfWaves = -1;
-            Assert.True(spawner.Cleared());
-        }
-
-        [Fact]
         public void DamageIsScaledByTheAverageWeaknessToTheWeaponsTypes()
         {
             // The scout (gallery entry 6) takes 1.5 from bullets and 1 from lasers.

@@ -137,7 +137,7 @@ namespace Game.Tests
                 // The second bullet level costs 20; the third, 40, is more than is left: refused (the
                 // save at leaving, 3 to 4 s of earnings later, holds what is left).
                 Assert.Matches("upgradeLabel = \"1\"\\s+upgradeLabel = \"2\"", shows[4]);
-                double currency = BitConverter.ToDouble(File.ReadAllBytes(Path.Combine(host.DataPath, "VostokSaveData.dat")), 4);
+                double currency = BitConverter.ToDouble(File.ReadAllBytes(host.SaveFile), 4);
                 Assert.InRange(currency, start - 50.0, start - 45.0);
                 // The mothership pages on from the mixer, past the ship selector (one system open) round
                 // to the upgrades, whose Escape leaves.

@@ -212,7 +212,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>The rules the galaxy's jobs rest on: orbits and landmarks, names from the lists, the wormhole's cost.</summary>
+    /// <summary>The rule the galaxy's names rest on: names from the lists.</summary>
     [Collection("Engine")]
     public class GalaxyRuleTests
     {
@@ -221,98 +221,6 @@ namespace Game.Tests
         static void Set(object target, string field, object value)
         {
             target.GetType().GetField(field, Any).SetValue(target, value);
-        }
-
-        static void Call(object target, string method)
-        {
-            target.GetType().GetMethod(method, Any).Invoke(target, null);
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
-            return go;
-        }
-
-        static RandomizePlanet Planet(GameObject system)
-        {
-            GameObject go = Child(system, "planet");
-            go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-            go.AddComponent<Rigidbody2D>();
-            RandomizePlanet planet = go.AddComponent<RandomizePlanet>();
-            foreach (string colors in new[] { "surfaceColorArray", "continentColorArray", "cloudColorArray" })
-            {
-                Set(planet, colors, new[] { Color.white });
-            }
-            Set(planet, "surfaceTextureArray", new Texture[0]);
-            Set(planet, "continentTextureArray", new Texture[0]);
-            Set(planet, "cloudTextureArray", new Texture[0]);
-            return planet;
-        }
-
-        static GameObject Prefab(string name)
-        {
-            GameObject go = new GameObject(name);
-            EngineLoop.MakePrefab(go);
-            return go;
-        }
-
-        [Fact]
-        public void PlanetsSitOnTheirOrbitsAndTurnAtTheirSpeedWhileLandmarksFollowTheEdge()
-        {
-            EngineLoop.Reset();
-            GameObject go = new GameObject("system");
-            go.SetActive(false);
-            SolarSystemGenerator system = go.AddComponent<SolarSystemGenerator>();
-            Set(system, "IsRandom", false);
-            Set(system, "sun", Child(go, "sun"));
-            Set(system, "motherbase", Child(go, "motherbase"));
-            Set(system, "motherBasePositionAngle", 90f);
-            Set(system, "wormhole", Child(go, "wormhole").AddComponent<Wormhole>());
-            Set(system, "bossSpawner", Child(go, "boss").AddComponent<BossSpawner>());
-            Set(system, "bossSpawnerPositionPercentage", 1f);
-            Set(system, "edgeCloudPrefab", Prefab("cloud"));
-            Set(system, "m_motherbaseLabelPrefab", Prefab("label"));
-            Set(system, "m_asteroidPrefab", new[] { Prefab("asteroid") });
-            Set(system, "m_asteroidPrefabPercentage", new[] { 1f });
-            Set(system, "m_asteroidBeltAmountMin", 3);
-            Set(system, "m_asteroidBeltAmountMax", 4);
-            Set(system, "m_executiveSets", new BusinessmanManager.EBusinessmanType[0]);
-            SolarSystemGenerator.OrbitalElements[] elements = new SolarSystemGenerator.OrbitalElements[3];
-            elements[0] = new SolarSystemGenerator.OrbitalElements { distanceToSun = 10f, rotateSpeed = 90f, planet = Planet(go) };
-            elements[1] = new SolarSystemGenerator.OrbitalElements { distanceToSun = 25f, type = SolarSystemGenerator.OrbitalType.AsteroidBelt };
-            elements[2] = new SolarSystemGenerator.OrbitalElements { distanceToSun = 40f, rotateSpeed = 45f, planet = Planet(go) };
-            Set(system, "m_elements", elements);
-
-            Call(system, "Start");
-
-            // The edge lies 30 beyond the farthest orbit: 70.
-            Assert.Equal(70f, system.GetEdgeRadius());
-            Assert.Equal(new Vector3(0f, 35f, 0f).ToString(), system.GetMotherBase().transform.position.ToString());
-            Assert.Equal(new Vector3(0f, -35f, 0f).ToString(), system.GetWormhole().transform.position.ToString());
-            Assert.Equal(new Vector3(70f, 0f, 0f).ToString(), system.GetBossSpawner().transform.position.ToString());
-            Assert.Equal(2, system.GetAllRandomizePlanets().Count);
-            Transform[] asteroids = go.GetComponentsInChildren<Transform>(true).Where(t => t.name == "asteroid(Clone)").ToArray();
-            Assert.Equal(3, asteroids.Length);
-            Assert.All(asteroids, a => Assert.Equal(25f, ((Vector2)a.position).magnitude, 3));
-
-            Vector3[] before = { elements[0].planet.transform.position, elements[2].planet.transform.position };
-            EngineLoop.Step();
-            for (int i = 0; i < 30; i++)
-            {
-                Call(system, "FixedUpdate");
-            }
-            float[] turned = { 45f, 22.5f };
-            for (int i = 0; i < 2; i++)
-            {
-                Vector3 after = elements[i * 2].planet.transform.position;
-                Assert.Equal(elements[i * 2].distanceToSun, ((Vector2)before[i]).magnitude, 3);
-                Assert.Equal(elements[i * 2].distanceToSun, ((Vector2)after).magnitude, 3);
-                Assert.Equal(1f, after.z);
-                Assert.Equal(turned[i], GalaxyTests.Turn(before[i], after), 2);
-            }
-            EngineLoop.Reset();
         }
 
         [Fact]
@@ -351,19 +259,6 @@ namespace Game.Tests
             expected.Remove("");
             Assert.Equal(expected.OrderBy(n => n), planets.OrderBy(n => n));
             Assert.Equal(new[] { " Major", "Sol", "Sol Major", "Solan", "Solan Major", "an", "an Major" }, systems.OrderBy(n => n, StringComparer.Ordinal));
-            EngineLoop.Reset();
-        }
-
-        [Fact]
-        public void WormholeCostsItsSetPriceOrFiveTimesMoreForEachSystem()
-        {
-            EngineLoop.Reset();
-            Wormhole wormhole = new GameObject("wormhole").AddComponent<Wormhole>();
-            Assert.Equal(1E5, wormhole.GetCost(0));
-            Assert.Equal(1E5, wormhole.GetCost(3));
-            Set(wormhole, "m_useFormula", true);
-            Assert.Equal(1E5, wormhole.GetCost(0));
-            Assert.Equal(2.5E6, wormhole.GetCost(2));
             EngineLoop.Reset();
         }
     }

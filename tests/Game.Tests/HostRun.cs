@@ -12,6 +12,12 @@ namespace Game.Tests
     {
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>Where the game writes its save file in this run's data folder (the name as SaveDataManager holds it).</summary>
+        public string SaveFile
+        {
+            get { return Path.Combine(DataPath, ((string)typeof(SaveDataManager).GetField("m_saveFilename", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).TrimStart('/')); }
+        }
+
         /// <summary>Boots to the title screen (the intro skipped) before the job's own input.</summary>
         public const string ToTitle = "press Space\nwait 400\n";
 

@@ -49,15 +49,10 @@ namespace Game.Tests
             }
         }
 
-        static string SaveFile(HostRun host)
-        {
-            return Path.Combine(host.DataPath, "VostokSaveData.dat");
-        }
-
         /// <summary>The save's first fields: version, currency, time played, level, experience, music and SFX volumes.</summary>
         static (int version, double currency, int level, float experience, float music, float sfx) Header(HostRun host)
         {
-            using (BinaryReader r = new BinaryReader(File.OpenRead(SaveFile(host))))
+            using (BinaryReader r = new BinaryReader(File.OpenRead(host.SaveFile)))
             {
                 int version = r.ReadInt32();
                 double currency = r.ReadDouble();
@@ -109,7 +104,7 @@ namespace Game.Tests
                 // Right, then confirm: the cancel button answers, and the save stays.
                 Assert.Contains("CancelConfirmMenu(Clone): inactive", shows[5]);
                 Assert.DoesNotContain("Deleted save data!", output);
-                Assert.True(File.Exists(SaveFile(host)));
+                Assert.True(File.Exists(host.SaveFile));
                 // The quit dialog: back cancels; right, left, then confirm saves and quits (so the last show never runs).
                 InOrder(shows[6], "CancelConfirmMenu(Clone): active ", "\n  contentLabel = \"Sauvegarder et quitter le jeu ?\"");
                 InOrder(shows[6], "> press Escape", "> press A", "> press Space", "WritePCData", "Application.Quit");
@@ -251,7 +246,7 @@ namespace Game.Tests
                 Assert.Contains("levelLabel = \"2\"", shows[1]);
                 InOrder(shows[1], "Deleted save data!", "No savedata", "state: Loading", "state: FrontEnd");
                 Assert.Contains("levelLabel = \"1\"", shows[2]);
-                Assert.False(File.Exists(SaveFile(host)));
+                Assert.False(File.Exists(host.SaveFile));
             }
         }
 
@@ -275,7 +270,7 @@ namespace Game.Tests
                 Assert.Contains("loadRoot: active", shows[6]);
                 Assert.Equal(1, output.Split("WritePCData").Length - 1);
                 Assert.DoesNotContain("state:", shows[1] + shows[6]);
-                Assert.Equal(new[] { SaveFile(host) }, Directory.GetFiles(host.DataPath));
+                Assert.Equal(new[] { host.SaveFile }, Directory.GetFiles(host.DataPath));
             }
         }
 
@@ -286,11 +281,11 @@ namespace Game.Tests
             using (HostRun host = new HostRun())
             {
                 Directory.CreateDirectory(host.DataPath);
-                File.WriteAllBytes(SaveFile(host), BitConverter.GetBytes(22).Concat(new byte[20]).ToArray());
+                File.WriteAllBytes(host.SaveFile, BitConverter.GetBytes(22).Concat(new byte[20]).ToArray());
                 string truncated = host.Run(HostRun.ToTitle);
                 InOrder(truncated, "ApplyInformation failed: System.IO.EndOfStreamException", "No savedata", "state: FrontEnd");
 
-                File.WriteAllBytes(SaveFile(host), BitConverter.GetBytes(21).Concat(new byte[4096]).ToArray());
+                File.WriteAllBytes(host.SaveFile, BitConverter.GetBytes(21).Concat(new byte[4096]).ToArray());
                 string older = host.Run(HostRun.ToTitle);
                 InOrder(older, "Expected savedata 22 but found 21", "No savedata", "state: FrontEnd");
             }

@@ -78,7 +78,7 @@ namespace Game.Tests
                 Assert.Contains("TrackName = \"Track3\"", After(output, "show " + page, 4));
                 Assert.Contains("TrackName = \"Track1\"", After(output, "show " + page, 5));
                 // A layer played on the third track is a remix, kept in the save made at docking.
-                Assert.Equal(1.0, SavedStat(host.DataPath, StatisticManager.StatType.STAT_Remix_The_Third_Song));
+                Assert.Equal(1.0, SavedStat(host, StatisticManager.StatType.STAT_Remix_The_Third_Song));
             }
         }
 
@@ -169,9 +169,9 @@ namespace Game.Tests
         }
 
         /// <summary>A statistic as the save file holds it: after the count of stats (785), each as a double.</summary>
-        internal static double SavedStat(string dataPath, StatisticManager.StatType stat)
+        internal static double SavedStat(HostRun host, StatisticManager.StatType stat)
         {
-            byte[] save = File.ReadAllBytes(Path.Combine(dataPath, "VostokSaveData.dat"));
+            byte[] save = File.ReadAllBytes(host.SaveFile);
             int at = 0;
             while (BitConverter.ToInt32(save, at) != 785)
             {
