@@ -187,7 +187,7 @@ namespace Game.Tests
         /// <summary>From the ship's start below the mothership: dock (answering its tutorial), which saves.</summary>
         internal const string Dock = "hold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\n";
 
-        /// <summary>Into play, docked to buy the racing radar (fourth upgrade), out again until a race's gates and its tutorial come.</summary>
+        /// <summary>Into play, docked to buy the racing radar (fifth upgrade), out again until a race's gates and its tutorial come.</summary>
         static readonly string ToRace = HostRun.ToPlay + Dock + "click MothershipUI(Clone)/ShipUpgradeUIManager/Upgrade5\nwait 10\npress Escape\nwait 900\nshow UI Root/Advisor(Clone)\npress Space\nwait 100\n";
 
         const string Reward = "show UI Root/RewardScreenUIManager";
