@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// One callback of an NGUI event list. A scene wires it to a method of a MonoBehaviour by name
-/// (kept as target and name, so Instantiate points a copy at the copied target); code can also
-/// give it a delegate. An empty delegate does nothing when executed.
+/// (kept as target and name, so Instantiate points a copy at the copied target). An empty delegate
+/// does nothing when executed.
 /// </summary>
 [Serializable]
 public class EventDelegate
@@ -63,17 +63,6 @@ public class EventDelegate
 
 	public EventDelegate()
 	{
-	}
-
-	/// <summary>
-	/// A delegate to a MonoBehaviour's method is kept as its target and name too, as NGUI does, so
-	/// a copy made by Instantiate calls its own copy.
-	/// </summary>
-	public EventDelegate(Callback call)
-	{
-		m_callback = call;
-		m_target = call.Target as MonoBehaviour;
-		m_methodName = call.Method.Name;
 	}
 
 	/// <summary>

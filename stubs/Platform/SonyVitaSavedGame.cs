@@ -163,12 +163,8 @@ namespace Sony.Vita.SavedGame.Messages
     }
 }
 
+// The plug-in's sample namespace: VitaCameraShift imports it and uses nothing in it (within this
+// assembly the empty namespace is enough).
 namespace SonyVitaSavedGames
 {
-    /// <summary>
-    /// The plug-in's sample namespace: VitaCameraShift imports it and uses nothing in it.
-    /// </summary>
-    internal sealed class NamespacePlaceholder
-    {
-    }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: audio as data holders (clips, sources, mixer); nothing is heard.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -122,14 +121,11 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-	/// <summary>A mixer: named exposed parameters.</summary>
+	/// <summary>A mixer: setting an exposed parameter succeeds; nothing reads it back.</summary>
 	public class AudioMixer : Object
 	{
-		private Dictionary<string, float> m_values = new Dictionary<string, float>();
-
 		public bool SetFloat(string name, float value)
 		{
-			m_values[name] = value;
 			return true;
 		}
 	}

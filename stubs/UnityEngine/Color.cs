@@ -48,15 +48,13 @@ namespace UnityEngine
 		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-	/// <summary>An axis-aligned box.</summary>
+	/// <summary>An axis-aligned box: only its size is kept (nothing reads a centre).</summary>
 	public struct Bounds
 	{
-		public Vector3 center;
 		public Vector3 size;
 
 		public Bounds(Vector3 center, Vector3 size)
 		{
-			this.center = center;
 			this.size = size;
 		}
 	}

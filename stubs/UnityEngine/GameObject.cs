@@ -232,11 +232,6 @@ namespace UnityEngine
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool l_received = false;
@@ -265,12 +260,6 @@ namespace UnityEngine
 		#endregion
 
 		#region Finding
-		/// <summary>The first active object with that name, or at that path ("A/B/C"; a leading "/" means a root).</summary>
-		public static GameObject Find(string name)
-		{
-			return EngineLoop.Find(name, false);
-		}
-
 		/// <summary>The first active object with the tag, or null.</summary>
 		public static GameObject FindGameObjectWithTag(string tag)
 		{

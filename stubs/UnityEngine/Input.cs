@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input, the key, button, mouse and axis state the host sets.
+// Stand-in for the Unity engine: Input, the key and mouse button state the host sets (the mouse does not
+// move; axes stay 0).
 using System;
 using System.Collections.Generic;
 
@@ -254,8 +255,6 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> s_seen = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-		private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
-		private static Vector3 s_mousePosition;
 		private static Gyroscope s_gyro = new Gyroscope();
 
 		#region Host controls
@@ -271,28 +270,12 @@ namespace UnityEngine
 				s_held.Remove(key);
 			}
 		}
-
-		/// <summary>Presses or releases mouse button 0 (left), 1 (right) or 2 (middle).</summary>
-		public static void SetMouseButton(int button, bool down)
-		{
-			SetKey(KeyCode.Mouse0 + button, down);
-		}
-
-		public static void SetMousePosition(Vector3 position)
-		{
-			s_mousePosition = position;
-		}
-
-		/// <summary>Sets the value GetAxis returns for that axis name.</summary>
-		public static void SetAxis(string axisName, float value)
-		{
-			s_axes[axisName] = value;
-		}
 		#endregion
 
 		public static bool anyKey { get { return s_held.Count > 0; } }
 		public static bool anyKeyDown { get { return s_down.Count > 0; } }
-		public static Vector3 mousePosition { get { return s_mousePosition; } }
+		/// <summary>The host moves no mouse: always the origin.</summary>
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Gyroscope gyro { get { return s_gyro; } }
 
 		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
@@ -301,11 +284,10 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
 
-		/// <summary>The value the host set for the axis, 0 when none.</summary>
+		/// <summary>The host sets no axis: always 0.</summary>
 		public static float GetAxis(string axisName)
 		{
-			float l_value;
-			return s_axes.TryGetValue(axisName, out l_value) ? l_value : 0f;
+			return 0f;
 		}
 
 		/// <summary>No joystick is connected.</summary>
@@ -342,8 +324,6 @@ namespace UnityEngine
 			s_seen.Clear();
 			s_down.Clear();
 			s_up.Clear();
-			s_axes.Clear();
-			s_mousePosition = Vector3.zero;
 			s_gyro = new Gyroscope();
 		}
 	}

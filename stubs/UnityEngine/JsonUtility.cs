@@ -20,21 +20,6 @@ namespace UnityEngine
 		private const int MaxDepth = 10;
 		private static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 
-		/// <summary>A new T filled from the JSON (T may not be an engine object type).</summary>
-		public static T FromJson<T>(string json)
-		{
-			if (typeof(Object).IsAssignableFrom(typeof(T)))
-			{
-				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
-			}
-			object l_target = Activator.CreateInstance(typeof(T), true);
-			using (JsonDocument l_document = JsonDocument.Parse(json))
-			{
-				ReadInto(l_document.RootElement, l_target, typeof(T), 0);
-			}
-			return (T)l_target;
-		}
-
 		/// <summary>Fills objectToOverwrite (a MonoBehaviour, ScriptableObject or plain object) from the JSON.</summary>
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
@@ -46,11 +31,6 @@ namespace UnityEngine
 			{
 				ReadInto(l_document.RootElement, objectToOverwrite, objectToOverwrite.GetType(), 0);
 			}
-		}
-
-		public static string ToJson(object obj)
-		{
-			return ToJson(obj, false);
 		}
 
 		public static string ToJson(object obj, bool prettyPrint)

@@ -26,10 +26,3 @@ namespace UnityEngine.SocialPlatforms
 	{
 	}
 }
-
-namespace UnityEditor
-{
-	internal sealed class NamespacePlaceholder
-	{
-	}
-}

@@ -23,8 +23,6 @@ namespace UnityEngine
 
 		private int m_mask;
 
-		public int value { get { return m_mask; } set { m_mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask l_mask; l_mask.m_mask = intVal; return l_mask; }
 
@@ -272,17 +270,9 @@ namespace UnityEngine
 		}
 
 		private static HashSet<Pair> s_touching = new HashSet<Pair>();
-		private static readonly bool[,] s_ignoredLayers = new bool[32, 32];
 
 		/// <summary>The project's gravity for 2D bodies; none in this game's space scenes.</summary>
 		public static Vector2 gravity { get; set; }
-
-		/// <summary>The project's layer collision matrix: colliders on those layers don't touch.</summary>
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-		{
-			s_ignoredLayers[layer1, layer2] = ignore;
-			s_ignoredLayers[layer2, layer1] = ignore;
-		}
 
 		/// <summary>Every live collider on a layer of layerMask that touches the circle.</summary>
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
@@ -420,13 +410,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A body must take part; a solid contact needs a body that forces act on; the layers must not be ignored.</summary>
+		/// <summary>A body must take part; a solid contact needs a body that forces act on.</summary>
 		private static bool CanTouch(Collider2D a, Collider2D b)
 		{
-			if (s_ignoredLayers[a.gameObject.layer & 31, b.gameObject.layer & 31])
-			{
-				return false;
-			}
 			Rigidbody2D l_bodyA = a.Body;
 			Rigidbody2D l_bodyB = b.Body;
 			if (l_bodyA == null && l_bodyB == null)
@@ -496,7 +482,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_touching = new HashSet<Pair>();
-			Array.Clear(s_ignoredLayers, 0, s_ignoredLayers.Length);
 			gravity = Vector2.zero;
 		}
 	}

@@ -114,16 +114,13 @@ namespace UnityEngine
 
 		public float duration { get; set; }
 		public bool isReadyToPlay { get { return m_isReadyToPlay; } set { m_isReadyToPlay = value; } }
-		private bool m_playing;
 
 		public void Play()
 		{
-			m_playing = true;
 		}
 
 		public void Stop()
 		{
-			m_playing = false;
 		}
 	}
 
@@ -287,13 +284,10 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>A line through positions, with start and end widths.</summary>
+	/// <summary>A line through positions (an index past the vertex count throws); widths are not kept.</summary>
 	public sealed class LineRenderer : Renderer
 	{
 		private Vector3[] m_positions = new Vector3[2];
-
-		private float m_startWidth;
-		private float m_endWidth;
 
 		public void SetVertexCount(int count)
 		{
@@ -307,8 +301,6 @@ namespace UnityEngine
 
 		public void SetWidth(float start, float end)
 		{
-			m_startWidth = start;
-			m_endWidth = end;
 		}
 	}
 
