@@ -212,8 +212,8 @@ namespace Host
         /// <summary>The weapon mixer page: three slots with their buy buttons, four favourites, the preview ship.</summary>
         static void BuildWeaponMixer(WeaponUIManager mixer, MultiUI mothership, ParticleManager particles)
         {
-            // A page waiting its turn (it wakes when the menu first shows it, once the advisor its
-            // OnDisable asks for exists), listening at the mothership menu's priority (P04, set by the planets part).
+            // A page saved hidden (it wakes when the loading pass shows each page once, after the advisor
+            // its OnDisable asks for exists), listening at the mothership menu's priority (P04, set by the planets part).
             mixer.gameObject.SetActive(false);
             Set(mixer, "m_input", Add<NBInput>(mixer.gameObject));
             mixer.GetComponent<NBInput>().inputPriority = NBInputManager.EInputPriority.P04_MenuLow;

@@ -296,6 +296,7 @@ public class MainGameController : MonoBehaviour
         // data.
         GenericUIManager.MenuRoots[(int)EState.Pause].root.SetActive(true);
         GenericUIManager.MenuRoots[(int)EState.FrontEnd].root.SetActive(true);
+        GenericUIManager.MenuRoots[(int)EState.UI].root.SetActive(true);
 
         // Show pause menu first to cache data
         GenericUIManager.ShowPauseMenu(true);
@@ -349,6 +350,7 @@ public class MainGameController : MonoBehaviour
         GenericUIManager.ShowPauseMenu(false);
         GenericUIManager.MenuRoots[(int)EState.Pause].root.SetActive(false);
         GenericUIManager.MenuRoots[(int)EState.FrontEnd].root.SetActive(false);
+        GenericUIManager.MenuRoots[(int)EState.UI].root.SetActive(false);
 
         if (cloudUI != null)
         {

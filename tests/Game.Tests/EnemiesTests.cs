@@ -75,13 +75,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The drone upgrade bought in the mothership (the cheat menu's money; a look at the weapons
-        /// page readies the drones' preview, and back on the upgrades Escape leaves): a kill (the
+        /// The drone upgrade bought in the mothership (the cheat menu's money; Escape leaves straight
+        /// from the upgrades page, the weapon mixer never opened): a kill (the
         /// target drone below the ship, killed by the cheat menu twice: the first only takes its
         /// shield) then brings a drone that orbits the ship about 3 units out (it follows its slot
         /// with a lag) and fights the nearest enemy: its 2-point shots take the fresh target drone's
-        /// bar (36, 6 units below) down while the player never fires. When the fighters and the scout
-        /// battle come (its dialogs answered), the drone, hit in turn, is lost.
+        /// bar (30, 6 units below) down while the player never fires. When the fighters come, the
+        /// drone, hit in turn, is lost.
         /// </summary>
         [Fact]
         public void TheDroneUpgradeGivesKillsADroneThatOrbitsFightsAndIsLost()
@@ -92,9 +92,9 @@ namespace Game.Tests
                 const string Kill = "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/KillAllEnemies\nclick UI Root/CheatMenu/Quit\n";
                 string output = host.Run(HostRun.ToPlay + "hold LeftShift\npress F1\nrelease LeftShift\nwait 5\nclick UI Root/CheatMenu/GiveMoolah\nclick UI Root/CheatMenu/Quit\n" +
                     "hold W\nwait 30\nrelease W\nwait 300\npress Space\nwait 60\npress Space\nwait 120\nclick " + Upgrade + "\nwait 10\nshow " + Upgrade + "\n" +
-                    "press RightControl\nwait 30\npress LeftControl\nwait 40\npress Escape\nwait 200\n" + Kill + "wait 30\n" + Kill + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\nshow UI Root/GamePlay\n", 8)) +
-                    "wait 4820\n" + string.Concat(Enumerable.Repeat("press Space\nwait 100\n", 4)) + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\n", 16))).Replace("\r", "");
-                string fight = output.Substring(output.IndexOf("> wait 4820"));
+                    "wait 70\npress Escape\nwait 200\n" + Kill + "wait 30\n" + Kill + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\nshow PlayerShip\nshow UI Root/GamePlay\n", 8)) +
+                    "wait 3800\n" + string.Concat(Enumerable.Repeat("wait 60\nshow PlayerPerkDrone_1\n", 16))).Replace("\r", "");
+                string fight = output.Substring(output.IndexOf("> wait 3800"));
 
                 Assert.Contains("Level = \"1\"", output.Substring(output.IndexOf("> show " + Upgrade)));
                 System.Text.RegularExpressions.MatchCollection orbits = System.Text.RegularExpressions.Regex.Matches(output,
@@ -105,8 +105,8 @@ namespace Game.Tests
                     float[] p = orbit.Groups.Cast<System.Text.RegularExpressions.Group>().Skip(1).Select(g => float.Parse(g.Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     Assert.InRange(new Vector2(p[0] - p[2], p[1] - p[3]).magnitude, 1.5f, 4.5f);
                 }
-                System.Text.RegularExpressions.MatchCollection target = System.Text.RegularExpressions.Regex.Matches(output.Substring(0, output.IndexOf("> wait 4820")), "healthLabel = \"(\\d+)/36\"");
-                Assert.Contains(target.Cast<System.Text.RegularExpressions.Match>(), m => int.Parse(m.Groups[1].Value) is > 0 and <= 30);
+                System.Text.RegularExpressions.MatchCollection target = System.Text.RegularExpressions.Regex.Matches(output.Substring(0, output.IndexOf("> wait 3800")), "healthLabel = \"(\\d+)/30\"");
+                Assert.Contains(target.Cast<System.Text.RegularExpressions.Match>(), m => int.Parse(m.Groups[1].Value) is > 0 and <= 26);
                 Assert.Matches("PlayerPerkDrone_1: active[\\s\\S]*PlayerPerkDrone_1: inactive", fight);
                 Assert.DoesNotContain("LogError: System", output.Substring(output.IndexOf("GiveMoolah")));
             }
