@@ -51,6 +51,8 @@ public class BossSnake : MonoBehaviour {
 
     private int m_spawnedCount;
 
+    private int m_lifeId;
+
     private struct tailInfo
     {
         int index;
@@ -93,10 +95,16 @@ public class BossSnake : MonoBehaviour {
 
                     if (!body)
                     {
+                        int lifeId = m_lifeId;
                         ObjectPoolManager.GenerateObjectInstanceAsync(bodyObject.name, bodyTransformRoot, pos, rot, bodyObject.transform.localScale, delegate(PooledObject callbackObj)
                             {
                                 body = callbackObj;
-                                if (body != null)
+                                if (body != null && lifeId != m_lifeId)
+                                {
+                                    body.transform.parent = body.ParentPool.transform;
+                                    body.ReleaseInstance();
+                                }
+                                else if (body != null)
                                 {
                                     snakeBodyList.Add(body);
                                     bodyCachedPosition.Add(snakeBodyList[snakeBodyList.Count - 1].transform.position);
@@ -326,6 +334,7 @@ public class BossSnake : MonoBehaviour {
     public void OnInstanceRelease()
     {
         isSnakeAlive = false;
+        ++m_lifeId;
 
         // Only a release with health at exactly 0 triggers the explosion and split. Other releases
         // just trim the lists.
