@@ -29,6 +29,7 @@ public class ComboManager : MonoBehaviour {
 	[SerializeField]
 	float m_comboDrainColldown = 1f;
 	float m_cooldownTimer = 0;
+	int m_drainStartCombo = 0;
 
 	public static int Combo
 	{
@@ -45,10 +46,13 @@ public class ComboManager : MonoBehaviour {
 				value = Mathf.Clamp(value, 0, m_instance.m_comboCap);
 				m_instance.m_cooldownTimer = 0;
 				m_instance.m_combo = value;
+				m_instance.m_drainStartCombo = value;
 
 				// Show UI
 				if(m_instance.m_combo > 1)
 					m_instance.ShowComboUI(m_instance.m_combo);
+				else
+					m_instance.ShowComboUI(0);
 
 				if(StatisticManager.GetStat(StatisticManager.StatType.STAT_MaxCombo) <= value)
 				{
@@ -100,10 +104,10 @@ public class ComboManager : MonoBehaviour {
 			}
 			else if(m_cooldownTimer >= m_comboPauseCooldown)
 			{
-				// The combo is scaled by the fraction of drain time left and applied every frame,
-				// so it falls faster than linearly. For example, combo 100 with half the drain
+				// The combo from before the drain is scaled by the fraction of drain time left,
+				// so it falls linearly. For example, combo 100 with half the drain
 				// time left becomes 50.
-				m_combo = Mathf.FloorToInt(m_combo * Mathf.Max((m_comboDrainColldown + m_comboPauseCooldown - m_cooldownTimer), 0f) / m_comboDrainColldown);
+				m_combo = Mathf.FloorToInt(m_drainStartCombo * Mathf.Max((m_comboDrainColldown + m_comboPauseCooldown - m_cooldownTimer), 0f) / m_comboDrainColldown);
 				ShowComboUI(m_combo);
 			}
 		}

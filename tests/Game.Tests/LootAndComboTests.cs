@@ -11,11 +11,11 @@ namespace Game.Tests
 
         /// <summary>
         /// Missiles bought in the mothership's weapon page (then back to its upgrades page, which
-        /// Escape leaves) hit the target drone below the ship: the combo rises, then drains to 0.
-        /// Firing on, the kills (the drone, then the fighters that come) give XP: a level up and its
-        /// pop-up. Raised to level 10 (the cheat menu), the ship dies past the system's edge; the
-        /// enemies met after the respawn come 5 levels lower (levels 5 to 7, which neither the start,
-        /// below 5, nor level 10 without the relief, 8 and up, can give).
+        /// Escape leaves) hit the target drone below the ship: the combo rises, then drains over a
+        /// second to 0. Firing on, the kills (the drone, then the fighters that come) give XP: a level
+        /// up and its pop-up. Raised to level 10 (the cheat menu), the ship dies past the system's
+        /// edge; the enemies met after the respawn come 5 levels lower (levels 5 to 7, which neither
+        /// the start, below 5, nor level 10 without the relief, 8 and up, can give).
         /// </summary>
         [Fact]
         public void HitsRaiseTheComboKillsGiveLevelsAndDeathLowersTheEnemiesLevels()
@@ -25,7 +25,7 @@ namespace Game.Tests
                 const string Combo = "show GameController/ComboManager\n";
                 string output = host.Run(HostRun.ToPlay + "wait 400\nhold W\nwait 40\nrelease W\nwait 120\npress Space\nwait 60\npress Space\nwait 120\n" +
                     "press RightControl\nwait 30\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1\nclick WeaponUIManager/Slot1/Upgrade\nwait 10\n" +
-                    "press LeftControl\nwait 40\npress Escape\nwait 130\n" + Combo + "hold DownArrow\nwait 120\n" + Combo + "release DownArrow\nwait 150\n" + Combo +
+                    "press LeftControl\nwait 40\npress Escape\nwait 130\n" + Combo + "hold DownArrow\nwait 120\n" + Combo + "release DownArrow\nwait 110\n" + Combo + "wait 40\n" + Combo +
                     "hold S\nwait 40\nrelease S\nwait 60\nhold DownArrow\n" + string.Concat(Enumerable.Repeat("wait 120\npress Space\nshow UI Root/LevelUp\n", 31)) +
                     "release DownArrow\nshow UI Root/levelLabel\n" + Cheat + string.Concat(Enumerable.Repeat("LevelUp\nclick UI Root/CheatMenu/", 8)) + "Quit\nwait 10\nshow UI Root/levelLabel\n" +
                     "hold A\nwait 30\nrelease A\nhold S\nwait 2200\nrelease S\nwait 60\npress Space\nwait 460\npress Space\nwait 600\n" +
@@ -34,8 +34,10 @@ namespace Game.Tests
 
                 Assert.Contains("comboLabel = \"0\"", combos[1]);
                 Assert.True(int.Parse(Regex.Match(combos[2], "comboLabel = \"(\\d+)\"").Groups[1].Value) > 1);
-                Assert.Contains("comboLabel = \"0\"", combos[3].Split("> ")[0]);
-                string levels = combos[3].Substring(0, combos[3].IndexOf("> click UI Root/CheatMenu/LevelUp"));
+                // Part way through the drain some of the combo is left; it is gone when the drain ends.
+                Assert.True(int.Parse(Regex.Match(combos[3], "comboLabel = \"(\\d+)\"").Groups[1].Value) > 1);
+                Assert.Contains("comboLabel = \"0\"", combos[4].Split("> ")[0]);
+                string levels = combos[4].Substring(0, combos[4].IndexOf("> click UI Root/CheatMenu/LevelUp"));
                 Assert.Contains("UI Root/LevelUp: active", levels);
                 Assert.Matches("levelLabel = \"[2-9]\"\\s*> hold LeftShift", levels);
                 Assert.Contains("levelLabel = \"10\"", output.Substring(output.IndexOf("CheatMenu/Quit")));
