@@ -666,9 +666,9 @@ public class EnemyAI : MonoBehaviour {
             m_prevState = MainGameController.EState.GamePlay;
         }
 
-        // Enemies with no attack or seek behaviour stay in their state and never time out of
-        // Appearing or Disappearing.
-        if (attackBehaviours.Length == 0 || seekBehaviour.seekBehaviour == null)
+        // Enemies with no attack or seek behaviour still time out of Appearing and Disappearing,
+        // but skip the normal update.
+        if ((attackBehaviours.Length == 0 || seekBehaviour.seekBehaviour == null) && m_state == EState.Normal)
         {
             return;
         }
@@ -927,6 +927,7 @@ public class EnemyAI : MonoBehaviour {
                                 timeToNextNode = screenSpacePattern.screenNodes[nextScreenIndex].timeToNextNode;
                                 speed = screenSpacePattern.screenNodes[nextScreenIndex].speed;
                             }
+                            screenSpacePattern.passedTime += Time.fixedDeltaTime;
                             if (screenSpacePattern.passedTime >= timeToNextNode ||
                                 distanceSqr < speed * Time.deltaTime * (speed * Time.deltaTime))
                             {
@@ -1549,7 +1550,7 @@ public class EnemyAI : MonoBehaviour {
                     {
                         // Split pieces are registered for ranged culling only when the enemy they
                         // split from was registered.
-                        if (RangedCullingManager.RegisteredObject.Contains(pooledObject.rangedCulling))
+                        if (pooledObject != null && RangedCullingManager.RegisteredObject.Contains(pooledObject.rangedCulling))
                         {
                             pooledObj.GetComponent<EnemyAI>().m_isSplitObject = true;
                             pooledObj.rangedCulling.RegisterRangedCulling();
@@ -1572,7 +1573,7 @@ public class EnemyAI : MonoBehaviour {
             }
             else
             {
-                if (RangedCullingManager.RegisteredObject.Contains(pooledObject.rangedCulling))
+                if (pooledObject != null && RangedCullingManager.RegisteredObject.Contains(pooledObject.rangedCulling))
                 {
                     pooledObj.GetComponent<EnemyAI>().m_isSplitObject = true;
                     pooledObj.rangedCulling.RegisterRangedCulling();
@@ -1907,12 +1908,17 @@ public class EnemyAI : MonoBehaviour {
         }
         for (int i = 0; i < m_childrenParts.Count; ++i)
         {
-            // Parts skip the appear effect and become active at the root's level before their own
-            // reset runs.
-            m_childrenParts[i].SetState(EState.Normal);
+            // Parts skip the appear effect, become active at the root's level, and have their
+            // health reset after their own maximums are set.
             m_childrenParts[i].gameObject.SetActive(true);
             m_childrenParts[i].Level = m_level;
             m_childrenParts[i].OnInstanceGet();
+            if (m_childrenParts[i].State == EState.Normal)
+            {
+                m_childrenParts[i].health.ResetHealth();
+                m_childrenParts[i].health.ResetShield();
+            }
+            m_childrenParts[i].SetState(EState.Normal);
         }
         attackMode = 0;
         attackModeTimer = 0f;
