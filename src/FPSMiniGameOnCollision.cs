@@ -98,6 +98,8 @@ public class FPSMiniGameOnCollision : MonoBehaviour {
                     case Behaviour.collectItem:
                         {
                             m_FPSManagerInstance.ItemCollected();
+                            collisionInfo.gameObject.transform.localPosition = storePos;
+                            collisionInfo.gameObject.SetActive(false);
                             break;
                         }
                 }

@@ -93,6 +93,7 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 	}
 
 	/// <summary>3D physics: moves the 3D bodies, then sends the messages of boxes that start to overlap.</summary>
