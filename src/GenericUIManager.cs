@@ -284,6 +284,11 @@ public class GenericUIManager : MonoBehaviour
 
             m_debugRoot.SetActive(false);
         }
+        else if (m_instance != null && m_instance != this)
+        {
+            Destroy(gameObject);
+            Debug.LogError("Duplicate " + name + " has been deleted!");
+        }
     }
 
     public static void ShowPlanetUI(bool isShown, GameObject planet = null)
