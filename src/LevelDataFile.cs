@@ -53,9 +53,9 @@ public class LevelDataFile : ScriptableObject
 
     public static LevelData GetTargetLevelData(int targetLevel)
     {
-        // Levels past the file are built on the fly; this needs the file loaded through Data
-        // beforehand, since the branch reads m_instance directly.
-        if (targetLevel < m_instance.levels.Length)
+        // Levels past the file are built on the fly; the condition loads the file through Data
+        // first, since the branch reads m_instance directly.
+        if (targetLevel < Data.levels.Length)
         {
             return Data.levels[targetLevel];
         }
