@@ -34,7 +34,7 @@ public class MobileInputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The thresholds compare speeds in pixels per second, not distances, because each check
+    /// The swipe and tap/hold thresholds compare speeds in pixels per second, not distances, because each check
     /// divides distance by elapsed time.
     /// </summary>
     public const float SwipeDistThreshold=500;
@@ -88,10 +88,10 @@ public class MobileInputManager : MonoBehaviour
                 bool isMatched = false;
                 for (int j = 0; j < _inputPos.Count; ++j)
                 {
-                    // Squared movement divided by the frame time is used as a closeness test to
+                    // Movement distance since the last frame is used as a closeness test to
                     // decide whether a tracked touch still exists.
-                    if ((m_inputList[i].currentPos - _inputPos[j]).sqrMagnitude
-                        / Time.deltaTime < StickValidMoveRange)
+                    if ((m_inputList[i].currentPos - _inputPos[j]).magnitude
+                        < StickValidMoveRange)
                     {
                         isMatched = true;
                         break;
