@@ -118,7 +118,12 @@ public class NBUbhBullet : MonoBehaviour
 			d.damageSource = Health.EDamageSource.EnemyBullet;
 			d.enemyAI = m_attachedEnemy;
 			
-			droneAI.DoDamage(-m_initialDamage * (1 + LevelDataFile.GetTargetLevelData(m_attachedEnemy.Level).enemyDamageAddedMultiplier), d);
+			float droneDmgMultiplier;
+			if (m_attachedEnemy.Level < ExperienceManager.MaxLevelInFile)
+				droneDmgMultiplier = LevelDataFile.GetTargetLevelData(m_attachedEnemy.Level).enemyDamageAddedMultiplier;
+			else
+				droneDmgMultiplier = LevelDataFile.GetTargetLevelData(ExperienceManager.MaxLevelInFile-1).enemyDamageAddedMultiplier / ExperienceManager.MaxLevelInFile * m_attachedEnemy.Level;
+			droneAI.DoDamage(-m_initialDamage * (1 + droneDmgMultiplier), d);
 			if(m_hitAudio != null)
 			{
 				SoundManager.PlayAudioSet(m_hitAudio, SoundManager.EImportantLevel.Medium);
