@@ -135,6 +135,7 @@ public class NB_UIButton : MonoBehaviour
 
     public virtual void OnClick()
     {
+        if (!active) return;
         EventDelegate.Execute(onClick);
         SoundManager.PlayAudioSet(onClickSoundEffect, SoundManager.EImportantLevel.High);
     }
