@@ -373,10 +373,10 @@ public class NB_UbhBulletController : MonoBehaviour
             return;
 
         // Copied so that removals below do not change the manager's own list. Index 0 is read as a
-        // fallback, so at least one enemy must be registered.
+        // fallback when at least one enemy is registered.
         List<EnemyAI> enemyList = new List<EnemyAI>(WeaponManager.getRegisteredEnemies());
         List<EnemyAI> targetList = new List<EnemyAI>();
-        EnemyAI dummyEnemy = enemyList[0];
+        EnemyAI dummyEnemy = enemyList.Count > 0 ? enemyList[0] : null;
         
         // Afterwards enemyList keeps only enabled enemies that shoot at the player. targetList
         // keeps every enabled enemy aimed at anything else.
@@ -400,7 +400,7 @@ public class NB_UbhBulletController : MonoBehaviour
 
         // The fallback enemy gives player bullets one entry to loop over, so the off-screen
         // cleanup below still runs when nothing else is targetable.
-        if (targetList.Count == 0) //make-believe generic targetting - otherwise when the player code kills off his own bullets when there are no living targets
+        if (targetList.Count == 0 && dummyEnemy != null) //make-believe generic targetting - otherwise when the player code kills off his own bullets when there are no living targets
             targetList.Add(dummyEnemy);
 
 
