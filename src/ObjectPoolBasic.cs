@@ -152,7 +152,7 @@ public class ObjectPoolBasic : MonoBehaviour
 	/// </summary>
 	public virtual void GenerateInstanceAsync(Transform parent, Vector3 pos, Quaternion rotation, Vector3 scale, Action<PooledObject> callback)
 	{
-		if(m_freeInstances.Count == 0 && expandable)
+		if(m_freeInstances.Count == 0 && expandable && (maxSize <= 0 || m_currentSize + growAmount < maxSize))
 		{
 			Action<PooledObject> completionFunction = (PooledObject poolObject) =>
 			{
