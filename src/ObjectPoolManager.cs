@@ -119,8 +119,7 @@ public class ObjectPoolManager : MonoBehaviour
 			for(int i=0; i<m_poolManager.m_solarSystemEnemyPools[_prevSolarSystemIndex].Count; i++)
 			{
 				yield return m_poolManager.StartCoroutine (m_poolManager.m_solarSystemEnemyPools[_prevSolarSystemIndex][i].Clear ());
-				m_prefabNameToIndex.Remove(m_poolManager.m_solarSystemEnemyPools[_prevSolarSystemIndex][i].Prefab.name);
-				m_pools.Remove(m_poolManager.m_solarSystemEnemyPools[_prevSolarSystemIndex][i]);
+				RemovePool(m_poolManager.m_solarSystemEnemyPools[_prevSolarSystemIndex][i]);
 			}
 		}
 
@@ -173,6 +172,22 @@ public class ObjectPoolManager : MonoBehaviour
 		System.GC.Collect (1, System.GCCollectionMode.Forced);
 		yield return new WaitForEndOfFrame ();
 
+	}
+
+	private static void RemovePool(ObjectPool pool)
+	{
+		int removedIndex = m_pools.IndexOf(pool);
+		if(removedIndex < 0) return;
+		int index;
+		if(pool.Prefab != null && m_prefabNameToIndex.TryGetValue(pool.Prefab.name, out index) && index == removedIndex)
+		{
+			m_prefabNameToIndex.Remove(pool.Prefab.name);
+		}
+		m_pools.RemoveAt(removedIndex);
+		foreach(string key in new List<string>(m_prefabNameToIndex.Keys))
+		{
+			if(m_prefabNameToIndex[key] > removedIndex) m_prefabNameToIndex[key]--;
+		}
 	}
 
 	#endregion
