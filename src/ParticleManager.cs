@@ -403,6 +403,8 @@ public class ParticleManager : MonoBehaviour
         {
             for (int i = 0; i < m_instance.m_solarSystemParticlePools[_prevSolarSystemIndex].Count; ++i)
             {
+                if (!m_pools.Contains(m_instance.m_solarSystemParticlePools[_prevSolarSystemIndex][i]))
+                    continue;
 				yield return m_instance.StartCoroutine(m_instance.m_solarSystemParticlePools[_prevSolarSystemIndex][i].Clear());
 
                 // Removing from m_pools shifts the indices of later pools, so m_nameToIndex
