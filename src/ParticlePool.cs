@@ -99,11 +99,12 @@ public class ParticlePool : MonoBehaviour
 
         for(int i=0; i < numberOf; ++i)
         {
-            // The instance is already added to the free list at line 480, so this callback adds it
-            // a second time.
+            // The instance is normally already added to the free list by GrowCoroutine, so this
+            // callback only adds it when it is missing.
             callbackList.Add(delegate(ParticleManager.ParticleInfo info)
             {
-                freeParticlesInfos.Add(info);
+                if (!freeParticlesInfos.Contains(info))
+                    freeParticlesInfos.Add(info);
             });
         }
 
