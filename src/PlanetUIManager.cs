@@ -1614,8 +1614,8 @@ public class PlanetUIManager : MonoBehaviour
         }
         else if (m_currentSelectedExtractor != -1)
         {
-            // The transporter is detected by comparing the displayed name to its localisation key.
-            if (nameLabel.text == ResourceDataFile.Data.transport.nameLoc)
+            // The transporter is detected by comparing the displayed name to its localised name.
+            if (nameLabel.text == Localization.Get(ResourceDataFile.Data.transport.nameLoc))
             {
                 BuyTransporter();
             }
