@@ -366,11 +366,12 @@ public class PlayerShip : MonoBehaviour
                 m_instance = this;
             else if(m_instance != this)
             {
-                // A duplicate destroys only its own GameObject. It still finishes the lines below
-                // until Unity removes it.
+                // A duplicate destroys only its own GameObject. It then returns without running
+                // the lines below.
                 Destroy(gameObject);
 
                 Debug.LogError("Duplicate " + name + " has been deleted!");
+                return;
             }
 
             m_input = GetComponent<NBInput>();
@@ -982,9 +983,9 @@ public class PlayerShip : MonoBehaviour
                 break;
 
                 case ETriggeredType.Sun:
-                // The sun timer adds fixedDeltaTime inside Update, so the real damage rate depends
-                // on the frame rate, not only on m_damageBySunFrequency.
-                m_damageBySunTimer += Time.fixedDeltaTime;
+                // The sun timer adds deltaTime inside Update, so the damage rate follows
+                // m_damageBySunFrequency.
+                m_damageBySunTimer += Time.deltaTime;
 
                 if(m_damageBySunTimer >= m_damageBySunFrequency)
                 {
