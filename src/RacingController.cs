@@ -50,6 +50,7 @@ public class RacingController : MonoBehaviour
 	private static float m_raceTimer;
 
 	private int m_randomNodesNum;
+	private bool m_endGateRequested;
 
 	[Header("Time")]
 	[SerializeField] private float m_yieldTimeMin = 10;
@@ -84,10 +85,11 @@ public class RacingController : MonoBehaviour
 		if (gateList.Count > 0)
 		{
 			// Set End Pos
-			if (gateList.Count == m_randomNodesNum - 1)
+			if (gateList.Count == m_randomNodesNum - 1 && !m_endGateRequested)
 			{
 				// The end gate gets a zero position and rotation here; AddGate moves it on from
 				// the previous gate as it does for mid gates.
+				m_endGateRequested = true;
 				AddGate(m_randomNodesNum, m_endGatePrefab, Vector3.zero, Quaternion.identity);
 			}
 
@@ -187,6 +189,7 @@ public class RacingController : MonoBehaviour
 			m_gateList[i].Release();
 		}
 		m_gateList.Clear();
+		m_instance.m_endGateRequested = false;
 
 		m_nextGateIndex = 0;
 
@@ -238,7 +241,10 @@ public class RacingController : MonoBehaviour
 		m_instance.m_timer = Random.Range(m_instance.m_yieldTimeMin, m_instance.m_yieldTimeMax);
 		m_nextGateIndex = 0;
 		// Only the start gate is marked next and shown; the rest stay hidden until it is passed.
-		m_gateList[m_nextGateIndex].IsNext();
+		if (m_gateList.Count > 0)
+		{
+			m_gateList[m_nextGateIndex].IsNext();
+		}
 
 		Utility.Singleton<Advisor>.Instance.QueueDialog(AdvisorDataFile.Data.GetTutorial(AdvisorDataFile.ETutorialType.RacingTutorial));
 	}
@@ -272,6 +278,10 @@ public class RacingController : MonoBehaviour
 																	// the course stays hidden until the race begins.
 																	script.gameObject.SetActive(m_gateList.Count == 0);
 																	m_gateList.Add(script);
+																	if (script.index == 0)
+																	{
+																		script.IsNext();
+																	}
 
 																	// Each new gate is placed from the previous gate's
 																	// up vector, and the previous gate is turned to face
