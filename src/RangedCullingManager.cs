@@ -121,6 +121,11 @@ public class RangedCullingManager : MonoBehaviour
 
     void OnDestroy()
     {
+        if (m_instance != this)
+        {
+            return;
+        }
+
         // All registrations are lost with the manager. Objects must register again with a new
         // instance.
         ClearRangeCulledObjects();
