@@ -45,6 +45,7 @@ public class RewardScreenUIManager : MonoBehaviour {
 	void Awake() {
 		if (m_instance == null) {
 			m_instance = this;
+			m_statList.Clear ();
 		} else if (m_instance != this) {
 			Destroy (gameObject);
 			Debug.LogError("Duplicate " + name + " has been deleted!");
