@@ -532,6 +532,7 @@ public class SaveDataManager : MonoBehaviour
             BusinessmanManager.CurrentConsultant = ConsultantList;
 
             //Load the Executive data
+            ExecutiveManager.NumOfExecutives = 0;
             for (int i = 0; i < ExecutiveManager.GetExecutiveInfomations().Length; ++i)
             {
                 ExecutiveManager.GetExecutiveInfomations()[i].currentLevel = r.ReadInt32();
@@ -603,6 +604,10 @@ public class SaveDataManager : MonoBehaviour
                 if (tempAdvisor != null)
                 {
                     tempAdvisor.Seen = r.ReadBoolean();
+                }
+                else
+                {
+                    r.ReadBoolean();
                 }
             }
 
@@ -1042,12 +1047,19 @@ public class SaveDataManager : MonoBehaviour
         fileStream = new FileStream(outFile, FileMode.Create);
         print("WritePCData: " + outFile);
 
-        BinaryWriter writer = new BinaryWriter(fileStream);
-        writer.Write(_data);
-        writer.Close();
+        try
+        {
+            BinaryWriter writer = new BinaryWriter(fileStream);
+            writer.Write(_data);
+            writer.Close();
+        }
+        finally
+        {
+            fileStream.Close();
 
-        // Writes synchronously; State returns to None as soon as the file is closed.
-        State = ESaveLoadState.None;
+            // Writes synchronously; State returns to None as soon as the file is closed.
+            State = ESaveLoadState.None;
+        }
     }
 
     private void loadPCAndroidData()
