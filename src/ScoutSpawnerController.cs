@@ -44,6 +44,7 @@ public class ScoutSpawnerController : MonoBehaviour
         {
             Destroy(gameObject);
             Debug.LogError("Duplicate " + name + " has been deleted!");
+            return;
         }
 
         m_tutorialEventSpawners = new EventSpawner[m_tutorialEventSpawnerPrefabs.Length];
