@@ -92,9 +92,9 @@ public class ScreenSpaceSpawner : Spawner
             for (int i = 0; i < m_toSpawn.Length; ++i)
             {
                 // Set before spawn so getLocalSpawnPosition and the callbacks use this group's
-                // pattern; an async callback running later reads whatever pattern was assigned
-                // last.
+                // pattern; an async callback running later uses the copy captured for this group.
                 m_justSpawnedPattern = m_spawnedPattern[i];
+                ScreenSpacePattern groupPattern = m_spawnedPattern[i];
 
                 PooledObject toSpawn = m_toSpawn[i].availableEnemies[ Random.Range(0, m_toSpawn[i].availableEnemies.Length) ];
                 PooledObject enemy = spawn(toSpawn);
@@ -106,7 +106,7 @@ public class ScreenSpaceSpawner : Spawner
                         {
                             EnemyAI enemyAI = enemy.GetComponent<EnemyAI>();
                             if (enemyAI != null)
-                                enemyAI.screenSpacePattern = m_justSpawnedPattern;
+                                enemyAI.screenSpacePattern = groupPattern;
                         }
                     });
                 }
