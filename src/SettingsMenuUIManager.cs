@@ -542,14 +542,11 @@ public class SettingsMenuUIManager : MonoBehaviour
 		}
 		else
 		{
-			// The list is too short. Skipped cloud entries leave their index untouched, and spare
+			// The list is too short. Cloud entries keep their slot but are hidden, and spare
 			// buttons beyond the array are not hidden in this branch.
 			for (int i = 0; i < m_saveDataSubFunction.Length; i++)
 			{
-				if (m_saveDataSubFunction[i].function == ESettingFunction.ClousSave || m_saveDataSubFunction[i].function == ESettingFunction.CloudLoad)
-				{
-					continue;
-				}
+				bool t_isCloud = m_saveDataSubFunction[i].function == ESettingFunction.ClousSave || m_saveDataSubFunction[i].function == ESettingFunction.CloudLoad;
 				if (i < m_buttonList.Count)
 				{
 					m_buttonList[i].Init(m_saveDataSubFunction[i].function, m_saveDataSubFunction[i].nameLoc, m_saveDataSubFunction[i].descriptionLoc, m_saveDataSubFunction[i].OnClickFunction);
@@ -564,6 +561,10 @@ public class SettingsMenuUIManager : MonoBehaviour
 					m_buttonList.Add(t_script);
 					m_buttonList[i].gameObject.SetActive(true);
 					m_buttonGrid.repositionNow = true;
+				}
+				if (t_isCloud)
+				{
+					m_buttonList[i].gameObject.SetActive(false);
 				}
 			}
 		}
