@@ -91,7 +91,7 @@ public class ShipTransitionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ignored while a transition plays. The state switches to CutScene before the lookup, and when
+	/// Ignored while a transition plays. Outside the front end and loading, the state switches to CutScene before the lookup, and when
 	/// no screen matches the type nothing else runs and the callback is not called.
 	/// </summary>
 	public static void PlayShipTransition(ShipTransitionType transitionType, OnFinishDelegate callback = null)
@@ -101,7 +101,10 @@ public class ShipTransitionManager : MonoBehaviour
             return;
         }
 
-	    MainGameController.State = MainGameController.EState.CutScene;
+	    if (MainGameController.State != MainGameController.EState.FrontEnd && MainGameController.State != MainGameController.EState.Loading)
+	    {
+	        MainGameController.State = MainGameController.EState.CutScene;
+	    }
 
 		ShipTransitionScreen l_transitionScreen;
 		l_transitionScreen = new ShipTransitionScreen();
