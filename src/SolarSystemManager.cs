@@ -27,21 +27,23 @@ public class SolarSystemManager : MonoBehaviour
 
     void Awake()
     {
-        // A duplicate is destroyed but still runs the loop below, so its fixed systems would be
-        // added to the static list a second time.
+        // A duplicate is destroyed and returns before the loop below, so its fixed systems are
+        // not added to the static list a second time.
         if (m_instance == null)
         {
             m_instance = this;
+            m_solarSystemList.Clear();
         }
         else if (m_instance != this)
         {
             // Then destroy this. This enforces our singleton pattern, meaning there can only ever be one instance of this manager.
             Destroy(gameObject);
             Debug.LogError("Duplicate " + name + " has been deleted!");
+            return;
         }
 
-        // The list is static and never cleared here, so a reloaded scene appends the fixed systems
-        // again after the old entries.
+        // The list is static and is cleared when a new instance takes over, so a reloaded scene
+        // does not keep the old entries.
         for (int i = 0; i < m_fixedSolarSystems.Length; ++i)
         {
             m_solarSystemList.Add(m_fixedSolarSystems[i]);
