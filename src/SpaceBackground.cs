@@ -65,9 +65,9 @@ public class SpaceBackground : MonoBehaviour
 				m_layers[i].backgroundWidth = m_layers[i].center.transform.lossyScale.x;
 				m_layers[i].backgroundHeight = m_layers[i].center.transform.lossyScale.y;
 
-				// Only layers active at Start collect their tweeners; a space-dust layer activated
-				// later keeps a null array and fails in Update.
-				if (m_layers[i].root.activeSelf && m_layers[i].spaceDust)
+				// Every space-dust layer collects its tweeners, including inactive ones, so a layer
+				// activated later can still play them in Update.
+				if (m_layers[i].spaceDust)
 				{
 					m_layers[i].tweeners = m_layers[i].root.GetComponentsInChildren<UITweener>(true);
 					if (m_layers[i].tweeners.Length > 0)
