@@ -120,7 +120,8 @@ public abstract class Spawner : MonoBehaviour
                                             Quaternion.identity,
                                             itemPrefab.transform.localScale,
                                             delegate(PooledObject spawnedObj) {
-                                                m_asyncWaitingCount -= 1;
+                                                if (m_asyncWaitingCount > 0)
+                                                    m_asyncWaitingCount -= 1;
                                                 if (spawnedObj != null)
                                                 {
                                                     EnemyAI enemy = spawnedObj.GetComponent<EnemyAI>();
@@ -247,7 +248,7 @@ public abstract class Spawner : MonoBehaviour
 
     protected virtual Vector3 getLocalSpawnPosition()
     {
-        return transform.position;
+        return Vector3.zero;
     }
 
     /// <returns>true if this spawner is ready for next spawn</returns>
