@@ -30,6 +30,7 @@ public class SplashDamage : MonoBehaviour
 	int recursionDepth;
 	List<EnemyAI> targets = new List<EnemyAI>();
 	List<SplashDamage> newChildren = new List<SplashDamage>();
+	List<EnemyAI> spawnedOn = new List<EnemyAI>();
 	bool doneDamage;
 	
 	WeaponTarget target = WeaponTarget.Enemies;
@@ -45,6 +46,7 @@ public class SplashDamage : MonoBehaviour
 		}
 		targets.Clear();
 		newChildren.Clear();
+		spawnedOn.Clear();
 	}
 	
 	// Update is called once per frame
@@ -176,8 +178,9 @@ public class SplashDamage : MonoBehaviour
 				// -1 means no depth limit.
 				if(recursionDepth < maxRecursionDepth || maxRecursionDepth == -1)
 				{
-					if(doSpawn)
+					if(doSpawn && !spawnedOn.Contains(targets[i]))
 					{
+						spawnedOn.Add(targets[i]);
 						PooledObject g = spawnOnHit;
 						// Spawning itself looks up the pool by its prefab rather than this live
 						// instance.
