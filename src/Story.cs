@@ -67,7 +67,8 @@ public class Story : Singleton<Story>
     }
 
     /// <summary>
-    /// A non-null dialog that is not seen replaces everything queued, so it plays next; a null
+    /// A non-null dialog that is not seen replaces everything queued except a dialog that is
+    /// playing, so it plays next; a null
     /// dialog skips the clear and is added as it is.
     /// </summary>
     public void QueueDialog(StoryDialog dialog)
@@ -82,7 +83,12 @@ public class Story : Singleton<Story>
             {
                 return;
             }
+            StoryDialog playing = (this.State == EState.ShowingSentences || this.State == EState.Waiting) ? this.ActiveDialog : null;
             m_dialogQueue.Clear();
+            if (playing != null)
+            {
+                this.m_dialogQueue.Enqueue(playing);
+            }
         }
         this.m_dialogQueue.Enqueue(dialog);
     }
@@ -208,6 +214,7 @@ public class Story : Singleton<Story>
                         if (d.Seen)
                         {
                             m_dialogQueue.Dequeue();
+                            this.State = EState.None;
                             return;
                         }
                         // Radar and player control stay off until the last sentence of the dialog
