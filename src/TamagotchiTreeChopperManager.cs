@@ -280,6 +280,7 @@ public class TamagotchiTreeChopperManager : TamagotchiMinigameBase {
             seg.branchLeft = false;
             seg.branchRight = false;
             seg.branch.transform.localPosition = m_StorePos;
+            seg.fruit.gameObject.SetActive(false);
             return;
         } else if (isLeft) {
             // Each further branch on the same side narrows that side's band by chanceDecreaseRate,
@@ -539,6 +540,7 @@ public class TamagotchiTreeChopperManager : TamagotchiMinigameBase {
             yield return new WaitForSeconds(AnimationTime / AnimationSteps);
         }
         cutting.transform.localPosition = m_StorePos;
+        Destroy(cutting);
     }
 
     /** @brief Updates the bottom timer
