@@ -85,8 +85,9 @@ public class TweenController : MonoBehaviour
 
     public void PlayForward()
     {
-        // Stopping by name first means a repeat call restarts the sequence instead of running two
-        // at once.
+        // Stopping by name first means a repeat call, or a reverse still playing, does not run
+        // alongside the new sequence.
+        StopCoroutine("PlayReverseCoroutine");
         StopCoroutine("PlayForwardCoroutine");
         StartCoroutine("PlayForwardCoroutine");
     }
@@ -127,6 +128,7 @@ public class TweenController : MonoBehaviour
 
     public void PlayReverse()
     {
+        StopCoroutine("PlayForwardCoroutine");
         StopCoroutine("PlayReverseCoroutine");
         StartCoroutine("PlayReverseCoroutine");
     }
