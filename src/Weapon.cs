@@ -38,8 +38,8 @@ public class Weapon{
 		{
 			// The id holds one WeaponType per byte, with slot i starting at bit i*8. A shifted
 			// value of zero marks the slot as empty.
-			if(data.id >> i*8 > 0)
-				orderedSlots[i] = (WeaponType)(data.id >> i*8);
+			if(((data.id >> i*8) & 0xFF) > 0)
+				orderedSlots[i] = (WeaponType)((data.id >> i*8) & 0xFF);
 			else
 				orderedSlots[i] = WeaponType.None;
 		}
