@@ -47,9 +47,9 @@ public class HealthUIManager : MonoBehaviour
         {
             Destroy(gameObject);
             Debug.LogError("Duplicate " + name + " has been deleted!");
+            return;
         }
 
-        // Runs even on a duplicate that is being destroyed, so it still adds pool entries.
         InstantiateHealthBar(InitHealthbarNum);
         InstantiateHPFloater(maxFloaters);
     }
