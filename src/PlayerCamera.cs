@@ -79,6 +79,7 @@ public class PlayerCamera : MonoBehaviour
 		{
 			Destroy( gameObject );
 			Debug.LogError( "Duplicate " + name + " has been deleted!" );
+			return;
 		}
 
 		m_camera = GetComponent<Camera>();
