@@ -155,6 +155,7 @@ public class RadarManager : MonoBehaviour {
 		} else if (m_instance != this) {
 			Destroy(this.gameObject);
 			Debug.LogError("Duplicate " + name + " has been deleted!");
+			return;
 		}
         // Upgrades are zeroed on every Awake, so each check below is always true and every
         // indicator starts hidden.
