@@ -406,7 +406,7 @@ public class MainGameController : MonoBehaviour
 
                     //visor tracking
                     if (NBInputManager.GetButtonDown(NBInputManager.EButton.FaceButtonUp, NBInputManager.EInputPriority.P99_Highest) && 
-                        !IsScreenLocked && RadarManager.RadarUpgrades[9] > 0)
+                        !IsScreenLocked && RadarManager.RadarUpgrades[(int)RadarManager.RadarUpgradeType.IndicatorToBusinessman] > 0)
                     {
                         GenericUIManager.ToggleManagerHUD();
                     }

@@ -164,24 +164,24 @@ public class RadarManager : MonoBehaviour {
 		{
 			Upgrades[i] = 0;
 		}
-		if (Upgrades [0] <= 0) {
+		if (Upgrades [(int)RadarUpgradeType.Radar] <= 0) {
 			// EnableRadar turns this object off, so Update does not run until the radar upgrade is
 			// given.
 			EnableRadar (false);
 		}
-		if (Upgrades [3] <= 0) {
+		if (Upgrades [(int)RadarUpgradeType.IndicatorToSun] <= 0) {
 			m_indicatorSun.SetActive(false);
 		}
-		if (Upgrades [1] <= 0) {
+		if (Upgrades [(int)RadarUpgradeType.IndicatorToMotherbase] <= 0) {
 			m_indicatorMotherBase.SetActive(false);
 		}
-		if (Upgrades [5] <= 0) {
+		if (Upgrades [(int)RadarUpgradeType.IndicatorToWormhole] <= 0) {
 			m_indicatorwormhole.SetActive(false);
 		}
-		if (Upgrades [7] <= 0) {
+		if (Upgrades [(int)RadarUpgradeType.IndicatorToPlanet] <= 0) {
 			m_indicatorPlanet.SetActive(false);
 		}
-		if (Upgrades [18] <= 0) {
+		if (Upgrades [(int)RadarUpgradeType.IndicatorToBoss] <= 0) {
 			m_indicatorBoss.SetActive(false);
 		}
 		m_gateLabel = m_start_racingGate.GetComponentInChildren<UILabel> (true);
