@@ -109,9 +109,9 @@ public class BusinessmanUIManager : MonoBehaviour
         // if doesn't exist, create one
         if(index < 0)
         {
-            // MenuRoots[2] is the UI root that both the bars and the currency floaters are
+            // The gameplay root is the one that both the bars and the currency floaters are
             // parented to.
-            GameObject newOxygenBarObj = NGUITools.AddChild(GenericUIManager.MenuRoots[2].root, m_instance.m_oxygenBarPrefab);
+            GameObject newOxygenBarObj = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root, m_instance.m_oxygenBarPrefab);
             newOxygenBarObj.transform.localRotation = Quaternion.Euler(Vector3.zero);
             OxygenBarInfo info = new OxygenBarInfo();
             info.oxygenbar = newOxygenBarObj.GetComponent<OxygenBarUI>();
@@ -181,7 +181,7 @@ public class BusinessmanUIManager : MonoBehaviour
         // if doesn't exist, create one
         if(index < 0)
         {
-            GameObject obj = NGUITools.AddChild(GenericUIManager.MenuRoots[2].root, m_instance.m_currencyFloaterPrefab);
+            GameObject obj = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root, m_instance.m_currencyFloaterPrefab);
 
             CurrencyFloater floater = obj.GetComponent<CurrencyFloater>();
             m_currencyFloaterList.Add(floater);

@@ -252,9 +252,8 @@ public class MessagesTipsUIManager : MonoBehaviour
 		// If we couldn't find any unused tips, create a new one
 		if(unusedTipsIndex == -1)
 		{
-			// New tips are parented under MenuRoots[2]. Index 2 must exist in
-			// GenericUIManager.MenuRoots.
-			var newChild = NGUITools.AddChild(GenericUIManager.MenuRoots[2].root, m_instance.m_tipsPrefab.gameObject);
+			// New tips are parented under the gameplay root of GenericUIManager.MenuRoots.
+			var newChild = NGUITools.AddChild(GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root, m_instance.m_tipsPrefab.gameObject);
 			TipsInfo tipsInfo = newChild.GetComponent<TipsInfo>();
 			m_tipsList.Add(tipsInfo); 
 			unusedTipsIndex = m_tipsList.Count - 1;

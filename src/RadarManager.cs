@@ -707,7 +707,7 @@ public class RadarManager : MonoBehaviour {
         {
             // The radar is moved under a menu root before it is shown, so MenuRoots must hold at
             // least three entries.
-            m_instance.transform.parent = GenericUIManager.MenuRoots[2].root.transform;
+            m_instance.transform.parent = GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root.transform;
             m_instance.m_NBroot.PlayReverse();
             m_instance.m_NBroot.enabled = true;
             m_instance.gameObject.SetActive (true);

@@ -158,7 +158,7 @@ public class RandomizePlanet : MonoBehaviour
 				GameObject obj = (GameObject)Instantiate(nameLabelPrefab);
 				// The label goes under the third UI menu root and is moved to its screen spot by
 				// UpdateNameLabel.
-				obj.transform.parent = GenericUIManager.MenuRoots[2].root.transform;
+				obj.transform.parent = GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root.transform;
 				obj.transform.localPosition = Vector3.one;
 				m_nameLabel = obj.GetComponent<UILabel>();
 				m_nameLabel.transform.localScale = Vector3.one;

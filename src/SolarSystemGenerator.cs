@@ -285,9 +285,9 @@ public class SolarSystemGenerator : MonoBehaviour
                 {
                     GameObject instance = Instantiate<GameObject>(labelPrefab);
                     m_elements[i].label = instance.GetComponentInChildren<UILabel>();
-                    // The label is parented under MenuRoots[2], and its local scale is reset to 1
+                    // The label is parented under the gameplay root, and its local scale is reset to 1
                     // so the parent's scale does not distort it.
-                    instance.transform.parent = GenericUIManager.MenuRoots[2].root.transform;
+                    instance.transform.parent = GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root.transform;
                     instance.transform.localScale = new Vector3(1, 1, 1);
                     Vector3 screenpos = PlayerCamera.GetCamera().WorldToScreenPoint(m_elements[i].planet.transform.position);
                     Vector3 worldPos = GenericUIManager.UICamera.ScreenToWorldPoint(screenpos);
@@ -313,7 +313,7 @@ public class SolarSystemGenerator : MonoBehaviour
         m_motherbaseLabel = GameObject.Instantiate<GameObject>(m_motherbaseLabelPrefab);
         if (GenericUIManager.Exists)
         {
-            m_motherbaseLabel.transform.parent = GenericUIManager.MenuRoots[2].root.transform;
+            m_motherbaseLabel.transform.parent = GenericUIManager.MenuRoots[(int)MainGameController.EState.GamePlay].root.transform;
             m_motherbaseLabel.transform.localScale = new Vector3(1, 1, 1);
             Vector3 screenpos = PlayerCamera.GetCamera().WorldToScreenPoint(motherBaseNameTagTransform.position);
             Vector3 worldPos = GenericUIManager.UICamera.ScreenToWorldPoint(screenpos);
