@@ -208,7 +208,7 @@ public class RacingController : MonoBehaviour
 
 		// Random.Range is called with ints here, so the max is exclusive: with min 5 and max 8 a
 		// race has 5, 6 or 7 gates.
-		m_instance.m_randomNodesNum = (int)Random.Range(m_instance.m_minNodesNumber, m_instance.m_maxNodesNumber);
+		m_instance.m_randomNodesNum = Random.Range(m_instance.m_minNodesNumber, m_instance.m_maxNodesNumber);
 
 		Vector3 spawnPos = Vector3.zero;
 		Quaternion spawnRot = Quaternion.identity;
