@@ -148,7 +148,8 @@ public class ObjectPoolBasic : MonoBehaviour
 
 	/// <summary>
 	/// Growth happens on a later frame through GrowCoroutine; the callback then receives the
-	/// instance, or null right away when the pool is not expandable or still has free instances.
+	/// instance, or null right away when the pool is not expandable, is full at maxSize or still
+	/// has free instances.
 	/// </summary>
 	public virtual void GenerateInstanceAsync(Transform parent, Vector3 pos, Quaternion rotation, Vector3 scale, Action<PooledObject> callback)
 	{

@@ -91,8 +91,9 @@ public class ShipTransitionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ignored while a transition plays. Outside the front end and loading, the state switches to CutScene before the lookup, and when
-	/// no screen matches the type nothing else runs and the callback is not called.
+	/// Ignored while a transition plays. Outside the front end and loading, the state switches to
+	/// CutScene before the lookup, and when no screen matches the type nothing else runs and the
+	/// callback is not called.
 	/// </summary>
 	public static void PlayShipTransition(ShipTransitionType transitionType, OnFinishDelegate callback = null)
 	{
