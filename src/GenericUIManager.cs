@@ -320,14 +320,13 @@ public class GenericUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// May be called before Awake, which is why it runs Awake itself. m_instance must already be
-    /// set, or this throws.
+    /// May be called before Awake, which is why it finds the manager and runs its Awake itself.
     /// </summary>
     public static void UpdateCurrency(double value)
     {
         if (!m_initialised)
         {
-            m_instance.Awake();
+            FindObjectOfType<GenericUIManager>().Awake();
         }
         string currencyStr = CurrencyManager.Currency2String(value, true, true);
         for (int i = 0; i < m_instance.currencyLabel.Length; i++)

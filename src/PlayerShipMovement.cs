@@ -206,6 +206,12 @@ public class PlayerShipMovement : MonoBehaviour
 
 			m_shooting = m_shootDir.magnitude > 0.0f;
 
+			// Reset drag start point when the left mouse button has just been pressed, before
+			// the drag is read.
+			if (Input.GetMouseButtonDown(0) )
+			{
+				m_prevMousePos = Input.mousePosition;
+			}
 			// Turn based on mouse drag direction
 			if (Input.GetMouseButton(0))
 			{
@@ -223,12 +229,13 @@ public class PlayerShipMovement : MonoBehaviour
 					m_shootDir = m_shootDirNorm;
 				}
 			}
-
-			// Reset drag start point when the left mouse button has just been pressed.
-			if (Input.GetMouseButtonDown(0) )
+			else
 			{
+				// A press that falls between fixed steps is not seen as a press, so the drag start
+				// follows the pointer while the button is up.
 				m_prevMousePos = Input.mousePosition;
 			}
+
 			if(ShipUpgrades.UpgradeLevels[(int)ShipUpgrades.EUpgradeFunction.Limited_TargetingAssist] > 0 && m_input.GetButtonDown(NBInputManager.EButton.FaceButtonLeft))
 			{
 				PlayerShip.movement.isTargetAssistOn =!PlayerShip.movement.isTargetAssistOn;

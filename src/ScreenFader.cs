@@ -65,12 +65,12 @@ public class ScreenFader : MonoBehaviour
         if (currentFadeAmount >= fadeInSeconds)
         {
             time = fadeInSeconds;
-            // Reset before the callback runs so a new fade started from inside the callback begins
-            // at zero.
+            // Reset and finish before the callback runs so a new fade started from inside the
+            // callback begins at zero and keeps its state.
             currentFadeAmount = 0.0f;
+            currentState = onFinish;
             if (onMinFadeCallbacks != null)
                 onMinFadeCallbacks();
-            currentState = onFinish;
         }
         float normalized = time / fadeInSeconds;
         transform.localScale = Vector3.one * maxSize * (1.0f - normalized);
@@ -84,9 +84,9 @@ public class ScreenFader : MonoBehaviour
         {
             time = fadeOutSeconds;
             currentFadeAmount = 0.0f;
+            currentState = onFinish;
             if (onMaxFadeCallbacks != null)
                 onMaxFadeCallbacks();
-            currentState = onFinish;
         }
         float normalized = time / fadeOutSeconds;
         transform.localScale = Vector3.one * maxSize * normalized;

@@ -181,6 +181,25 @@ namespace Game.Tests
         }
     }
 
+    [Collection("Engine")]
+    public class ScreenFaderTests
+    {
+        [Fact]
+        public void AFadeStartedWhenTheLastOneEndsRuns()
+        {
+            UnityEngine.EngineLoop.Reset();
+            ScreenFader fader = new UnityEngine.GameObject("Fader").AddComponent<ScreenFader>();
+            bool covered = false;
+            fader.BeginFadeIn(() => fader.BeginFadeOut(() => covered = true));
+            for (int i = 0; i < 150; i++)
+            {
+                UnityEngine.EngineLoop.Step();
+            }
+            Assert.True(covered);
+            Assert.Equal(5000f, fader.transform.localScale.x);
+        }
+    }
+
     /// <summary>Jobs 39 and 40: the checkpoint race and Orbit Rivals.</summary>
     public class SideGameTests
     {
